@@ -1,0 +1,96 @@
+// Stand-in for Prime31's Google Play In-App Billing plug-in (GoogleIAB, GoogleIABManager,
+// GooglePurchase). There is no store here: billing is supported, the inventory is empty, and a
+// purchase goes unpaid (purchaseFailedEvent) unless a test has called arrangeNextPurchasePaid.
+// Every call prints one line; every event comes later, through Engine.Post.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class GooglePurchase
+{
+	public string productId { get; set; }
+	public string developerPayload { get; set; }
+	public string orderId { get; set; }
+	public string purchaseToken { get; set; }
+}
+
+public static class GoogleIABManager
+{
+	public static event Action billingSupportedEvent;
+	public static event Action<string> billingNotSupportedEvent;
+	public static event Action<List<GooglePurchase>> queryInventorySucceededEvent;
+	public static event Action<string> queryInventoryFailedEvent;
+	public static event Action<GooglePurchase> purchaseSucceededEvent;
+	public static event Action<string> purchaseFailedEvent;
+	public static event Action<GooglePurchase> consumePurchaseSucceededEvent;
+	public static event Action<string> consumePurchaseFailedEvent;
+
+	internal static void billingSupported() { if (billingSupportedEvent != null) billingSupportedEvent(); }
+	internal static void queryInventorySucceeded(List<GooglePurchase> purchases) { if (queryInventorySucceededEvent != null) queryInventorySucceededEvent(purchases); }
+	internal static void purchaseSucceeded(GooglePurchase p) { if (purchaseSucceededEvent != null) purchaseSucceededEvent(p); }
+	internal static void purchaseFailed(string error) { if (purchaseFailedEvent != null) purchaseFailedEvent(error); }
+	internal static void consumePurchaseSucceeded(GooglePurchase p) { if (consumePurchaseSucceededEvent != null) consumePurchaseSucceededEvent(p); }
+	internal static void consumePurchaseFailed(string error) { if (consumePurchaseFailedEvent != null) consumePurchaseFailedEvent(error); }
+}
+
+public class GoogleIAB
+{
+	private static bool nextPurchasePaid;
+	private static int orders;
+	// Bought and not yet consumed, by product id.
+	private static readonly Dictionary<string, GooglePurchase> owned = new Dictionary<string, GooglePurchase>();
+
+	// For tests only: the next purchaseProduct is paid and succeeds. Nothing else sets this.
+	public static void arrangeNextPurchasePaid()
+	{
+		nextPurchasePaid = true;
+	}
+
+	public static void init(string publicKey)
+	{
+		Engine.Print("googleiab: init");
+		Engine.Post(GoogleIABManager.billingSupported);
+	}
+
+	public static void queryInventory(string[] skus)
+	{
+		Engine.Print("googleiab: query inventory (" + string.Join(",", skus) + ")");
+		Engine.Post(() => GoogleIABManager.queryInventorySucceeded(new List<GooglePurchase>()));
+	}
+
+	public static void purchaseProduct(string sku, string developerPayload)
+	{
+		Engine.Print("googleiab: purchase " + sku);
+		bool paid = nextPurchasePaid;
+		nextPurchasePaid = false;
+		if (!paid)
+		{
+			Engine.Post(() => GoogleIABManager.purchaseFailed("User canceled. (response: -1005:User cancelled)"));
+			return;
+		}
+		orders++;
+		GooglePurchase purchase = new GooglePurchase {
+			productId = sku,
+			developerPayload = developerPayload,
+			orderId = "local-order." + orders,
+			purchaseToken = "local-token." + orders,
+		};
+		owned[sku] = purchase;
+		Engine.Post(() => GoogleIABManager.purchaseSucceeded(purchase));
+	}
+
+	public static void consumeProduct(string sku)
+	{
+		Engine.Print("googleiab: consume " + sku);
+		GooglePurchase purchase;
+		if (owned.TryGetValue(sku, out purchase))
+		{
+			owned.Remove(sku);
+			Engine.Post(() => GoogleIABManager.consumePurchaseSucceeded(purchase));
+		}
+		else
+		{
+			Engine.Post(() => GoogleIABManager.consumePurchaseFailed("Item not owned: " + sku));
+		}
+	}
+}

@@ -1,0 +1,128 @@
+// Stand-in for Prime31's Google Play Game Services plug-in (PlayGameServices, GPGManager): a local
+// service for one player. authenticate signs the local player in (unless a test arranged a
+// failure, or the network is off); leaderboard scores, unlocked achievements and cloud state
+// (setStateData, the old AppState slots) are kept in memory in static dictionaries that tests can
+// read; loadCloudData gives back what setStateData stored. Every call prints one line; every event
+// comes later, through Engine.Post. Nothing is kept between runs.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class GPGManager
+{
+	public static event Action<string> authenticationSucceededEvent;
+	public static event Action<string> authenticationFailedEvent;
+	public static event Action<int, string> loadCloudDataForKeySucceededEvent;
+	public static event Action<string> loadCloudDataForKeyFailedEvent;
+
+	internal static void authenticationSucceeded(string playerId) { if (authenticationSucceededEvent != null) authenticationSucceededEvent(playerId); }
+	internal static void authenticationFailed(string error) { if (authenticationFailedEvent != null) authenticationFailedEvent(error); }
+	internal static void loadCloudDataForKeySucceeded(int key, string data) { if (loadCloudDataForKeySucceededEvent != null) loadCloudDataForKeySucceededEvent(key, data); }
+	internal static void loadCloudDataForKeyFailed(string error) { if (loadCloudDataForKeyFailedEvent != null) loadCloudDataForKeyFailedEvent(error); }
+}
+
+public class PlayGameServices
+{
+	public const string localPlayerId = "local-player";
+
+	// Best score by leaderboard id.
+	public static readonly Dictionary<string, long> scores = new Dictionary<string, long>();
+	// Unlocked achievements by id.
+	public static readonly Dictionary<string, bool> achievements = new Dictionary<string, bool>();
+	// Cloud state by slot key.
+	public static readonly Dictionary<int, string> stateData = new Dictionary<int, string>();
+
+	private static bool signedIn;
+	private static bool nextSignInFails;
+
+	// For tests only: the next authenticate fails (authenticationFailedEvent).
+	public static void arrangeSignInFailure()
+	{
+		nextSignInFails = true;
+	}
+
+	public static void init(string clientId, bool requestAppStateScope, bool fetchMetadataAfterAuthentication, bool pauseUnityWhileShowingFullScreenViews)
+	{
+		Engine.Print("playgames: init");
+	}
+
+	public static void authenticate()
+	{
+		Engine.Print("playgames: sign in");
+		bool fail = nextSignInFails;
+		nextSignInFails = false;
+		Engine.Post(() => {
+			if (fail || Application.internetReachability == NetworkReachability.NotReachable)
+			{
+				GPGManager.authenticationFailed(fail ? "Sign-in failed." : "Network error.");
+				return;
+			}
+			signedIn = true;
+			GPGManager.authenticationSucceeded(localPlayerId);
+		});
+	}
+
+	public static void signOut()
+	{
+		Engine.Print("playgames: sign out");
+		signedIn = false;
+	}
+
+	public static bool isSignedIn()
+	{
+		return signedIn;
+	}
+
+	public static void submitScore(string leaderboardId, long score)
+	{
+		Engine.Print("playgames: submit score " + score + " to " + leaderboardId);
+		if (!signedIn) return;
+		long best;
+		if (!scores.TryGetValue(leaderboardId, out best) || score > best)
+		{
+			scores[leaderboardId] = score;
+		}
+	}
+
+	public static void unlockAchievement(string achievementId, bool showsCompletionNotification)
+	{
+		Engine.Print("playgames: unlock achievement " + achievementId);
+		if (!signedIn) return;
+		achievements[achievementId] = true;
+	}
+
+	public static void setStateData(string data, int key)
+	{
+		Engine.Print("playgames: save cloud state " + key + " (" + data.Length + " characters)");
+		if (!signedIn) return;
+		stateData[key] = data;
+	}
+
+	public static void loadCloudData(int key)
+	{
+		Engine.Print("playgames: load cloud state " + key);
+		Engine.Post(() => {
+			string data;
+			if (signedIn && stateData.TryGetValue(key, out data))
+			{
+				GPGManager.loadCloudDataForKeySucceeded(key, data);
+			}
+			else
+			{
+				GPGManager.loadCloudDataForKeyFailed(signedIn ? "No cloud state for key " + key : "Not signed in.");
+			}
+		});
+	}
+
+	public static void showAchievements()
+	{
+		Engine.Print("playgames: show achievements: " + (achievements.Count == 0 ? "none" : string.Join(", ", new List<string>(achievements.Keys).ToArray())));
+	}
+
+	public static void showLeaderboards()
+	{
+		List<string> lines = new List<string>();
+		foreach (KeyValuePair<string, long> s in scores) lines.Add(s.Key + " " + s.Value);
+		Engine.Print("playgames: show leaderboards: " + (lines.Count == 0 ? "none" : string.Join(", ", lines.ToArray())));
+	}
+}

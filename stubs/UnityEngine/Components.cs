@@ -1,0 +1,248 @@
+// Stand-in for the Unity 4 engine (UnityEngine): the engine components and assets the game
+// touches. Nothing is drawn or heard: art components keep their state, the camera maps screen
+// points to the world, colliders and bodies take part in the stand-in physics (Engine.Physics).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class AudioClip : Object
+	{
+		public float length { get { return 0; } }
+	}
+
+	public class AudioSource : Behaviour
+	{
+		int playFrame = -1;
+		bool playing;
+
+		public AudioClip clip;
+		public float volume = 1;
+		public bool loop;
+		public bool mute;
+
+		public bool isPlaying { get { return playing && (loop || playFrame == Time.frameCount); } }
+
+		public void Play ()
+		{
+			playing = true;
+			playFrame = Time.frameCount;
+		}
+
+		public void Stop () { playing = false; }
+		public void Pause () { playing = false; }
+
+		public void PlayOneShot (AudioClip clip) { }
+		public void PlayOneShot (AudioClip clip, float volumeScale) { }
+	}
+
+	public class Texture : Object
+	{
+		public int width { get; internal set; }
+		public int height { get; internal set; }
+	}
+
+	public class Texture2D : Texture
+	{
+		public Texture2D (int width, int height)
+		{
+			this.width = width;
+			this.height = height;
+		}
+
+		public bool LoadImage (byte[] data) { return data != null; }
+	}
+
+	public class TextAsset : Object
+	{
+		internal byte[] data;
+
+		public byte[] bytes { get { return data; } }
+		public string text { get { return System.Text.Encoding.UTF8.GetString (data); } }
+	}
+
+	public class Material : Object
+	{
+		readonly Dictionary<string, object> props = new Dictionary<string, object> ();
+
+		public Color color = Color.white;
+		public Texture mainTexture;
+
+		public void SetColor (string propertyName, Color c) { props [propertyName] = c; }
+		public void SetTextureOffset (string propertyName, Vector2 offset) { props [propertyName + "_offset"] = offset; }
+		public Color GetColor (string propertyName) { object o; return props.TryGetValue (propertyName, out o) ? (Color)o : color; }
+		internal Material Copy () { return (Material)MemberwiseClone (); }
+	}
+
+	public class Renderer : Component
+	{
+		Material mat;
+
+		public bool enabled = true;
+		public Material material { get { return mat ?? (mat = new Material ()); } set { mat = value; } }
+		public Material sharedMaterial { get { return material; } set { material = value; } }
+		public bool isVisible { get; internal set; }
+
+		internal override void OnCloned ()
+		{
+			if (mat != null)
+				mat = mat.Copy ();
+		}
+	}
+
+	public class Animation : Behaviour
+	{
+		public bool isPlaying { get; private set; }
+		public bool Play () { isPlaying = true; return true; }
+		public bool Play (string name) { return Play (); }
+		public void Stop () { isPlaying = false; }
+	}
+
+	public class ParticleSystem : Component
+	{
+		public bool isPlaying { get; private set; }
+		public void Play () { isPlaying = true; }
+		public void Stop () { isPlaying = false; }
+	}
+
+	public class ScriptableObject : Object
+	{
+	}
+
+	public class GUISkin : ScriptableObject
+	{
+	}
+
+	public class Collider : Component
+	{
+		public bool enabled = true;
+		public bool isTrigger;
+		public Rigidbody attachedRigidbody { get { return Engine.BodyOf (this); } }
+	}
+
+	public class BoxCollider : Collider
+	{
+		public Vector3 size = Vector3.one;
+		public Vector3 center;
+	}
+
+	public class SphereCollider : Collider
+	{
+		public float radius = 0.5f;
+		public Vector3 center;
+	}
+
+	public class Joint : Component
+	{
+		public Rigidbody connectedBody;
+	}
+
+	public class CharacterJoint : Joint
+	{
+	}
+
+	public enum ForceMode
+	{
+		Force,
+		Acceleration,
+		Impulse,
+		VelocityChange
+	}
+
+	public class Rigidbody : Component
+	{
+		internal bool sleeping;
+
+		public Vector3 velocity;
+		public Vector3 angularVelocity;
+		public float mass = 1;
+		public float drag;
+		public float angularDrag = 0.05f;
+		public float maxAngularVelocity = 7;
+		public bool useGravity = true;
+		public bool isKinematic;
+		public bool freezeRotation;
+		public Vector3 centerOfMass;
+
+		public void AddForce (Vector3 force) { AddForce (force, ForceMode.Force); }
+
+		public void AddForce (Vector3 force, ForceMode mode)
+		{
+			if (isKinematic)
+				return;
+			sleeping = false;
+			switch (mode) {
+			case ForceMode.Force:
+				velocity += force * (Time.fixedDeltaTime / mass);
+				break;
+			case ForceMode.Acceleration:
+				velocity += force * Time.fixedDeltaTime;
+				break;
+			case ForceMode.Impulse:
+				velocity += force / mass;
+				break;
+			default:
+				velocity += force;
+				break;
+			}
+		}
+
+		public void AddRelativeForce (Vector3 force, ForceMode mode) { AddForce (transform.rotation * force, mode); }
+		public void AddRelativeForce (Vector3 force) { AddRelativeForce (force, ForceMode.Force); }
+		public void AddTorque (float x, float y, float z) { if (!isKinematic) angularVelocity += new Vector3 (x, y, z) / mass; }
+		public void Sleep () { sleeping = true; velocity = Vector3.zero; angularVelocity = Vector3.zero; }
+		public void WakeUp () { sleeping = false; }
+		public bool IsSleeping () { return sleeping; }
+	}
+
+	public class Collision
+	{
+		public Collider collider { get; internal set; }
+		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
+		public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
+		public Transform transform { get { return collider == null ? null : collider.transform; } }
+		public ContactPoint[] contacts { get; internal set; }
+		public Vector3 relativeVelocity { get; internal set; }
+		public Vector3 impactForceSum { get; internal set; }
+	}
+
+	// An orthographic camera over a fixed screen: world (0,0) at the screen's centre for a camera
+	// at the origin, orthographicSize world units from the centre to the top edge.
+	public class Camera : Behaviour
+	{
+		public bool orthographic = true;
+		public float orthographicSize = 5;
+		public float fieldOfView = 60;
+
+		public static Camera main { get { return Engine.MainCamera (); } }
+		public static Camera mainCamera { get { return main; } }
+		public float aspect { get { return (float)Screen.width / Screen.height; } }
+
+		public Vector3 ScreenToWorldPoint (Vector3 p)
+		{
+			Vector3 c = transform.position;
+			float halfH = orthographicSize, halfW = orthographicSize * aspect;
+			return new Vector3 (c.x + (p.x / Screen.width * 2 - 1) * halfW, c.y + (p.y / Screen.height * 2 - 1) * halfH, c.z + p.z);
+		}
+
+		public Vector3 WorldToScreenPoint (Vector3 w)
+		{
+			Vector3 c = transform.position;
+			float halfH = orthographicSize, halfW = orthographicSize * aspect;
+			return new Vector3 (((w.x - c.x) / halfW + 1) / 2 * Screen.width, ((w.y - c.y) / halfH + 1) / 2 * Screen.height, w.z - c.z);
+		}
+
+		public Ray ScreenPointToRay (Vector3 p)
+		{
+			Ray r = new Ray (ScreenToWorldPoint (p), Vector3.forward);
+			r.target = Input.TargetAt (p);
+			return r;
+		}
+
+		internal bool Sees (Vector3 w)
+		{
+			Vector3 s = WorldToScreenPoint (w);
+			return s.x >= 0 && s.x <= Screen.width && s.y >= 0 && s.y <= Screen.height;
+		}
+	}
+}

@@ -1,0 +1,143 @@
+// Stand-in for the Unity 4 engine's physics (not PhysX): bodies move by velocity, gravity and
+// drag; boxes that overlap raise OnCollisionEnter/OnTriggerEnter/Stay/Exit; renderers that enter
+// or leave the main camera's view get OnBecameVisible/OnBecameInvisible.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public static partial class Engine
+	{
+		static HashSet<Tuple<Collider, Collider>> touching = new HashSet<Tuple<Collider, Collider>> ();
+
+		static void PhysicsStep ()
+		{
+			var colliders = new List<Collider> ();
+			var bodies = new List<Rigidbody> ();
+			foreach (GameObject go in SceneObjects ()) {
+				if (!go.activeInHierarchy)
+					continue;
+				foreach (Component c in go.components) {
+					if (c.destroyed)
+						continue;
+					if (c is Collider && ((Collider)c).enabled)
+						colliders.Add ((Collider)c);
+					else if (c is Rigidbody)
+						bodies.Add ((Rigidbody)c);
+				}
+			}
+			foreach (GameObject go in bodies.Select (b => b.gameObject).ToArray ())
+				foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour> ())
+					if (Runs (b))
+						Call (b, "FixedUpdate", null);
+			float dt = Time.fixedDeltaTime;
+			foreach (Rigidbody b in bodies) {
+				if (b.isKinematic || b.sleeping)
+					continue;
+				if (b.useGravity)
+					b.velocity += Physics.gravity * dt;
+				if (b.drag > 0)
+					b.velocity *= Math.Max (0, 1 - b.drag * dt);
+				b.transform.position += b.velocity * dt;
+				if (!b.freezeRotation && b.angularVelocity.z != 0)
+					b.transform.Rotate (0, 0, b.angularVelocity.z * Mathf.Rad2Deg * dt);
+			}
+			var moving = colliders.Where (c => { Rigidbody r = BodyOf (c); return r != null && !r.isKinematic; }).ToList ();
+			var now = new HashSet<Tuple<Collider, Collider>> ();
+			foreach (Collider a in moving)
+				foreach (Collider b in colliders) {
+					if (ReferenceEquals (a, b) || BodyOf (a) == BodyOf (b))
+						continue;
+					var key = ReferenceEquals (BodyOf (b), null) || moving.IndexOf (b) < 0 || moving.IndexOf (a) < moving.IndexOf (b) ? Tuple.Create (a, b) : Tuple.Create (b, a);
+					if (now.Contains (key) || !Overlap (a, b))
+						continue;
+					now.Add (key);
+				}
+			foreach (var pair in now)
+				Contact (pair.Item1, pair.Item2, touching.Contains (pair) ? "Stay" : "Enter");
+			foreach (var pair in touching.Where (p => !now.Contains (p)).ToArray ())
+				if (Object.Alive (pair.Item1) && Object.Alive (pair.Item2))
+					Contact (pair.Item1, pair.Item2, "Exit");
+			touching = now;
+		}
+
+		static void Bounds (Collider c, out Vector3 min, out Vector3 max)
+		{
+			Vector3 s = c.transform.lossyScale;
+			Vector3 size = c is BoxCollider ? ((BoxCollider)c).size : Vector3.one * (c is SphereCollider ? ((SphereCollider)c).radius * 2 : 1);
+			Vector3 centre = c.transform.position + (c is BoxCollider ? Vector3.Scale (s, ((BoxCollider)c).center) : Vector3.zero);
+			Vector3 half = new Vector3 (Math.Abs (size.x * s.x), Math.Abs (size.y * s.y), Math.Abs (size.z * s.z)) / 2;
+			min = centre - half;
+			max = centre + half;
+		}
+
+		static bool Overlap (Collider a, Collider b)
+		{
+			Vector3 amin, amax, bmin, bmax;
+			Bounds (a, out amin, out amax);
+			Bounds (b, out bmin, out bmax);
+			return amin.x <= bmax.x && bmin.x <= amax.x && amin.y <= bmax.y && bmin.y <= amax.y && amin.z <= bmax.z && bmin.z <= amax.z;
+		}
+
+		// A moving box that meets a solid one stops against it; both sides get the message.
+		static void Contact (Collider a, Collider b, string phase)
+		{
+			bool trigger = a.isTrigger || b.isTrigger;
+			Rigidbody ra = BodyOf (a), rb = BodyOf (b);
+			Vector3 rel = (ra == null ? Vector3.zero : ra.velocity) - (rb == null ? Vector3.zero : rb.velocity);
+			if (!trigger && phase == "Enter" && ra != null && (rb == null || rb.isKinematic))
+				ra.velocity = new Vector3 (ra.velocity.x * 0.5f, 0, ra.velocity.z);
+			if (trigger) {
+				Notify (a, "OnTrigger" + phase, b);
+				Notify (b, "OnTrigger" + phase, a);
+				return;
+			}
+			Vector3 point = (a.transform.position + b.transform.position) / 2;
+			Notify (a, "OnCollision" + phase, Hit (b, point, rel));
+			Notify (b, "OnCollision" + phase, Hit (a, point, -rel));
+		}
+
+		static Collision Hit (Collider other, Vector3 point, Vector3 rel)
+		{
+			Rigidbody r = BodyOf (other);
+			float mass = r == null ? 1 : r.mass;
+			return new Collision { collider = other, contacts = new[] { new ContactPoint { point = point } }, relativeVelocity = rel, impactForceSum = rel * mass / Time.fixedDeltaTime };
+		}
+
+		static void Notify (Collider c, string message, object arg)
+		{
+			if (!Object.Alive (c) || !c.gameObject.activeInHierarchy)
+				return;
+			var targets = new List<GameObject> { c.gameObject };
+			Rigidbody r = BodyOf (c);
+			if (r != null && r.gameObject != c.gameObject)
+				targets.Add (r.gameObject);
+			foreach (GameObject go in targets)
+				foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour> ())
+					if (Runs (b) && !Call (b, message, new[] { arg }))
+						Call (b, message, null);
+		}
+
+		static void VisibilityStep ()
+		{
+			Camera cam = MainCamera ();
+			if (cam == null)
+				return;
+			foreach (GameObject go in SceneObjects ().ToArray ()) {
+				if (!go.activeInHierarchy)
+					continue;
+				Renderer r = Existing<Renderer> (go);
+				if (r == null || !go.GetComponents<MonoBehaviour> ().Any (b => HasMethod (b.GetType (), "OnBecameVisible") || HasMethod (b.GetType (), "OnBecameInvisible")))
+					continue;
+				bool sees = r.enabled && cam.Sees (go.transform.position);
+				if (sees == r.isVisible)
+					continue;
+				r.isVisible = sees;
+				foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour> ())
+					if (Runs (b))
+						Call (b, sees ? "OnBecameVisible" : "OnBecameInvisible", null);
+			}
+		}
+	}
+}
