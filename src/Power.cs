@@ -6,22 +6,16 @@ using UnityEngine;
 public class Power {
 	
 	public int power_id;
-	public int power_qty;
 	public float power_price;
 	public int power_unit;			// 1 coins, 2 gems
-	public int power_gamePrice;
-	public int power_gameUnit;
 	
 	/// <summary>
 	/// Takes the columns powerId, qty, price, unit, gamePrice, gameUnit in that order.
 	/// </summary>
 	public Power(int _power_id, int _power_qty, float _power_price, int _power_unit, int _power_gamePrice, int _power_gameUnit) {
 		power_id = _power_id;
-		power_qty = _power_qty;
 		power_price = _power_price;
 		power_unit = _power_unit;
-		power_gamePrice = _power_gamePrice;
-		power_gameUnit = _power_gameUnit;
 	}
 
 }

@@ -27,5 +27,11 @@ public class scr_MC_Play : MonoBehaviour {
 	
 	public static void playCommonSounds(int soundId, float volume) {
 	}
+	
+	// Sent by s_mainCamera at the first start and by the settings' blood switch; the weapons
+	// read BloodStatus when they start.
+	void setBloodOpecity(int status) {
+		PlayerPrefs.SetInt("BloodStatus", status);
+	}
 
 }

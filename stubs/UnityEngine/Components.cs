@@ -58,15 +58,28 @@ namespace UnityEngine
 		internal byte[] data;
 
 		public byte[] bytes { get { return data; } }
-		public string text { get { return System.Text.Encoding.UTF8.GetString (data); } }
+		public string text { get { return System.Text.Encoding.UTF8.GetString (data).TrimStart ('\uFEFF'); } }
+		public override string ToString () { return text; }
 	}
 
 	public class Material : Object
 	{
 		readonly Dictionary<string, object> props = new Dictionary<string, object> ();
 
+		Texture texture;
+		internal Renderer owner;
+
 		public Color color = Color.white;
-		public Texture mainTexture;
+
+		// A picture the player sees change is printed: "image <path>: <texture>".
+		public Texture mainTexture {
+			get { return texture; }
+			set {
+				if (owner != null && owner.gameObject.inScene && !ReferenceEquals (texture, value))
+					Engine.Print ("image " + Engine.PathOf (owner.gameObject) + ": " + (ReferenceEquals (value, null) ? "none" : value.name));
+				texture = value;
+			}
+		}
 
 		public void SetColor (string propertyName, Color c) { props [propertyName] = c; }
 		public void SetTextureOffset (string propertyName, Vector2 offset) { props [propertyName + "_offset"] = offset; }
@@ -79,14 +92,16 @@ namespace UnityEngine
 		Material mat;
 
 		public bool enabled = true;
-		public Material material { get { return mat ?? (mat = new Material ()); } set { mat = value; } }
+		public Material material { get { return mat ?? (mat = new Material { owner = this }); } set { mat = value; } }
 		public Material sharedMaterial { get { return material; } set { material = value; } }
 		public bool isVisible { get; internal set; }
 
 		internal override void OnCloned ()
 		{
-			if (mat != null)
+			if (mat != null) {
 				mat = mat.Copy ();
+				mat.owner = this;
+			}
 		}
 	}
 

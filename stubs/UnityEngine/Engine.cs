@@ -86,6 +86,7 @@ namespace UnityEngine
 			Time.timeScale = 1;
 			Random.rng = new System.Random (1);
 			QuitRequested = false;
+			Lines.Clear ();
 			Offline = offline;
 			DataFolder = Path.GetFullPath (dataFolder);
 			Directory.CreateDirectory (DataFolder);

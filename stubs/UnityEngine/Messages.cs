@@ -177,10 +177,12 @@ namespace UnityEngine
 				Coroutine inner = (Coroutine)y;
 				co.waitUntil = () => inner.done;
 				co.resumeFrame = Time.frameCount;
+				inner.parent = co;
 			} else if (y is IEnumerator) {
 				Coroutine inner = StartCoroutine (co.owner, (IEnumerator)y, null);
 				co.waitUntil = () => inner.done;
 				co.resumeFrame = Time.frameCount;
+				inner.parent = co;
 			} else if (y is AsyncOperation) {
 				AsyncOperation op = (AsyncOperation)y;
 				co.waitUntil = () => op.isDone;
@@ -190,10 +192,14 @@ namespace UnityEngine
 			}
 		}
 
+		// As in Unity, a coroutine waiting for this one goes on at once, in the same frame.
 		static void Finish (Coroutine co)
 		{
 			co.done = true;
 			coroutines.Remove (co);
+			Coroutine p = co.parent;
+			if (p != null && !p.done && coroutines.Contains (p) && p.waitUntil != null && p.waitUntil ())
+				Step (p);
 		}
 	}
 }

@@ -48,6 +48,7 @@ namespace UnityEngine
 		internal bool done;
 		internal Func<bool> waitUntil;
 		internal int resumeFrame;
+		internal Coroutine parent;
 	}
 
 	public class AsyncOperation : YieldInstruction

@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+using Mono.Data.Sqlite;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is one static world: tests run one at a time.
+[assembly: CollectionBehavior (DisableTestParallelization = true)]
+
+// Boots the game as the start does: a data folder, the splash scene, frames until the map is up.
+static class GameHost
+{
+	public static string NewDataFolder ()
+	{
+		string dir = Path.Combine (Path.GetTempPath (), "zl-test-" + Guid.NewGuid ().ToString ("N"));
+		Directory.CreateDirectory (dir);
+		return dir;
+	}
+
+	public static string Start (string data = null, bool offline = false)
+	{
+		data = data ?? NewDataFolder ();
+		Engine.Output = null;
+		Engine.Boot (data, offline);
+		Engine.LoadScene ("Splash", false);
+		Engine.RunSeconds (5);
+		return data;
+	}
+
+	public static object Scalar (string sql)
+	{
+		using (var con = new SqliteConnection ("URI=file:" + Application.persistentDataPath + "/newData.db")) {
+			con.Open ();
+			using (var cmd = con.CreateCommand ()) {
+				cmd.CommandText = sql;
+				return cmd.ExecuteScalar ();
+			}
+		}
+	}
+
+	public static int Int (string sql)
+	{
+		return Convert.ToInt32 (Scalar (sql));
+	}
+
+	public static T Script<T> (string path) where T : Component
+	{
+		GameObject go = Engine.Find (path);
+		Assert.True (go != null, path + " not found");
+		return go.GetComponent<T> ();
+	}
+}
