@@ -95,11 +95,11 @@ public class CloudDataController : MonoBehaviour {
 		RootNode_Level.ChildNodes.Item(1).Attributes.GetNamedItem("value").Value=FileEncryptor.Encrypt(PlayerPrefs.GetFloat("TotalCoins",0).ToString());
 		RootNode_Level.ChildNodes.Item(2).Attributes.GetNamedItem("value").Value=FileEncryptor.Encrypt(PlayerPrefs.GetFloat("TotalGems",0).ToString());
 		RootNode_Level.ChildNodes.Item(3).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("BloodStatus",0).ToString();
-		RootNode_Level.ChildNodes.Item(4).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("setSoundStatus",0).ToString();
-		RootNode_Level.ChildNodes.Item(5).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("setMusicStatus",0).ToString();
-		RootNode_Level.ChildNodes.Item(6).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetFloat("setVolume",0).ToString();
-		RootNode_Level.ChildNodes.Item(7).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("bragEnabledFB",0).ToString();
-		RootNode_Level.ChildNodes.Item(8).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("fb_opend",0).ToString();
+		RootNode_Level.ChildNodes.Item(4).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("setSoundStatus",1).ToString();
+		RootNode_Level.ChildNodes.Item(5).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("setMusicStatus",1).ToString();
+		RootNode_Level.ChildNodes.Item(6).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetFloat("setVolume",1.0f).ToString();
+		RootNode_Level.ChildNodes.Item(7).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("bragEnabledFB",1).ToString();
+		RootNode_Level.ChildNodes.Item(8).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("fb_opend",1).ToString();
 		RootNode_Level.ChildNodes.Item(9).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("ZPReload",0).ToString();
 		RootNode_Level.ChildNodes.Item(10).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("ZombiePack",0).ToString();
 		RootNode_Level.ChildNodes.Item(11).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("EpisodeInAppDone",0).ToString();
@@ -144,11 +144,11 @@ public class CloudDataController : MonoBehaviour {
 		RootNode_Level.ChildNodes.Item(1).Attributes.GetNamedItem("value").Value=FileEncryptor.Encrypt(PlayerPrefs.GetFloat("TotalCoins",0).ToString());
 		RootNode_Level.ChildNodes.Item(2).Attributes.GetNamedItem("value").Value=FileEncryptor.Encrypt(PlayerPrefs.GetFloat("TotalGems",0).ToString());
 		RootNode_Level.ChildNodes.Item(3).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("BloodStatus",0).ToString();
-		RootNode_Level.ChildNodes.Item(4).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("setSoundStatus",0).ToString();
-		RootNode_Level.ChildNodes.Item(5).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("setMusicStatus",0).ToString();
-		RootNode_Level.ChildNodes.Item(6).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetFloat("setVolume",0).ToString();
-		RootNode_Level.ChildNodes.Item(7).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("bragEnabledFB",0).ToString();
-		RootNode_Level.ChildNodes.Item(8).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("fb_opend",0).ToString();
+		RootNode_Level.ChildNodes.Item(4).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("setSoundStatus",1).ToString();
+		RootNode_Level.ChildNodes.Item(5).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("setMusicStatus",1).ToString();
+		RootNode_Level.ChildNodes.Item(6).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetFloat("setVolume",1.0f).ToString();
+		RootNode_Level.ChildNodes.Item(7).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("bragEnabledFB",1).ToString();
+		RootNode_Level.ChildNodes.Item(8).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("fb_opend",1).ToString();
 		RootNode_Level.ChildNodes.Item(9).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("ZPReload",0).ToString();
 		RootNode_Level.ChildNodes.Item(10).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("ZombiePack",0).ToString();
 		RootNode_Level.ChildNodes.Item(11).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("EpisodeInAppDone",0).ToString();
@@ -172,6 +172,7 @@ public class CloudDataController : MonoBehaviour {
 				
 			}
 		}
+		xml_Level.Save(Application.persistentDataPath+"/CloudData_Level.xml");
 
 		if(PlayGameServices.isSignedIn())
 		{
@@ -314,8 +315,8 @@ public class CloudDataController : MonoBehaviour {
 				PlayerPrefs.SetInt("last_played_level",40);
 				if(PlayerPrefs.GetInt("EpisodeInAppDone",0)==1)
 				{
-					PlayerPrefs.SetInt("episodToUnlock",Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20f)+1);
-					PlayerPrefs.SetInt("active_episod",Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20f)+1);
+					PlayerPrefs.SetInt("episodToUnlock",Mathf.CeilToInt(float.Parse(lastlevel.ToString())/20f)+1);
+					PlayerPrefs.SetInt("active_episod",Mathf.CeilToInt(float.Parse(lastlevel.ToString())/20f)+1);
 					s_menu.episod_unlocked=true;
 				}
 				else
@@ -330,8 +331,8 @@ public class CloudDataController : MonoBehaviour {
 				PlayerPrefs.SetInt("last_played_level",60);
 				if(PlayerPrefs.GetInt("EpisodeInAppDone",0)==1)
 				{
-					PlayerPrefs.SetInt("episodToUnlock",Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20f)+1);
-					PlayerPrefs.SetInt("active_episod",Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20f)+1);
+					PlayerPrefs.SetInt("episodToUnlock",Mathf.CeilToInt(float.Parse(lastlevel.ToString())/20f)+1);
+					PlayerPrefs.SetInt("active_episod",Mathf.CeilToInt(float.Parse(lastlevel.ToString())/20f)+1);
 					s_menu.episod_unlocked=true;
 				}
 				else
@@ -346,8 +347,8 @@ public class CloudDataController : MonoBehaviour {
 				PlayerPrefs.SetInt("last_played_level",80);
 				if(PlayerPrefs.GetInt("EpisodeInAppDone",0)==1)
 				{
-					PlayerPrefs.SetInt("episodToUnlock",Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20f)+1);
-					PlayerPrefs.SetInt("active_episod",Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20f)+1);
+					PlayerPrefs.SetInt("episodToUnlock",Mathf.CeilToInt(float.Parse(lastlevel.ToString())/20f)+1);
+					PlayerPrefs.SetInt("active_episod",Mathf.CeilToInt(float.Parse(lastlevel.ToString())/20f)+1);
 					s_menu.episod_unlocked=true;
 				}
 				else
@@ -362,8 +363,8 @@ public class CloudDataController : MonoBehaviour {
 				PlayerPrefs.SetInt("last_played_level",100);
 				if(PlayerPrefs.GetInt("EpisodeInAppDone",0)==1)
 				{
-					PlayerPrefs.SetInt("episodToUnlock",Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20f)+1);
-					PlayerPrefs.SetInt("active_episod",Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20f)+1);
+					PlayerPrefs.SetInt("episodToUnlock",Mathf.CeilToInt(float.Parse(lastlevel.ToString())/20f)+1);
+					PlayerPrefs.SetInt("active_episod",Mathf.CeilToInt(float.Parse(lastlevel.ToString())/20f)+1);
 					s_menu.episod_unlocked=true;
 				}
 				else
@@ -378,8 +379,8 @@ public class CloudDataController : MonoBehaviour {
 				PlayerPrefs.SetInt("last_played_level",120);
 				if(PlayerPrefs.GetInt("EpisodeInAppDone",0)==1)
 				{
-					PlayerPrefs.SetInt("episodToUnlock",Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20f)+1);
-					PlayerPrefs.SetInt("active_episod",Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20f)+1);
+					PlayerPrefs.SetInt("episodToUnlock",Mathf.CeilToInt(float.Parse(lastlevel.ToString())/20f)+1);
+					PlayerPrefs.SetInt("active_episod",Mathf.CeilToInt(float.Parse(lastlevel.ToString())/20f)+1);
 					s_menu.episod_unlocked=true;
 				}
 				else
@@ -560,11 +561,11 @@ public class CloudDataController : MonoBehaviour {
 			PlayerPrefs.SetInt("power_4_unlocked",int.Parse(RootNode_LevelTemp.ChildNodes.Item(18).Attributes.GetNamedItem("value").Value.ToString()));
 			PlayerPrefs.SetInt("power_5_unlocked",int.Parse(RootNode_LevelTemp.ChildNodes.Item(19).Attributes.GetNamedItem("value").Value.ToString()));
 			PlayerPrefs.SetInt("TotalKilledZombie",int.Parse(RootNode_LevelTemp.ChildNodes.Item(20).Attributes.GetNamedItem("value").Value.ToString()));
-			if(RootNode_Level != null && RootNode_Level.ChildNodes.Count>21)
+			if(RootNode_LevelTemp != null && RootNode_LevelTemp.ChildNodes.Count>21)
 			{
 				try
 				{
-					PlayerPrefs.SetInt("FBLoginSucFirst",int.Parse(RootNode_Level.ChildNodes.Item(21).Attributes.GetNamedItem("value").Value.ToString()));
+					PlayerPrefs.SetInt("FBLoginSucFirst",int.Parse(RootNode_LevelTemp.ChildNodes.Item(21).Attributes.GetNamedItem("value").Value.ToString()));
 				}
 				catch 
 				{

@@ -572,8 +572,9 @@ public class DailySpinHandler : MonoBehaviour
                 {
                     print(hit.transform.name + " : hit name : " + allow_click + " allow Click : : " + SpinRunning + " : Spin Running : ");
                     // The swipe branch is checked first. A moved touch on the wheel spins it even
-                    // if allow_click is false.
-                    if (isTouchMoved == true && TotalAvailableSpin > 0 && hit.transform.name == "SpinWheel")
+                    // if allow_click is false, but not while a spin runs, so a second swipe spends
+                    // no second spin.
+                    if (isTouchMoved == true && TotalAvailableSpin > 0 && hit.transform.name == "SpinWheel" && !SpinRunning)
                     {
                         SpinRunning = true;
                         print("Starts Rotating Spinner if Touch is Moved...");
@@ -594,6 +595,9 @@ public class DailySpinHandler : MonoBehaviour
                         }
                     }
                 }
+                // Each touch ends its own swipe, so one that ended off the wheel does not leave
+                // the Spin tap ignored.
+                isTouchMoved = false;
             }
         }
 
@@ -622,12 +626,15 @@ public class DailySpinHandler : MonoBehaviour
                     CurrentObject = "Power_" + ResultPower + string.Empty;
                     SpinnigWheel.rigidbody.isKinematic = true;
                     GotObjectAtVelocityCheck = true;
+                    // The creep speed starts again from 0.5 on the next spin.
+                    VelocityAdd = 0.5f;
                     callReward();
                 }
                 else if (Mathf.Abs(SpinnigWheel.rigidbody.angularVelocity.z) <= 0.5f && VelocityAdd > 0)
                 {
                     // Spins run in negative z, so a negative velocity keeps the same direction.
-                    // The creep speed drops by 0.0002 each frame, from 0.5 down to 0.
+                    // The creep speed drops by 0.0002 each frame, from 0.5 down to 0; it is reset
+                    // to 0.5 when the wheel stops on the prize.
                     SpinnigWheel.rigidbody.angularVelocity = new Vector3(0f, 0f, -VelocityAdd);
                     VelocityAdd -= 0.0002f;
                 }

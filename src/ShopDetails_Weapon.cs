@@ -24,7 +24,8 @@ public class ShopDetails_Weapon : MonoBehaviour
 	private bool isPressGemsRe;
 	private bool allow_click;
 	private int SelectId;
-	string InappURL = "http://203.0.113.10/inapp-android/script-app-inapps-xml.php?aid=YOUR_APP_ID";
+	// The store list's address, a setting of the scene object (this machine by default).
+	public string InappURL = "http://127.0.0.1:8931/inapp-android/script-app-inapps-xml.php?aid=YOUR_APP_ID";
 	private int LoadStore;
 	private int Coins_GemsId;
 	private int animateButton;

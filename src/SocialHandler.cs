@@ -31,10 +31,11 @@ public class SocialHandler : MonoBehaviour
 		if(Application.internetReachability == NetworkReachability.ReachableViaCarrierDataNetwork || 
 		   Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork) {
 			try {
-				// An interstitial is cached only while "DoneInapp" is 0 (default when unset), so
-				// setting it to any other value stops launch ads.
+				// Interstitials are cached only while "DoneInapp" is 0 (default when unset), so
+				// setting it to any other value stops launch and level-complete ads.
 				if(PlayerPrefs.GetInt("DoneInapp",0) == 0) {
 					ChartboostAndroid.cacheInterstitial("ZR_AppLaunch");
+					ChartboostAndroid.cacheInterstitial("ZR_Levelcomplete");
 				}
 				
 				// These ids must match the store listing exactly; an id not listed here gets no

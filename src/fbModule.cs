@@ -508,6 +508,7 @@ public class fbModule : MonoBehaviour
 				// Frictionless requests can be sent to friends already approved without showing
 				// the full dialog again.
 				dict.Add("frictionless","1");
+				varBragFriends=false;
 				FacebookAndroid.showDialog ("apprequests", dict);//showing dialog box for friend invite
 
 		}
@@ -705,8 +706,8 @@ public class fbModule : MonoBehaviour
 		private void dialogCompletedEvent(string url)
 		{
 
-			// varBragFriends is set by bragFriends once it opens a feed dialog, and it is never
-			// cleared in the shown code. After a brag, every later dialog result takes this
+			// varBragFriends is set by bragFriends when it opens a feed dialog and cleared by
+			// appRequests when it opens a request dialog, so each result takes its own dialog's
 			// branch.
 			if(varBragFriends)
 			{
@@ -724,16 +725,16 @@ public class fbModule : MonoBehaviour
 				if(url.Length>0)
 				{
 						string unescapedString = WWW.UnEscapeURL (url); //For checking users details
-						// The dialog URL is split on '&' and every part but the last is treated as
-						// "key=value" with a friend id as the value. For example, "a=11&b=22&c=x"
-						// gives 2 recipients, 11 and 22.
+						// The dialog URL is split on '&': the first part carries the request id
+						// and every later part is "to[n]=<friend id>". For example,
+						// "...?request=9&to[0]=11&to[1]=22" gives 2 recipients, 11 and 22.
 						string[] arrtemp = unescapedString.Split (new Char[]{ '&' });
 					
 					sentRequestCount=0;
 					// The recipient count is the number of parts minus one. A URL with no '&'
 					// gives 0 and reports a cancel.
 					sentRequestCount = arrtemp.Length - 1;
-						for (int i = 0; i < arrtemp.Length-1; i++)
+						for (int i = 1; i < arrtemp.Length; i++)
 						{
 								// Ticket requests are not recorded in the cooldown table. Only
 								// life, ask_life and invite rows are.
@@ -853,7 +854,8 @@ public class fbModule : MonoBehaviour
         FacebookAndroid.logout();
         StopCoroutine ("downloadImage");
         PlayerPrefs.SetInt("CheckPublishPermission", 0);
-        for(int i=0;i<oldTexture.Count();i++)
+        // The cached photos of the listed friends are dropped.
+        for(int i=0;i<data.Count;i++)
         {
             oldTexture.Remove(data[i].id);
             showLog("Entry Removed");
@@ -1142,7 +1144,7 @@ public class fbModule : MonoBehaviour
 						String query = "SELECT pic_small,uid FROM user WHERE uid IN (";
 						for (int i = 0; i < data.Count; i++)
 						{
-								if(listScore.Equals("-1"))//if score is -1 it means the friends haven't installed our game,so not populaing images for these appropariate fbIds.
+								if(data[i].level == -1)//if score is -1 it means the friends haven't installed our game,so not populaing images for these appropariate fbIds.
 								continue;
 					
 								// The closing parenthesis is added when i reaches listId.Count-1,

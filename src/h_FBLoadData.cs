@@ -100,7 +100,9 @@ public class h_FBLoadData : MonoBehaviour
 		ShowFBLog("FBLoginSuc.......................");
 		isLoginStatus = true;
 		PlayerPrefs.SetInt("FBLoginSuc",1);
-		if(transform.FindChild("power_screen").gameObject.activeSelf)
+		// The boost screen exists only once a level was tapped (s_touch_handler makes it), so here
+		// and below it is looked up among the active objects: found means it is showing.
+		if(GameObject.Find("power_screen") != null)
 		{
 			ShowFBLog("Facebook_Loading_L.......................");
 			if(FBDetails != null && FBDetails.name.Equals("FB_LoginPage"))
@@ -212,7 +214,7 @@ public class h_FBLoadData : MonoBehaviour
 				{					
 					isLoginStatus = true;
 					PlayerPrefs.SetInt("FBLoginSuc",1);
-					if(transform.FindChild("power_screen").gameObject.activeSelf)
+					if(GameObject.Find("power_screen") != null)
 					{
 						Camera.main.SendMessage("getFriendsData");
 						FB_First_Login();
@@ -238,12 +240,12 @@ public class h_FBLoadData : MonoBehaviour
 							StartCoroutine("Facebook_Loading_L");
 						}//if(isLabpass)
 						else 
-						if(transform.FindChild("power_screen").gameObject.activeSelf)
+						if(GameObject.Find("power_screen") != null)
 						{
 							Camera.main.SendMessage("getFriendsData");
 							FB_First_Login();
 							transform.FindChild("power_screen").SendMessage ("FB_UpdateDetails");
-						}//if(transform.FindChild("power_screen").gameObject.activeSelf)
+						}//if(GameObject.Find("power_screen") != null)
 						else 
 							if(FBDetails != null)
 						{	
@@ -276,7 +278,7 @@ public class h_FBLoadData : MonoBehaviour
 		{
 			FB_InLoadingClose();
 			LoginFailed_Dailog();
-			if(transform.FindChild("power_screen").gameObject.activeSelf)
+			if(GameObject.Find("power_screen") != null)
 				transform.FindChild("power_screen").SendMessage("FB_SetBool");
 			else 
 			if(isLabpass)
@@ -300,7 +302,7 @@ public class h_FBLoadData : MonoBehaviour
 			if(isSendInviteFrined)
 			{	
 				isInClose = false;
-				if(transform.FindChild("power_screen").gameObject.activeSelf)
+				if(GameObject.Find("power_screen") != null)
 				{
 					transform.FindChild("power_screen").SendMessage("FB_SetBool");
 				}
@@ -339,7 +341,7 @@ public class h_FBLoadData : MonoBehaviour
 			isInClose = false;
 			if(isSendInviteFrined || isSendAsklife || isTicketReq || isBragCommMsg)
 			{
-				if(isSendInviteFrined && transform.FindChild("power_screen").gameObject.activeSelf)
+				if(isSendInviteFrined && GameObject.Find("power_screen") != null)
 				{
 					transform.FindChild("power_screen").SendMessage("FB_SetBool");
 				}
@@ -384,22 +386,30 @@ public class h_FBLoadData : MonoBehaviour
 	
 	/// <summary>
 	/// Keeps the current dialog name on the error popup so OnConnectionError knows whether to close
-	/// the login page or a list dialog. FBDetails must not be null here.
+	/// the login page or a list dialog. A tap made with no dialog open (a level list's friends)
+	/// leaves the name empty.
 	/// </summary>
 	private void callConnectionError()
 	{
 		isCloseTap = true;
-		ShowFBLog(FBDetails.name.ToString()+ "   FBDetails.name in callConnectioinError");
 		GameObject fBConnectionError = (GameObject)Instantiate(Resources.Load("prefab/FBConnectionError"));
-		fBConnectionError.GetComponent<s_FBconnectionPopup>().FB_Name = FBDetails.name.ToString();
+		if(FBDetails != null)
+		{
+			ShowFBLog(FBDetails.name.ToString()+ "   FBDetails.name in callConnectioinError");
+			fBConnectionError.GetComponent<s_FBconnectionPopup>().FB_Name = FBDetails.name.ToString();
+		}
 		iTween.MoveTo(fBConnectionError, iTween.Hash("x",0,"easeType","linear","ignoretimescale",true,"time",0.3f));
 		fBConnectionError=null;
 	}//callConnectionError
 	private void OnConnectionError()
 	{
 		isCloseTap = false;
-		// Restores FBDetails' name from the error popup; this throws if FBDetails or the popup no
-		// longer exists.
+		// Restores FBDetails' name from the error popup; with no dialog open there is nothing to
+		// close.
+		if(FBDetails == null)
+		{
+			return;
+		}
 		FBDetails.name = GameObject.Find("FBConnectionError(Clone)").GetComponent<s_FBconnectionPopup>().FB_Name.ToString();
 		if(FBDetails != null && FBDetails.name.Contains("FB_LoginPage"))
 		{
@@ -672,7 +682,8 @@ public class h_FBLoadData : MonoBehaviour
 				}
 				ShowFBLog(" FB_InLoadLoadOpen..InterNetCheck");
 				Camera.main.SendMessage("InterNetCheck");
-				GameObject.Find("menu").transform.FindChild("power_screen").gameObject.SendMessage("showData");
+				if(GameObject.Find("power_screen") != null)
+					GameObject.Find("power_screen").SendMessage("showData");
 			}
 			else
 			{
@@ -695,7 +706,7 @@ public class h_FBLoadData : MonoBehaviour
 			Destroy(FB_InLoading);
 			FB_InLoading = null;
 			
-			if(transform.FindChild("power_screen").gameObject.activeSelf)
+			if(GameObject.Find("power_screen") != null)
 			{
 				transform.FindChild("power_screen").SendMessage("FB_SetBool");
 			}
@@ -1270,7 +1281,7 @@ public class h_FBLoadData : MonoBehaviour
 		StopCoroutine("Facebook_LevelList");
 		StopCoroutine("Facebook_Who_Friend");
 		StopCoroutine("Facebook_OverAllList");
-		if(transform.FindChild("power_screen").gameObject.activeSelf)
+		if(GameObject.Find("power_screen") != null)
 		{
 			transform.FindChild("power_screen").SendMessage("FB_SetBool");
 		}

@@ -100,6 +100,8 @@ public class s_CBlevelCompleted : MonoBehaviour
 				{	
 					yield return new WaitForSeconds(1f);
 					ChartboostAndroid.showInterstitial("ZR_Levelcomplete");		
+					// The shown ad is no longer cached: the next one is cached for the next level.
+					ChartboostAndroid.cacheInterstitial("ZR_Levelcomplete");
 				}
 			}
 			yield return new WaitForSeconds(0f);

@@ -20,7 +20,7 @@ public class s_FBconnectionPopup : MonoBehaviour
 		TM_title_text.Commit ();
 		
 		tk2dTextMesh TM_message_text = transform.FindChild ("message_text").GetComponent <tk2dTextMesh> ();
-		TM_message_text.text = "There Is A Problem Connectiong\n To The Internet.";
+		TM_message_text.text = "There Is A Problem Connecting\n To The Internet.";
 		TM_message_text.Spacing = 0.03f;
 		TM_message_text.Commit ();
 		

@@ -131,6 +131,7 @@ public class s_mainCamera : MonoBehaviour
 		
 		Camera.main.gameObject.AddComponent<scr_MC_Play>();
 		Camera.main.gameObject.AddComponent<s_touch_handler>();
+		Camera.main.gameObject.AddComponent<GPGSEventListener>();
 		
 		getZombieCount();
 		getNotCompletedCount();
@@ -855,9 +856,9 @@ public class s_mainCamera : MonoBehaviour
 	
 	/// <summary>
 	/// Runs only when the finished count is exactly on an episode boundary and the next episode is
-	/// still locked. With the episode in-app purchase done, the next episode comes from
-	/// LevelEditor.EditLevel_ID; for example, "40" gives ceil(2) + 1 = 3. Without it, a timestamp
-	/// is stored in labUnlockResponce.
+	/// still locked. With the episode in-app purchase done, the next episode comes from lastlevel;
+	/// for example, 40 gives ceil(2) + 1 = 3. Without it, a timestamp is stored in
+	/// labUnlockResponce.
 	/// </summary>
 	void checkLastEpisod(int lastlevel)
 	{
@@ -873,8 +874,8 @@ public class s_mainCamera : MonoBehaviour
 			PlayerPrefs.SetInt("last_played_level",40);
 			if(PlayerPrefs.GetInt("EpisodeInAppDone",0)==1)
 			{
-				PlayerPrefs.SetInt("episodToUnlock", Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20 ) + 1);
-				PlayerPrefs.SetInt("active_episod",Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20 ) + 1);
+				PlayerPrefs.SetInt("episodToUnlock", Mathf.CeilToInt(float.Parse(lastlevel.ToString())/20 ) + 1);
+				PlayerPrefs.SetInt("active_episod",Mathf.CeilToInt(float.Parse(lastlevel.ToString())/20 ) + 1);
 				s_menu.episod_unlocked = true;
 			}
 			else
@@ -888,8 +889,8 @@ public class s_mainCamera : MonoBehaviour
 			PlayerPrefs.SetInt("last_played_level",60);
 			if(PlayerPrefs.GetInt("EpisodeInAppDone",0)==1)
 			{
-				PlayerPrefs.SetInt("episodToUnlock", Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20 ) + 1);
-				PlayerPrefs.SetInt("active_episod",Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20 ) + 1);
+				PlayerPrefs.SetInt("episodToUnlock", Mathf.CeilToInt(float.Parse(lastlevel.ToString())/20 ) + 1);
+				PlayerPrefs.SetInt("active_episod",Mathf.CeilToInt(float.Parse(lastlevel.ToString())/20 ) + 1);
 				s_menu.episod_unlocked = true;
 			}
 			else
@@ -903,8 +904,8 @@ public class s_mainCamera : MonoBehaviour
 			PlayerPrefs.SetInt("last_played_level",80);
 			if(PlayerPrefs.GetInt("EpisodeInAppDone",0)==1)
 			{
-				PlayerPrefs.SetInt("episodToUnlock", Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20 ) + 1);
-				PlayerPrefs.SetInt("active_episod",Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20 ) + 1);
+				PlayerPrefs.SetInt("episodToUnlock", Mathf.CeilToInt(float.Parse(lastlevel.ToString())/20 ) + 1);
+				PlayerPrefs.SetInt("active_episod",Mathf.CeilToInt(float.Parse(lastlevel.ToString())/20 ) + 1);
 				s_menu.episod_unlocked = true;
 			}
 			else
@@ -918,8 +919,8 @@ public class s_mainCamera : MonoBehaviour
 			PlayerPrefs.SetInt("last_played_level",100);
 			if(PlayerPrefs.GetInt("EpisodeInAppDone",0)==1)
 			{
-				PlayerPrefs.SetInt("episodToUnlock", Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20 ) + 1);
-				PlayerPrefs.SetInt("active_episod",Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20 ) + 1);
+				PlayerPrefs.SetInt("episodToUnlock", Mathf.CeilToInt(float.Parse(lastlevel.ToString())/20 ) + 1);
+				PlayerPrefs.SetInt("active_episod",Mathf.CeilToInt(float.Parse(lastlevel.ToString())/20 ) + 1);
 				s_menu.episod_unlocked = true;
 			}
 			else
@@ -933,8 +934,8 @@ public class s_mainCamera : MonoBehaviour
 			PlayerPrefs.SetInt("last_played_level",120);
 			if(PlayerPrefs.GetInt("EpisodeInAppDone",0)==1)
 			{
-				PlayerPrefs.SetInt("episodToUnlock", Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20 ) + 1);
-				PlayerPrefs.SetInt("active_episod",Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20 ) + 1);
+				PlayerPrefs.SetInt("episodToUnlock", Mathf.CeilToInt(float.Parse(lastlevel.ToString())/20 ) + 1);
+				PlayerPrefs.SetInt("active_episod",Mathf.CeilToInt(float.Parse(lastlevel.ToString())/20 ) + 1);
 				s_menu.episod_unlocked = true;
 			}
 			else

@@ -156,11 +156,12 @@ public class s_menu : MonoBehaviour {
 	
 	/// <summary>
 	/// Fills the request badge only while the main screen is showing and the power screen is
-	/// hidden, and only for a successful appRequest with at least one request.
+	/// hidden (or not made yet: s_touch_handler makes it at the first level tap), and only for a
+	/// successful appRequest with at least one request.
 	/// </summary>
 	void graphRequestEvent(bool isStatus, string msg){
 		
-		if(GameObject.Find("menu").transform.FindChild("main_screen").gameObject.activeSelf && !GameObject.Find("menu").transform.FindChild("power_screen").gameObject.activeSelf && isStatus && msg.Equals("appRequest") && fbModule.appRequestsData.Count > 0 )
+		if(GameObject.Find("menu").transform.FindChild("main_screen").gameObject.activeSelf && GameObject.Find("power_screen") == null && isStatus && msg.Equals("appRequest") && fbModule.appRequestsData.Count > 0 )
 		{
 			FB_Mail.transform.FindChild("txt_back").gameObject.SetActive(true);
 			FB_Mail.transform.FindChild("text_social_media").gameObject.SetActive(true);

@@ -240,12 +240,11 @@ public class s_notEnoughNote : MonoBehaviour {
 			{
 				if(location != string.Empty)
 				{
-					// Coins from gameplay send the same value 2 and "gemsIAPLocation" as the Gems
-					// branch.
-					int inAppValue = 2;
+					// Coins from gameplay open the coins store (value 1) with "coinIAPLocation".
+					int inAppValue = 1;
 					GameObject inapp = (GameObject.Find("otherScreen").transform.FindChild("inapp")).gameObject;
 					inapp.SetActive(true);
-					PlayerPrefs.SetString ("gemsIAPLocation", "GamePlay Powers");
+					PlayerPrefs.SetString ("coinIAPLocation", "GamePlay Powers");
 					ShopDetails_Weapon.last_Screen = string.Empty;
 					s_touch_handler.openPopupTime = 0.7f;
 					inapp.SendMessage("LoadCoinData", inAppValue);

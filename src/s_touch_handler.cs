@@ -108,6 +108,14 @@ public class s_touch_handler : MonoBehaviour {
 					openPopupTime = 0.7F;
 					StartCoroutine (OpenPopUps (episodUnlock));
 				}
+			} else if (PlayerPrefs.GetInt ("totalSpin", 1) > 0 || (PlayerPrefs.GetInt ("spinUsed", 0) == 1 && (DateTime.UtcNow - new DateTime (1970, 1, 1)).TotalSeconds - double.Parse (PlayerPrefs.GetString ("DailySpinTime")) > 86400)) {
+				// A spin is waiting (the first one, bought ones, or the free one a day after the
+				// last free spin, which the wheel adds by the server time): the wheel opens, a frame
+				// after the map has set its click flags up (s_menu.onActive), so the wheel's hold.
+				yield return null;
+				GameObject dailySpin = (GameObject)Instantiate (Resources.Load ("prefab/DailySpin_Root"));
+				openPopupTime = 0.7F;
+				StartCoroutine (OpenPopUps (dailySpin));
 			}
 			
 			main_Screen = null;
@@ -1238,7 +1246,7 @@ public class s_touch_handler : MonoBehaviour {
 				GameObject.Find("zombie_shop(Clone)").SendMessage("setBool");
 				PlayerPrefs.SetString("GotInappResponce", "inappTimeOut");
 			}
-			else if(ShopDetails_Weapon.last_Screen == "EpisodInapp")
+			else if(ShopDetails_Weapon.last_Screen == "EpisodInApp")
 			{
 				if(inapp.transform.parent.FindChild("balck_back").gameObject.activeSelf)
 				{

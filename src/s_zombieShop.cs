@@ -10,7 +10,8 @@ public class s_zombieShop : MonoBehaviour
 		private XmlDocument xml;
 		private bool allow_click = true;
 		private string InAppProductId = string.Empty;
-		private string InappUrl = "http://203.0.113.10/inapp-iphone/script-app-inapps-xml.php?aid=10015";
+		// The store list's address, a setting of the prefab (this machine by default).
+		public string InappUrl = "http://127.0.0.1:8931/inapp-iphone/script-app-inapps-xml.php?aid=10015";
 		IEnumerator Start ()
 		{
 				allow_click = false;

@@ -7,7 +7,7 @@ using UnityEngine;
 
 static class Program
 {
-	const string Usage = "commands: tap NAME-or-PATH | drag X1 Y1 X2 Y2 | back | home | wait SECONDS";
+	const string Usage = "commands: tap NAME-or-PATH | drag X1 Y1 X2 Y2 | drag NAME-or-PATH X2 Y2 | back | home | wait SECONDS";
 
 	static int Main (string[] args)
 	{
@@ -37,7 +37,13 @@ static class Program
 				Engine.Tap (rest);
 				break;
 			case "drag":
-				float[] p = Array.ConvertAll (rest.Split (new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries), s => float.Parse (s, CultureInfo.InvariantCulture));
+				string[] a = rest.Split (new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+				float x1;
+				if (!float.TryParse (a [0], NumberStyles.Float, CultureInfo.InvariantCulture, out x1)) {
+					Engine.Drag (a [0], float.Parse (a [1], CultureInfo.InvariantCulture), float.Parse (a [2], CultureInfo.InvariantCulture));
+					break;
+				}
+				float[] p = Array.ConvertAll (a, s => float.Parse (s, CultureInfo.InvariantCulture));
 				Engine.Drag (p [0], p [1], p [2], p [3]);
 				break;
 			case "back":

@@ -17,13 +17,19 @@ static class GameHost
 		return dir;
 	}
 
-	public static string Start (string data = null, bool offline = false)
+	// The map opens the daily spin wheel when a spin is waiting (a first start has one); unless the
+	// test is about the wheel, it is closed (back) as a player would, leaving the bare map.
+	public static string Start (string data = null, bool offline = false, bool keepWheel = false)
 	{
 		data = data ?? NewDataFolder ();
 		Engine.Output = null;
 		Engine.Boot (data, offline);
 		Engine.LoadScene ("Splash", false);
 		Engine.RunSeconds (5);
+		if (!keepWheel && Engine.Find ("DailySpin_Root(Clone)") != null) {
+			Engine.Back ();
+			Engine.RunSeconds (1);
+		}
 		return data;
 	}
 

@@ -2,15 +2,17 @@
 // FacebookSessionDefaultAudience). Facebook is not rebuilt: this is an in-memory social service for
 // one local player. The player, the friends and the requests waiting for the player come from
 // stubs/Prime31/FacebookData.json, read at first use; friends' pictures are file:// URLs of
-// stubs/Prime31/blank.png. Login always succeeds while the network is reachable. The graph paths
-// and FQL queries the game sends are answered from that state, in the shapes Facebook's Graph API
-// gave: me, me/permissions, me/apprequests, <id>/scores (a user's score, or for any other id the
-// application's scores of the player and friends), <request id> with method=delete, and FQL on the
-// user table (uid = me(), uid IN (...), uid IN (SELECT uid1 FROM friend WHERE uid2=me())), on
-// link_stat (now(), the clock as Unix seconds) and on page_fan (the player is a fan of no page).
+// stubs/Prime31/blank.png. Login always succeeds while the network is reachable, unless a test
+// arranged a cancel. The graph paths and FQL queries the game sends are answered from that state,
+// in the shapes Facebook's Graph API gave: me, me/permissions, me/apprequests, <id>/scores (a
+// user's score, or for any other id the application's scores of the player and friends),
+// <request id> with method=delete, and FQL on the user table (uid = me(), uid IN (...),
+// uid IN (SELECT uid1 FROM friend WHERE uid2=me())), on link_stat (now(), the clock as Unix
+// seconds) and on page_fan (the player is a fan of no page).
 // postScore, the apprequests and feed dialogs, feed posts and Open Graph actions change the state.
 // Every call prints one line; every answer, handler and event comes later, through Engine.Post.
-// Nothing is kept between runs: a run starts signed out.
+// The session's token is kept in the data folder, as the SDK kept it on the device, so a run on
+// the same folder starts signed in; the rest is kept in memory and starts afresh each run.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -50,6 +52,14 @@ public class FacebookManager
 
 public class FacebookAndroid
 {
+	internal static bool nextLoginCancelled;
+
+	// For tests only: the player cancels the next login (loginFailedEvent).
+	public static void arrangeLoginCancel()
+	{
+		nextLoginCancelled = true;
+	}
+
 	public static void init(bool printKeyHash = true)
 	{
 		Engine.Print("facebook: init");
@@ -74,9 +84,10 @@ public class FacebookAndroid
 	{
 		Engine.Print("facebook: login (" + string.Join(",", permissions) + ")");
 		Engine.Post(() => {
-			if (!FacebookService.online())
+			if (!FacebookService.online() || nextLoginCancelled)
 			{
-				FacebookManager.loginFailed(new P31Error(FacebookService.offlineMessage));
+				FacebookManager.loginFailed(new P31Error(nextLoginCancelled ? "User canceled log in." : FacebookService.offlineMessage));
+				nextLoginCancelled = false;
 				return;
 			}
 			FacebookService.openSession(permissions);
@@ -87,8 +98,7 @@ public class FacebookAndroid
 	public static void logout()
 	{
 		Engine.Print("facebook: logout");
-		FacebookService.sessionOpen = false;
-		Facebook.instance.accessToken = string.Empty;
+		FacebookService.closeSession();
 	}
 
 	public static void reauthorizeWithPublishPermissions(string[] permissions, FacebookSessionDefaultAudience defaultAudience)
@@ -107,8 +117,8 @@ public class FacebookAndroid
 
 	// "apprequests" sends the request to the ids in "to" (comma-separated), or when "to" is empty
 	// to every friend (the player picks them all in the friend picker); it completes with
-	// "fbconnect://success?to[0]=A&to[1]=B&request=<id>" (brackets escaped). "feed" posts to the
-	// player's wall and completes with "fbconnect://success?post_id=<id>".
+	// "fbconnect://success?request=<id>&to[0]=A&to[1]=B" (brackets escaped), as Facebook's dialog
+	// did. "feed" posts to the player's wall and completes with "fbconnect://success?post_id=<id>".
 	public static void showDialog(string dialogType, Dictionary<string, string> parameters)
 	{
 		Engine.Print("facebook: dialog " + dialogType + " " + Json.encode(parameters));
@@ -161,7 +171,7 @@ public class Facebook
 	}
 
 	// The session's token while signed in, else empty.
-	public string accessToken = string.Empty;
+	public string accessToken { get { return FacebookService.token(); } }
 
 	public void graphRequest(string path, Action<string, object> completionHandler)
 	{
@@ -239,8 +249,8 @@ public class Facebook
 	public static void reset()
 	{
 		FacebookService.loaded = false;
-		FacebookService.sessionOpen = false;
-		instance.accessToken = string.Empty;
+		FacebookService.closeSession();
+		FacebookAndroid.nextLoginCancelled = false;
 	}
 }
 
@@ -259,7 +269,8 @@ internal static class FacebookService
 	internal const string noSessionMessage = "An active access token must be used to query information about the current user.";
 
 	internal static bool loaded;
-	internal static bool sessionOpen;
+	private static string sessionFile { get { return Path.Combine(Engine.DataFolder, "facebook-session.txt"); } }
+	internal static bool sessionOpen { get { return File.Exists(sessionFile); } }
 	private static User player;
 	private static List<User> friends;
 	private static List<string> permissions;
@@ -330,8 +341,17 @@ internal static class FacebookService
 	{
 		load();
 		grant(readPermissions);
-		sessionOpen = true;
-		Facebook.instance.accessToken = "local-token-" + player.id;
+		File.WriteAllText(sessionFile, "local-token-" + player.id);
+	}
+
+	internal static string token()
+	{
+		return sessionOpen ? File.ReadAllText(sessionFile) : string.Empty;
+	}
+
+	internal static void closeSession()
+	{
+		File.Delete(sessionFile);
 	}
 
 	internal static void grant(string[] newPermissions)
@@ -380,7 +400,7 @@ internal static class FacebookService
 				to.AddRange(friends.Select(f => f.id));
 			}
 			string requestId = newId();
-			StringBuilder url = new StringBuilder("fbconnect://success?");
+			StringBuilder url = new StringBuilder("fbconnect://success?request=").Append(requestId);
 			for (int i = 0; i < to.Count; i++)
 			{
 				sentRequests.Add(new Dictionary<string, object> {
@@ -388,9 +408,8 @@ internal static class FacebookService
 					{ "message", parameters.TryGetValue("message", out value) ? value : "" },
 					{ "data", parameters.TryGetValue("data", out value) ? value : "" },
 				});
-				url.Append("to%5B").Append(i).Append("%5D=").Append(to[i]).Append('&');
+				url.Append("&to%5B").Append(i).Append("%5D=").Append(to[i]);
 			}
-			url.Append("request=").Append(requestId);
 			return url.ToString();
 		}
 		if (type == "feed")

@@ -1,7 +1,8 @@
 // Stand-in for Prime31's Google Play In-App Billing plug-in (GoogleIAB, GoogleIABManager,
 // GooglePurchase). There is no store here: billing is supported, the inventory is empty, and a
 // purchase goes unpaid (purchaseFailedEvent) unless a test has called arrangeNextPurchasePaid.
-// Every call prints one line; every event comes later, through Engine.Post.
+// Every call prints one line; every event comes later, through Engine.Post, and skips the handlers
+// of scripts left from an earlier start (a test that starts the game again).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -27,10 +28,24 @@ public static class GoogleIABManager
 
 	internal static void billingSupported() { if (billingSupportedEvent != null) billingSupportedEvent(); }
 	internal static void queryInventorySucceeded(List<GooglePurchase> purchases) { if (queryInventorySucceededEvent != null) queryInventorySucceededEvent(purchases); }
-	internal static void purchaseSucceeded(GooglePurchase p) { if (purchaseSucceededEvent != null) purchaseSucceededEvent(p); }
-	internal static void purchaseFailed(string error) { if (purchaseFailedEvent != null) purchaseFailedEvent(error); }
+	internal static void purchaseSucceeded(GooglePurchase p) { foreach (Action<GooglePurchase> h in live(purchaseSucceededEvent)) h(p); }
+	internal static void purchaseFailed(string error) { foreach (Action<string> h in live(purchaseFailedEvent)) h(error); }
 	internal static void consumePurchaseSucceeded(GooglePurchase p) { if (consumePurchaseSucceededEvent != null) consumePurchaseSucceededEvent(p); }
 	internal static void consumePurchaseFailed(string error) { if (consumePurchaseFailedEvent != null) consumePurchaseFailedEvent(error); }
+
+	// The handlers whose script is still in the running game: a script of an earlier start (its
+	// root object gone) is skipped, as a new process would not have it.
+	static List<Delegate> live(Delegate handlers)
+	{
+		List<Delegate> list = new List<Delegate>();
+		if (handlers == null) return list;
+		foreach (Delegate d in handlers.GetInvocationList())
+		{
+			Component c = d.Target as Component;
+			if (ReferenceEquals(c, null) || (c != null && c.transform.root.gameObject != null)) list.Add(d);
+		}
+		return list;
+	}
 }
 
 public class GoogleIAB

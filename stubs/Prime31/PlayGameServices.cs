@@ -3,7 +3,9 @@
 // failure, or the network is off); leaderboard scores, unlocked achievements and cloud state
 // (setStateData, the old AppState slots) are kept in memory in static dictionaries that tests can
 // read; loadCloudData gives back what setStateData stored. Every call prints one line; every event
-// comes later, through Engine.Post. Nothing is kept between runs.
+// comes later, through Engine.Post. Nothing is kept between runs; within one run (a test that starts
+// the game again) the player stays signed in until signOut or reset, and events skip the handlers
+// of scripts left from an earlier start.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -15,10 +17,24 @@ public static class GPGManager
 	public static event Action<int, string> loadCloudDataForKeySucceededEvent;
 	public static event Action<string> loadCloudDataForKeyFailedEvent;
 
-	internal static void authenticationSucceeded(string playerId) { if (authenticationSucceededEvent != null) authenticationSucceededEvent(playerId); }
-	internal static void authenticationFailed(string error) { if (authenticationFailedEvent != null) authenticationFailedEvent(error); }
-	internal static void loadCloudDataForKeySucceeded(int key, string data) { if (loadCloudDataForKeySucceededEvent != null) loadCloudDataForKeySucceededEvent(key, data); }
-	internal static void loadCloudDataForKeyFailed(string error) { if (loadCloudDataForKeyFailedEvent != null) loadCloudDataForKeyFailedEvent(error); }
+	internal static void authenticationSucceeded(string playerId) { foreach (Action<string> h in live(authenticationSucceededEvent)) h(playerId); }
+	internal static void authenticationFailed(string error) { foreach (Action<string> h in live(authenticationFailedEvent)) h(error); }
+	internal static void loadCloudDataForKeySucceeded(int key, string data) { foreach (Action<int, string> h in live(loadCloudDataForKeySucceededEvent)) h(key, data); }
+	internal static void loadCloudDataForKeyFailed(string error) { foreach (Action<string> h in live(loadCloudDataForKeyFailedEvent)) h(error); }
+
+	// The handlers whose script is still in the running game: a script of an earlier start (its
+	// root object gone) is skipped, as a new process would not have it.
+	static List<Delegate> live(Delegate handlers)
+	{
+		List<Delegate> list = new List<Delegate>();
+		if (handlers == null) return list;
+		foreach (Delegate d in handlers.GetInvocationList())
+		{
+			Component c = d.Target as Component;
+			if (ReferenceEquals(c, null) || (c != null && c.transform.root.gameObject != null)) list.Add(d);
+		}
+		return list;
+	}
 }
 
 public class PlayGameServices
@@ -39,6 +55,16 @@ public class PlayGameServices
 	public static void arrangeSignInFailure()
 	{
 		nextSignInFails = true;
+	}
+
+	// For tests only: signed out, no scores, achievements or cloud state, no arranged failure.
+	public static void reset()
+	{
+		signedIn = false;
+		nextSignInFails = false;
+		scores.Clear();
+		achievements.Clear();
+		stateData.Clear();
 	}
 
 	public static void init(string clientId, bool requestAppStateScope, bool fetchMetadataAfterAuthentication, bool pauseUnityWhileShowingFullScreenViews)

@@ -204,7 +204,8 @@ namespace UnityEngine
 
 		public void AddRelativeForce (Vector3 force, ForceMode mode) { AddForce (transform.rotation * force, mode); }
 		public void AddRelativeForce (Vector3 force) { AddRelativeForce (force, ForceMode.Force); }
-		public void AddTorque (float x, float y, float z) { if (!isKinematic) angularVelocity += new Vector3 (x, y, z) / mass; }
+		// A continuous torque (ForceMode.Force), the unit inertia taken as the mass.
+		public void AddTorque (float x, float y, float z) { if (!isKinematic) angularVelocity += new Vector3 (x, y, z) * (Time.fixedDeltaTime / mass); }
 		public void Sleep () { sleeping = true; velocity = Vector3.zero; angularVelocity = Vector3.zero; }
 		public void WakeUp () { sleeping = false; }
 		public bool IsSleeping () { return sleeping; }

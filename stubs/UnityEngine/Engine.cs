@@ -244,16 +244,44 @@ namespace UnityEngine
 
 		public static void Drag (float x1, float y1, float x2, float y2)
 		{
+			Drag (x1, y1, x2, y2, null);
+		}
+
+		// A drag that begins on an object (a finger put on a slider's knob): its first touch is at
+		// the object's screen point and meets it.
+		public static bool Drag (string nameOrPath, float x2, float y2)
+		{
+			GameObject go = FindForInput (nameOrPath);
+			if (go == null) {
+				Print ("drag: nothing named " + nameOrPath);
+				return false;
+			}
+			Vector3 p = Camera.main.WorldToScreenPoint (go.transform.position);
+			Drag (p.x, p.y, x2, y2, go.transform);
+			return true;
+		}
+
+		// A swipe that ends on an object (a flick on a wheel): its last touch meets it.
+		public static bool Swipe (float x1, float y1, float x2, float y2, string onto)
+		{
+			GameObject go = FindForInput (onto);
+			if (go != null)
+				Drag (x1, y1, x2, y2, null, go.transform);
+			return go != null;
+		}
+
+		static void Drag (float x1, float y1, float x2, float y2, Transform from, Transform onto = null)
+		{
 			const int steps = 10;
-			Vector2 last = new Vector2 (x1, y1);
-			inputFrames.Enqueue (() => SetTouch (last, Vector2.zero, TouchPhase.Began, null));
+			Vector2 last = new Vector2 (x1, y1), first = last;
+			inputFrames.Enqueue (() => SetTouch (first, Vector2.zero, TouchPhase.Began, from));
 			for (int i = 1; i <= steps; i++) {
 				Vector2 p = new Vector2 (x1 + (x2 - x1) * i / steps, y1 + (y2 - y1) * i / steps);
 				Vector2 d = p - last;
 				last = p;
 				inputFrames.Enqueue (() => SetTouch (p, d, TouchPhase.Moved, null));
 			}
-			inputFrames.Enqueue (() => SetTouch (new Vector2 (x2, y2), Vector2.zero, TouchPhase.Ended, null));
+			inputFrames.Enqueue (() => SetTouch (new Vector2 (x2, y2), Vector2.zero, TouchPhase.Ended, onto));
 			for (int i = 0; i < steps + 2; i++)
 				Frame ();
 		}
@@ -275,6 +303,13 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in LiveBehaviours ())
 				Call (b, "OnApplicationPause", new object[] { false });
 			Frame ();
+		}
+
+		// Application.Quit: every live script hears OnApplicationQuit first, as in Unity.
+		internal static void Quitting ()
+		{
+			foreach (MonoBehaviour b in LiveBehaviours ())
+				Call (b, "OnApplicationQuit", null);
 		}
 
 		static void SetTouch (Vector2 p, Vector2 delta, TouchPhase phase, Transform target)
@@ -566,7 +601,8 @@ namespace UnityEngine
 			return go;
 		}
 
-		// References a copied script holds to objects of the copied tree point at their copies.
+		// References a copied script holds (in a field or an array) to objects of the copied tree
+		// point at their copies.
 		static void Remap (Component c, Dictionary<Object, Object> map)
 		{
 			if (!(c is MonoBehaviour))
@@ -577,6 +613,13 @@ namespace UnityEngine
 					Object to;
 					if (!ReferenceEquals (v, null) && map.TryGetValue (v, out to))
 						f.SetValue (c, to);
+					Object[] a = f.GetValue (c) as Object[];
+					if (a != null && f.FieldType.IsArray) {
+						Array copy = Array.CreateInstance (f.FieldType.GetElementType (), a.Length);
+						for (int i = 0; i < a.Length; i++)
+							copy.SetValue (!ReferenceEquals (a [i], null) && map.TryGetValue (a [i], out to) ? to : a [i], i);
+						f.SetValue (c, copy);
+					}
 				}
 		}
 
@@ -675,10 +718,12 @@ namespace UnityEngine
 			return root;
 		}
 
-		// Reads a scene or prefab file: one object a line, "path | tokens" (see DESIGN.md).
+		// Reads a scene or prefab file: one object a line, "path | tokens" (see DESIGN.md); a token
+		// "Script.field=path,path" sets a script's object references (SetReference).
 		static List<GameObject> Build (string file)
 		{
 			var rootsBuilt = new List<GameObject> ();
+			var references = new List<Action> ();
 			foreach (string raw in File.ReadAllLines (file)) {
 				string line = raw.Trim ();
 				if (line.Length == 0 || line.StartsWith ("#"))
@@ -701,10 +746,33 @@ namespace UnityEngine
 						go = next.gameObject;
 					}
 				}
-				foreach (string tok in tokens)
-					ApplyToken (go, tok, file);
+				foreach (string tok in tokens) {
+					GameObject g = go;
+					if (tok.IndexOf ('.') > 0 && tok.IndexOf ('.') < tok.IndexOf ('='))
+						references.Add (() => SetReference (g, tok, rootsBuilt, file));
+					else
+						ApplyToken (g, tok, file);
+				}
 			}
+			foreach (Action set in references)
+				set ();
 			return rootsBuilt;
+		}
+
+		// "Script.field=path,path": what the editor's inspector holds, a script's GameObject or
+		// GameObject[] field set to objects of the same file (by their path), once all are built.
+		static void SetReference (GameObject go, string tok, List<GameObject> built, string file)
+		{
+			int eq = tok.IndexOf ('=');
+			string[] key = tok.Substring (0, eq).Split ('.');
+			Component c = ExistingComponent (go, TypeByName (key [0]) ?? typeof(void));
+			FieldInfo f = c == null ? null : c.GetType ().GetField (key [1]);
+			if (f == null) {
+				Print ("warning: " + Path.GetFileName (file) + ": unknown field " + tok.Substring (0, eq));
+				return;
+			}
+			GameObject[] targets = tok.Substring (eq + 1).Split (',').Select (p => built.SelectMany (Descendants).FirstOrDefault (g => PathOf (g) == p)).ToArray ();
+			f.SetValue (c, f.FieldType.IsArray ? (object)targets : targets [0]);
 		}
 
 		static void ApplyToken (GameObject go, string tok, string file)
@@ -741,6 +809,9 @@ namespace UnityEngine
 				return;
 			case "nogravity":
 				Existing<Rigidbody> (go).useGravity = false;
+				return;
+			case "angulardrag":
+				Existing<Rigidbody> (go).angularDrag = float.Parse (val, CultureInfo.InvariantCulture);
 				return;
 			}
 			bool disabled = key.StartsWith ("-");

@@ -95,7 +95,10 @@ namespace UnityEngine
 					if (type.IsInstanceOfType (c) && !c.destroyed)
 						found.Add (c);
 			}
-			return found.ToArray ();
+			// As in Unity, the array is of the type asked for, so "as GameObject[]" works.
+			Object[] typed = (Object[])Array.CreateInstance (type, found.Count);
+			found.CopyTo (typed);
+			return typed;
 		}
 	}
 

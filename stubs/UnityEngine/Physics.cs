@@ -32,6 +32,9 @@ namespace UnityEngine
 					if (Runs (b))
 						Call (b, "FixedUpdate", null);
 			float dt = Time.fixedDeltaTime;
+			// Each body moves in the world on its own, as in Unity: a body under a moving body is
+			// not carried along by it.
+			var start = bodies.ToDictionary (b => b, b => b.transform.position);
 			foreach (Rigidbody b in bodies) {
 				if (b.isKinematic || b.sleeping)
 					continue;
@@ -39,15 +42,22 @@ namespace UnityEngine
 					b.velocity += Physics.gravity * dt;
 				if (b.drag > 0)
 					b.velocity *= Math.Max (0, 1 - b.drag * dt);
-				b.transform.position += b.velocity * dt;
+				b.transform.position = start [b] + b.velocity * dt;
+				if (b.angularDrag > 0)
+					b.angularVelocity *= Math.Max (0, 1 - b.angularDrag * dt);
+				if (b.angularVelocity.magnitude > b.maxAngularVelocity)
+					b.angularVelocity = b.angularVelocity.normalized * b.maxAngularVelocity;
 				if (!b.freezeRotation && b.angularVelocity.z != 0)
 					b.transform.Rotate (0, 0, b.angularVelocity.z * Mathf.Rad2Deg * dt);
 			}
+			// The HUD's buttons sit on their own layer in the game: bodies pass them by; so do the
+			// parts of one object (a ragdoll's joints ignore each other).
+			colliders.RemoveAll (c => c.gameObject.tag == "GUI_Button");
 			var moving = colliders.Where (c => { Rigidbody r = BodyOf (c); return r != null && !r.isKinematic; }).ToList ();
 			var now = new HashSet<Tuple<Collider, Collider>> ();
 			foreach (Collider a in moving)
 				foreach (Collider b in colliders) {
-					if (ReferenceEquals (a, b) || BodyOf (a) == BodyOf (b))
+					if (ReferenceEquals (a, b) || BodyOf (a) == BodyOf (b) || a.transform.root == b.transform.root)
 						continue;
 					var key = ReferenceEquals (BodyOf (b), null) || moving.IndexOf (b) < 0 || moving.IndexOf (a) < moving.IndexOf (b) ? Tuple.Create (a, b) : Tuple.Create (b, a);
 					if (now.Contains (key) || !Overlap (a, b))
@@ -86,8 +96,8 @@ namespace UnityEngine
 			bool trigger = a.isTrigger || b.isTrigger;
 			Rigidbody ra = BodyOf (a), rb = BodyOf (b);
 			Vector3 rel = (ra == null ? Vector3.zero : ra.velocity) - (rb == null ? Vector3.zero : rb.velocity);
-			if (!trigger && phase == "Enter" && ra != null && (rb == null || rb.isKinematic))
-				ra.velocity = new Vector3 (ra.velocity.x * 0.5f, 0, ra.velocity.z);
+			if (!trigger && phase != "Exit" && ra != null && (rb == null || rb.isKinematic))
+				Separate (a, b, ra);
 			if (trigger) {
 				Notify (a, "OnTrigger" + phase, b);
 				Notify (b, "OnTrigger" + phase, a);
@@ -96,6 +106,25 @@ namespace UnityEngine
 			Vector3 point = (a.transform.position + b.transform.position) / 2;
 			Notify (a, "OnCollision" + phase, Hit (b, point, rel));
 			Notify (b, "OnCollision" + phase, Hit (a, point, -rel));
+		}
+
+		// Pushes a moving box out of a solid one along the shallower axis and stops it there.
+		static void Separate (Collider a, Collider b, Rigidbody ra)
+		{
+			Vector3 amin, amax, bmin, bmax;
+			Bounds (a, out amin, out amax);
+			Bounds (b, out bmin, out bmax);
+			float dx = Math.Min (amax.x - bmin.x, bmax.x - amin.x), dy = Math.Min (amax.y - bmin.y, bmax.y - amin.y);
+			Vector3 v = ra.velocity;
+			if (dy <= dx) {
+				float dir = (amin.y + amax.y) > (bmin.y + bmax.y) ? 1 : -1;
+				ra.transform.position += new Vector3 (0, dir * dy, 0);
+				ra.velocity = new Vector3 (v.x * 0.8f, v.y * dir < 0 ? 0 : v.y, v.z);
+			} else {
+				float dir = (amin.x + amax.x) > (bmin.x + bmax.x) ? 1 : -1;
+				ra.transform.position += new Vector3 (dir * dx, 0, 0);
+				ra.velocity = new Vector3 (v.x * dir < 0 ? 0 : v.x, v.y, v.z);
+			}
 		}
 
 		static Collision Hit (Collider other, Vector3 point, Vector3 rel)

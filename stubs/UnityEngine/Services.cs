@@ -107,6 +107,7 @@ namespace UnityEngine
 		public static void Quit ()
 		{
 			Engine.Print ("quit");
+			Engine.Quitting ();
 			Engine.QuitRequested = true;
 		}
 
