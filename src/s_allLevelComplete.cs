@@ -40,6 +40,10 @@ public class s_allLevelComplete : MonoBehaviour
 	
 	IEnumerator Start ()
 	{
+		// Elapsed play time since the cannon script recorded the level start, as
+		// s_level_completed takes it.
+		current_Time = Time.time - scr_CannonMove.levelStartTime;
+		
 		// Runs only the first time this screen is reached, because the flag is set to 1 at the end
 		// of Start. Later visits skip the statistics and the counter resets.
 		if(PlayerPrefs.GetInt("allLevelCompletedCount", 0) == 0)
@@ -48,7 +52,8 @@ public class s_allLevelComplete : MonoBehaviour
 			PlayerPrefs.SetInt("last_unlocked_level", s_mainCamera.lastLevel+1);
 			
 			SocialHandler.FLURRYHALPER("Game Complete","01_Total_Users_Complete_The_Game","1");
-			if(PlayerPrefs.GetInt("DoneInapp",0) == 0)
+			// DoneInapp is 1 once a purchase was made (ShopDetails_Weapon), 0 before.
+			if(PlayerPrefs.GetInt("DoneInapp",0) == 1)
 				SocialHandler.FLURRYHALPER("Game Complete","02_In_App_Purchased","Yes");
 			else
 				SocialHandler.FLURRYHALPER("Game Complete","02_In_App_Purchased","No");
@@ -457,7 +462,8 @@ public class s_allLevelComplete : MonoBehaviour
 			score = score / 10;
 			
 			// Counts up to the old best and stops the score text at the new score. If high_score
-			// is 0, the step is 0 and the loop does not end.
+			// is 0 (a first clear scoring 0), the step is 0, so the loop stops after one pass, as
+			// s_level_failed.scoreCounter does.
 			for(float i = 0; i <= high_score ; i+= score)
 			{
 				if(i <= scr_MC_Play.newScore)
@@ -470,6 +476,8 @@ public class s_allLevelComplete : MonoBehaviour
 				high_score_text.Commit();
 				
 				yield return new WaitForSeconds(0.1f);
+				if(score <= 0)
+					break;
 			}
 		}
 		
@@ -507,8 +515,7 @@ public class s_allLevelComplete : MonoBehaviour
 		reader = null;
 		sqlQuery = null;
 		
-		// A stored best of 0 counts as unset. current_Time is never changed in the shown code, so
-		// this compares against 0.
+		// A stored best of 0 counts as unset.
 		if(BestTime == 0 || BestTime > current_Time)
 		{
 			BestTime = current_Time;
@@ -773,8 +780,9 @@ public class s_allLevelComplete : MonoBehaviour
 				
 				s_touch_handler.openPopupTime = 0.3f;	
 				
-				// Tells the error popup which screen to return to.
-				ShopDetails_Weapon.last_Screen = "allLevelCompleted";
+				// Tells the error popup which screen to return to, by the name ShopDetails_Weapon
+				// and s_closeZombieShop read.
+				ShopDetails_Weapon.last_Screen = "allLevelComplete";
 				Camera.main.SendMessage("OpenPopUps",connection_error);
 			}
 		}
@@ -843,6 +851,20 @@ public class s_allLevelComplete : MonoBehaviour
 			
 				Camera.main.SendMessage("OpenPopUps",connectionError);
 			}
+		}
+	}
+	
+	/// <summary>
+	/// Sent by h_FBLoadData when the screen comes back from Facebook: the stars in their final
+	/// state without the animation, as s_level_completed.reassignData shows them.
+	/// </summary>
+	void reassignData()
+	{
+		for(int i = 1; i <= 3; i++)
+		{
+			transform.FindChild("star_"+i).GetChild(0).gameObject.active = star_val >= i;
+			transform.FindChild("star_"+i).GetChild(0).localScale = new Vector3(1,1,1);
+			transform.FindChild("star_"+i).GetChild(1).gameObject.active = star_val < i;
 		}
 	}
 	

@@ -870,8 +870,8 @@ public class s_levelPower : MonoBehaviour
 			int totalGemSpend = PlayerPrefs.GetInt("gemsSpend",0);
 			// This is the same lifetime spend tally, kept for gems.
 			PlayerPrefs.SetInt("gemsSpend",totalGemSpend + int.Parse(totalGems.ToString()));
-			// The spend is also reported to the camera's spendGems handler.
-			Camera.main.SendMessage("spendGems",totalGems);
+			// The spend is also reported to the camera's spendGems handler, which takes an int.
+			Camera.main.SendMessage("spendGems",(int)totalGems);
 			if(magnetPower)
 			{
 				SocialHandler.FLURRYHALPER("Power Boosts","01_Boost_Selected_Boost_Screen","Magnet");

@@ -145,10 +145,10 @@ public class s_level_completed : MonoBehaviour {
 
 			if(s_mainCamera.isInternetAvailable() && fbModule.userLoggedIn() && PlayerPrefs.GetString("FBPost_StuckOnLevel",string.Empty) != string.Empty){
 				string prefsString = PlayerPrefs.GetString("FBPost_StuckOnLevel",string.Empty);
-				string levelNo = prefsString.Split('_')[0];
-				string timeStamp = prefsString.Split('_')[1];
-				// The stored value is "level_timestamp"; 172800 seconds is two days, the threshold
-				// the analytics label names.
+				string levelNo = prefsString.Split('_')[1];
+				string timeStamp = prefsString.Split('_')[0];
+				// The stored value is "timestamp_level" (s_level_failed.checkFBCondition); 172800
+				// seconds is two days, the threshold the analytics label names.
 				double timeStampVal = double.Parse(timeStamp.ToString())+172800;
 				if(double.Parse(getUnixTimeStamp()) > timeStampVal){
 					SocialHandler.FLURRYHALPER("Open Graph FB","OpenFB_Con_2_Stucked_For_More_Than_2_Days","Count");
@@ -979,9 +979,10 @@ public class s_level_completed : MonoBehaviour {
 
 			if(status_val == 0){
 				// The last level of an episode, other than 140, does not unlock the next level in
-				// the table while that episode is still locked; it only records the level reached,
-				// which the episode unlock check reads.
-				if(int.Parse(LevelEditor.EditLevel_ID) == (Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20))*20 && int.Parse(LevelEditor.EditLevel_ID) != 140 && PlayerPrefs.GetInt("episod_"+( (Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20))*20 + 1 )+"_status",0) == 0){
+				// the table while the next episode (ceil(level/20)+1, as s_level_failed reads it) is
+				// still locked; it only records the level reached, which the episode unlock check
+				// reads.
+				if(int.Parse(LevelEditor.EditLevel_ID) == (Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20))*20 && int.Parse(LevelEditor.EditLevel_ID) != 140 && PlayerPrefs.GetInt("episod_"+( (Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20)) + 1 )+"_status",0) == 0){
 					PlayerPrefs.SetInt("last_level_reached",int.Parse(LevelEditor.EditLevel_ID));
 				}
 				else{

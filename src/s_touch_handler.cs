@@ -20,6 +20,8 @@ public class s_touch_handler : MonoBehaviour {
 	public static float openPopupTime = 0.7F;
 	public static float closePopupTime = 0.7F;
 	public static bool allow_backPress = true;
+	// Set when the map has opened the daily spin wheel, once a run (not again after a reset).
+	static bool dailySpinOpened;
 
 	List<int> goalToComplete;
 	int currentGoal;
@@ -108,11 +110,12 @@ public class s_touch_handler : MonoBehaviour {
 					openPopupTime = 0.7F;
 					StartCoroutine (OpenPopUps (episodUnlock));
 				}
-			} else if (PlayerPrefs.GetInt ("totalSpin", 1) > 0 || (PlayerPrefs.GetInt ("spinUsed", 0) == 1 && (DateTime.UtcNow - new DateTime (1970, 1, 1)).TotalSeconds - double.Parse (PlayerPrefs.GetString ("DailySpinTime")) > 86400)) {
+			} else if (!dailySpinOpened && (PlayerPrefs.GetInt ("totalSpin", 1) > 0 || (PlayerPrefs.GetInt ("spinUsed", 0) == 1 && (DateTime.UtcNow - new DateTime (1970, 1, 1)).TotalSeconds - double.Parse (PlayerPrefs.GetString ("DailySpinTime")) > 86400))) {
 				// A spin is waiting (the first one, bought ones, or the free one a day after the
 				// last free spin, which the wheel adds by the server time): the wheel opens, a frame
 				// after the map has set its click flags up (s_menu.onActive), so the wheel's hold.
 				yield return null;
+				dailySpinOpened = true;
 				GameObject dailySpin = (GameObject)Instantiate (Resources.Load ("prefab/DailySpin_Root"));
 				openPopupTime = 0.7F;
 				StartCoroutine (OpenPopUps (dailySpin));

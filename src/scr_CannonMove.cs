@@ -55,6 +55,10 @@ public class scr_CannonMove : MonoBehaviour {
 		Vector3 point = Camera.main.ScreenToWorldPoint(new Vector3(touch.position.x, touch.position.y, 0));
 		if (touch.phase == TouchPhase.Began) {
 			aiming = true;
+			// The finger's drag effect, gone when the touch ends.
+			GameObject hand = new GameObject("ZombieHand");
+			hand.transform.position = new Vector3(point.x, point.y, -2);
+			hand.AddComponent<scr_ZombieHand>();
 		}
 		if (!aiming) {
 			return;
@@ -95,9 +99,7 @@ public class scr_CannonMove : MonoBehaviour {
 			fireGhost = false;
 			zombie.name = "ZombieGhost";
 			zombie.AddComponent<scr_ZombieGhost>();
-			if (flurry_Ghost == -3 || ghost_power == 1) {
-				flurry_Ghost = -2;
-			}
+			flurry_Ghost = -2;
 		} else {
 			zombie.name = "Zombie" + Random.Range(1, PlayerPrefs.GetInt("zombie_unlocked", 0) + 2);
 		}

@@ -3,7 +3,8 @@ using System.Collections;
 
 /// <summary>
 /// Instruction popup of a level, added to a pooled 0_energy_popup by ReadFullLevel: it shows the
-/// step's text where the step places it, and a tap on it lets the cannon fire.
+/// step's text where the step places it, with the red arrow and the hand, and a tap (tap to
+/// continue) closes it and lets the cannon fire.
 /// </summary>
 public class scr_Instructions : MonoBehaviour {
 	
@@ -14,6 +15,7 @@ public class scr_Instructions : MonoBehaviour {
 	{
 		transform.position = step._Position;
 		Transform sprite = transform.GetChild(0);
+		sprite.GetComponent<tk2dSprite>().spriteId = sprite.GetComponent<tk2dSprite>().GetSpriteIdByName("instructions");
 		tk2dTextMesh message_text = sprite.FindChild("message_text").GetComponent<tk2dTextMesh>();
 		message_text.text = step._objectDis;
 		message_text.Commit();
@@ -21,10 +23,15 @@ public class scr_Instructions : MonoBehaviour {
 		redArrow.position = step._arrowPosition;
 		redArrow.localEulerAngles = new Vector3(0, 0, step._arrowRotation);
 		transform.FindChild("hand").position = step._handPosition;
-		// The aim tutorial marks where to aim; the landmine removes the mark when it is hit.
+		// The aim tutorial leaves a half-transparent aim where the hand points, as scr_GPPowerInst
+		// does; the landmine removes it when it is hit (scr_landmine.cs:141-145).
 		if (step._levelno == 28) {
-			GameObject guideAim = new GameObject("GuideAim");
-			guideAim.transform.position = step._handPosition;
+			GameObject aim = GameObject.Find("main").transform.FindChild("gameplay_top").FindChild("p_aim").gameObject;
+			GameObject guideAim = (GameObject)Instantiate(aim);
+			guideAim.GetComponent<tk2dSprite>().color = new Color(1, 1, 1, 0.5f);
+			guideAim.transform.position = new Vector3(step._handPosition.x, step._handPosition.y, aim.transform.position.z);
+			guideAim.name = "GuideAim";
+			guideAim.AddComponent<GamePlayObject>();
 		}
 		allowClick = true;
 	}
@@ -45,8 +52,7 @@ public class scr_Instructions : MonoBehaviour {
 			return;
 		}
 		Touch touch = Input.GetTouch(0);
-		RaycastHit hit;
-		if (touch.phase == TouchPhase.Ended && Physics.Raycast(Camera.main.ScreenPointToRay(touch.position), out hit) && hit.transform.IsChildOf(transform)) {
+		if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) {
 			allowClick = false;
 			scr_CannonMove.allowTouch = 1;
 			Camera.main.SendMessage("StopBlinking");

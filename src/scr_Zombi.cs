@@ -20,14 +20,14 @@ public class scr_Zombi : MonoBehaviour {
 	public Vector3 SleepVelocity = new Vector3(0, 0, 0);
 	void stopZombieCoroutine()
 	{
-		// StopCoroutine by name only stops coroutines started by name, so this may not stop the
-		// one started below.
+		// StopCoroutine by name only stops coroutines started by name, so the one below is
+		// started by name: the pause stops the zombie's 5 seconds and its resume starts them again.
 		StopCoroutine ("destroyBall");
 	}
 	
 	void startZombieCoroutine()
 	{
-		StartCoroutine (destroyBall (0));
+		StartCoroutine ("destroyBall", 0);
 	}
 	public IEnumerator destroyBall(int quickDestroy)
 	{

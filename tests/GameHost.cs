@@ -18,7 +18,7 @@ static class GameHost
 	}
 
 	// The map opens the daily spin wheel when a spin is waiting (a first start has one); unless the
-	// test is about the wheel, it is closed (back) as a player would, leaving the bare map.
+	// test is about the wheel, its close button closes it, leaving the map as it was.
 	public static string Start (string data = null, bool offline = false, bool keepWheel = false)
 	{
 		data = data ?? NewDataFolder ();
@@ -27,10 +27,31 @@ static class GameHost
 		Engine.LoadScene ("Splash", false);
 		Engine.RunSeconds (5);
 		if (!keepWheel && Engine.Find ("DailySpin_Root(Clone)") != null) {
-			Engine.Back ();
-			Engine.RunSeconds (1);
+			Engine.Tap ("DailySpin_Root(Clone)/btn_Close");
+			Engine.RunSeconds (1.5f);
 		}
 		return data;
+	}
+
+	// Level 1 from the map, its aim-and-shoot step tapped away.
+	public static void StartLevel1 ()
+	{
+		GameHost.Start ();
+		Engine.Tap ("episod_1");
+		Engine.RunSeconds (1);
+		Engine.Tap ("level_1");
+		Engine.RunSeconds (1);
+		Engine.Tap ("btn_play");
+		Engine.RunSeconds (3);
+		Engine.Tap ("0_energy_popup(Clone)0");
+		Engine.RunSeconds (1);
+	}
+
+	// A drag from the cannon's side toward the upper middle: the zombie lands on level 1's mine.
+	public static void ShootAtTheMine ()
+	{
+		Engine.Drag (300, 300, 497, 505);
+		Engine.RunSeconds (4);
 	}
 
 	public static object Scalar (string sql)

@@ -156,7 +156,6 @@ public class StoreTests
 		Engine.Tap ("btn_ok");
 		Engine.RunSeconds (1);
 		Assert.Equal (1, PlayerPrefs.GetInt ("EpisodeInAppDone"));
-		System.IO.File.WriteAllLines ("/tmp/h10/lines.txt", Engine.Lines);
 	}
 
 	[Fact]

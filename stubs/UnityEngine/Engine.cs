@@ -65,6 +65,10 @@ namespace UnityEngine
 		// their start values, PlayerPrefs read from the folder.
 		public static void Boot (string dataFolder, bool offline)
 		{
+			// The old world goes as at a quit: its live scripts hear OnDisable first, so they let go
+			// of what they subscribed to (the plug-ins' static events).
+			foreach (MonoBehaviour b in LiveBehaviours ())
+				Call (b, "OnDisable", null);
 			foreach (GameObject go in roots.ToArray ())
 				go.destroyed = true;
 			roots.Clear ();
