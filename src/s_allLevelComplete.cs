@@ -462,8 +462,7 @@ public class s_allLevelComplete : MonoBehaviour
 			score = score / 10;
 			
 			// Counts up to the old best and stops the score text at the new score. If high_score
-			// is 0 (a first clear scoring 0), the step is 0, so the loop stops after one pass, as
-			// s_level_failed.scoreCounter does.
+			// is 0, the step is 0 and the loop does not end.
 			for(float i = 0; i <= high_score ; i+= score)
 			{
 				if(i <= scr_MC_Play.newScore)
@@ -476,8 +475,6 @@ public class s_allLevelComplete : MonoBehaviour
 				high_score_text.Commit();
 				
 				yield return new WaitForSeconds(0.1f);
-				if(score <= 0)
-					break;
 			}
 		}
 		

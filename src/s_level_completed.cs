@@ -122,8 +122,8 @@ public class s_level_completed : MonoBehaviour {
 				}
 			}
 
-			// Level 50 posts one story per power once; the first call passes false and the rest
-			// true.
+			// Level 50 posts one story per power once (PowerUnlockGraphPost, set after posting);
+			// the first call passes false and the rest true.
 			if(s_mainCamera.isInternetAvailable() && fbModule.userLoggedIn() && PlayerPrefs.GetInt("PowerUnlockGraphPost",0) == 0 && int.Parse(LevelEditor.EditLevel_ID) == 50){
 				SocialHandler.FLURRYHALPER("Open Graph FB","Open_FB_Con_5_Level_No_50_Unlock_all_Powers","Count");
 				double oldTimeStamp = double.Parse(PlayerPrefs.GetString("lastGraphStoryPosted","0"));
@@ -141,6 +141,7 @@ public class s_level_completed : MonoBehaviour {
 				powerUnlockedImg = "http://www.games.example/zr/remove-on-tap-power.jpg";
 				fbModule.postingUnlockPowerGraphStory("Remove On Tap",powerUnlockedImg,"Tap On Any Hard To Shoot Weapon To Remove It.",true);
 				fbModule.settingTimeStamp();
+				PlayerPrefs.SetInt("PowerUnlockGraphPost",1);
 			}
 
 			if(s_mainCamera.isInternetAvailable() && fbModule.userLoggedIn() && PlayerPrefs.GetString("FBPost_StuckOnLevel",string.Empty) != string.Empty){

@@ -790,9 +790,12 @@ public class s_level_failed : MonoBehaviour {
 			else if(PlayerPrefs.GetString("ReloadEnergy")== null || PlayerPrefs.GetString("ReloadEnergy")== string.Empty)
 			{
 				Camera.main.SendMessage("ClosePopUps",gameObject);
+				k_ReloadFreeEnergyScript.lastScreen = "level_failed";
 				GameObject reload = (GameObject)Instantiate(Resources.Load("prefab/ReloadFreeEnergy")) as GameObject;
 				yield return new WaitForSeconds(0.3f);
 				Camera.main.SendMessage("OpenPopUps",reload);
+				// Marks the free reload as offered, as the next button does, so it is offered once.
+				PlayerPrefs.SetString("ReloadEnergy","true");
 				reload = null;
 				
 			}

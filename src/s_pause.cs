@@ -39,7 +39,8 @@ public class s_pause : MonoBehaviour {
 			if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) {
 				Ray ray = Camera.main.ScreenPointToRay (touch.position);
 				RaycastHit hit;
-				if (Physics.Raycast (ray, out hit) && hit.transform.tag == "GUI_Button" && allow_click) {
+				// Only its own buttons: the HUD's buttons under it are GUI_Buttons too.
+				if (Physics.Raycast (ray, out hit) && hit.transform.parent == transform && allow_click) {
 					StartCoroutine (touch_handler (hit.transform.gameObject));
 				}
 			}

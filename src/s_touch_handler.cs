@@ -23,13 +23,14 @@ public class s_touch_handler : MonoBehaviour {
 	// Set when the map has opened the daily spin wheel, once a run (not again after a reset).
 	static bool dailySpinOpened;
 
-	List<int> goalToComplete;
+	// Created with the component, not in Start: s_mainCamera adds this script and may send
+	// goal_Complete (the game-load goal) in the same frame, before Start runs.
+	List<int> goalToComplete = new List<int>();
 	int currentGoal;
 
 
 	IEnumerator Start ()
 	{
-		goalToComplete = new List<int>();
 		Camera.main.gameObject.AddComponent<fbModule>();
 		fbModule.currentUserInfo = true;
 		
@@ -927,6 +928,8 @@ public class s_touch_handler : MonoBehaviour {
 	{
 		yield return new WaitForSeconds(3F);
 		s_goal.goal_active = false;
+		// A repeat sign-in shows no sync note, the only other thing that frees the map's taps.
+		s_menu_scroll.do_click = 0;
 	}
 	      
 	void GoogleServicesStuff (int check)
@@ -1284,10 +1287,10 @@ public class s_touch_handler : MonoBehaviour {
 				for (int i = 1; i < 8; i++) {
 					SQL1 = "INSERT INTO levelPowers(leveId,powerId,qty,price,unit,gamePrice,gameUnit)VALUES(" + i + "," + unlockedPower + ",1,250,1,3,2);";
 					dbcmd.CommandText = SQL1;
-					dbcmd.ExecuteReader ();
-					dbcmd.Dispose();
+					dbcmd.ExecuteNonQuery ();
 				}
 			}
+			dbcmd.Dispose();
 			dbcmd = null;
 			SQL1 = null;
 		} 
@@ -1301,10 +1304,10 @@ public class s_touch_handler : MonoBehaviour {
 						for (int i = 1; i < 14; i++) {
 							   SQL1 = "INSERT INTO levelPowers(leveId,powerId,qty,price,unit,gamePrice,gameUnit)VALUES(" + i + "," + unlockedPower + ",1,5,2,7,2);";
 								dbcmd.CommandText = SQL1;
-								dbcmd.ExecuteReader ();
-						    dbcmd.Dispose();
+								dbcmd.ExecuteNonQuery ();
 						}
 					}
+				dbcmd.Dispose();
 				dbcmd = null;
 				SQL1 = null;
 		} 
@@ -1319,10 +1322,10 @@ public class s_touch_handler : MonoBehaviour {
 				for (int i = 1; i < 20; i++) {
 					SQL1 = "INSERT INTO levelPowers(leveId,powerId,qty,price,unit,gamePrice,gameUnit)VALUES(" + i + ",7,1,8,2,10,2);";
 					dbcmd.CommandText = SQL1;
-					dbcmd.ExecuteReader ();
-					dbcmd.Dispose();
+					dbcmd.ExecuteNonQuery ();
 				}
 			}
+			dbcmd.Dispose();
 			dbcmd = null;
 			SQL1 = null;
 		} 
@@ -1341,10 +1344,10 @@ public class s_touch_handler : MonoBehaviour {
 						else
 					    SQL1 = "INSERT INTO levelPowers(leveId,powerId,qty,price,unit,gamePrice,gameUnit)VALUES(" + i + "," + unlockedPower + ",1,"+priceGameP+",1,"+unitGameP+",2);";
 						dbcmd.CommandText = SQL1;
-						dbcmd.ExecuteReader ();
-					    dbcmd.Dispose();
+						dbcmd.ExecuteNonQuery ();
 				}
 			}
+			dbcmd.Dispose();
 			dbcmd = null;
 			SQL1 = null;
 		} 
@@ -1363,10 +1366,10 @@ public class s_touch_handler : MonoBehaviour {
 						else
 					    SQL1 = "INSERT INTO levelPowers(leveId,powerId,qty,price,unit,gamePrice,gameUnit)VALUES(" + i + "," + unlockedPower + ",1,"+priceGameP+",1,"+unitGameP+",2);";
 						dbcmd.CommandText = SQL1;
-						dbcmd.ExecuteReader ();
-					    dbcmd.Dispose();
+						dbcmd.ExecuteNonQuery ();
 				}
 			}
+			dbcmd.Dispose();
 			dbcmd = null;
 			SQL1 = null;
 		}
@@ -1380,13 +1383,11 @@ public class s_touch_handler : MonoBehaviour {
 		string SQL1 = "select id from levelPowers where leveId = 1 AND powerId = " + powerToCheck + string.Empty;
 		dbcmd.CommandText = SQL1;
 		System.Data.IDataReader upReader = dbcmd.ExecuteReader ();
-		if (upReader.RecordsAffected == 0) {
-			if (upReader.IsDBNull (0)) {
-				isEntryPresent = 0;
-			} else {
-				isEntryPresent = 1;
-			}
+		// No row for level 1 means the power's rows are not there yet.
+		if (!upReader.Read ()) {
+			isEntryPresent = 0;
 		}
+		upReader.Close ();
 		dbcmd.Dispose ();
 		dbcmd = null;
 		upReader = null;

@@ -142,6 +142,7 @@ public class scr_CannonMove : MonoBehaviour {
 		}
 		zombieFired = false;
 		allowTouch = 0;
+		PlayerPrefs.SetInt("TotalKilledZombie", TOTALKILLEDZOMBIE);
 		scr_MC_Play.zombiTarget = -1;
 		Instantiate(Resources.Load("prefab/level_failed"));
 	}

@@ -35,8 +35,8 @@ public class scr_MC_Play : MonoBehaviour {
 			yield break;
 		}
 		level_complete_called = 1;
+		PlayerPrefs.SetInt("TotalKilledZombie", scr_CannonMove.TOTALKILLEDZOMBIE);
 		scr_CannonMove.allowTouch = 0;
-		scr_CannonMove.allowCannonMove = 0;
 		if (Pause_active > 0) {
 			yield break;
 		}
@@ -66,7 +66,16 @@ public class scr_MC_Play : MonoBehaviour {
 		}
 		// What a level can score: every target killed by a head shot and every obstacle touched.
 		maxScore = TOTALTARGETS * 1500 + TOTALOBSTACLES * 25;
-		if (Pause_active != 0 || scr_CannonMove.allowTouch != 1 || Input.touchCount == 0) {
+		// While a boost tutorial is up (Pause_active 1) it lets touches through only on the boost
+		// buttons (s_powerInstructions.cs:200-206), so allowTouch alone gates the HUD.
+		if (scr_CannonMove.allowTouch != 1) {
+			return;
+		}
+		if (Input.GetKeyUp(KeyCode.Escape) && Pause_active == 0) {
+			hudButton(GameObject.Find("main").transform.FindChild("gameplay_top").FindChild("pause"));
+			return;
+		}
+		if (Input.touchCount == 0) {
 			return;
 		}
 		Touch touch = Input.GetTouch(0);
@@ -96,6 +105,9 @@ public class scr_MC_Play : MonoBehaviour {
 		}
 		switch (button.name) {
 		case "pause":
+			if (Pause_active > 0) {
+				break;
+			}
 			scr_CannonMove.allowTouch = 0;
 			GameObject pausePopup = (GameObject) Instantiate(Resources.Load("prefab/pause"));
 			s_touch_handler.openPopupTime = 0.7f;

@@ -209,10 +209,31 @@ public class FacebookTests
 	}
 
 	[Fact]
-	public void OfflineTapOnALevelsFriendsShowsTheConnectionError ()
+	public void OfflineTapsShowTheConnectionError ()
 	{
 		StartFresh ();
-		LoginAndCloseSettings ();
+		// On the login page: OK closes the error and the page.
+		Engine.Tap ("btn_settings");
+		Engine.RunSeconds (1);
+		Engine.Tap ("btn_fb");
+		Engine.RunSeconds (1);
+		Engine.Offline = true;
+		Engine.Tap ("btnFbLogin");
+		Engine.RunSeconds (1);
+		Assert.Equal ("FB_LoginPage", GameHost.Script<s_FBconnectionPopup> ("FBConnectionError(Clone)").FB_Name);
+		Engine.Tap ("btn_ok");
+		Engine.RunSeconds (2);
+		Assert.Null (GameObject.Find ("FBConnectionError(Clone)"));
+		Assert.Null (GameObject.Find ("FB_LoginPage"));
+		Engine.Offline = false;
+		Engine.Tap ("btn_fb");
+		Engine.RunSeconds (1);
+		Engine.Tap ("btnFbLogin");
+		Assert.True (Engine.RunUntil (() => GameObject.Find ("FB_LoginPage") == null, 12));
+		Engine.Tap ("CloseBtn");
+		Engine.RunSeconds (1.5f);
+
+		// On a level's friends, with no Facebook dialog open.
 		Engine.Tap ("episod_1");
 		Engine.RunSeconds (2);
 		Engine.Offline = true;
@@ -235,10 +256,10 @@ public class FacebookTests
 	public void AskingFriendsForEnergyFromTheEnergyPopup ()
 	{
 		StartFresh ();
+		PlayerPrefs.SetString ("ReloadEnergy", "true");
 		s_mainCamera.energy = 0;
-		GameObject popup = (GameObject)Object.Instantiate (Resources.Load ("prefab/energy_pop_up"));
-		Camera.main.SendMessage ("OpenPopUps", popup);
-		Engine.RunSeconds (1);
+		Engine.Tap ("btn_energy");
+		Engine.RunSeconds (1.5f);
 		// Not logged in: the login page first; a first login from here refills the energy.
 		Engine.Tap ("btnAskFriends");
 		Engine.RunSeconds (1);

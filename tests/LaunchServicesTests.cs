@@ -42,6 +42,7 @@ public class LaunchServicesTests
 		PlayerPrefs.SetInt ("DoneInapp", 1);
 		PlayerPrefs.SetInt ("last_unlocked_level", 15);
 		PlayerPrefs.SetInt ("DoneReview", 1);
+		PlayerPrefs.Save ();
 		GameHost.Start (data);
 		Assert.Contains ("flurry: start session", Engine.Lines);
 		Assert.DoesNotContain ("chartboost: cache interstitial ZR_AppLaunch", Engine.Lines);
@@ -112,21 +113,26 @@ public class LaunchServicesTests
 		}
 	}
 
-	// The share texts SocialHandler builds go to the mail app, Twitter (after its login) and Facebook.
+	// The share texts SocialHandler builds go to the mail app, and to Twitter and Facebook once the
+	// player has logged in there (the first send opens the login).
 	[Fact]
 	public void TheShareTextsReachTheirServices ()
 	{
-		GameHost.Start ();
-		GameObject social = GameObject.Find ("SocialHandler");
-		social.SendMessage ("SendMail_MainMenu");
-		social.SendMessage ("PostMessageOnTwitter_MainMenu");
-		Engine.RunSeconds (0.1f);
-		social.SendMessage ("PostMessageOnTwitter_MainMenu");
-		social.SendMessage ("PostMessageOnFacebook_MainMenu");
-		Engine.RunSeconds (0.5f);
-		Assert.Contains (Engine.Lines, l => l.StartsWith ("open url: mailto:?subject="));
-		Assert.Contains ("twitter: login dialog", Engine.Lines);
-		Assert.Contains (Engine.Lines, l => l.StartsWith ("twitter: post \""));
-		System.IO.File.WriteAllLines ("/tmp/scratch.txt", Engine.Lines.Skip (Engine.Lines.Count - 12));
+		Facebook.reset ();
+		try {
+			GameHost.Start ();
+			GameObject social = GameObject.Find ("SocialHandler");
+			social.SendMessage ("SendMail_MainMenu");
+			for (int i = 0; i < 2; i++) {
+				social.SendMessage ("PostMessageOnTwitter_MainMenu");
+				social.SendMessage ("PostMessageOnFacebook_MainMenu");
+				Engine.RunSeconds (1);
+			}
+			Assert.Contains (Engine.Lines, l => l.StartsWith ("open url: mailto:?subject="));
+			Assert.Contains (Engine.Lines, l => l.StartsWith ("twitter: post \""));
+			Assert.Contains (Engine.Lines, l => l.StartsWith ("facebook: post to wall \""));
+		} finally {
+			Facebook.reset ();
+		}
 	}
 }

@@ -81,7 +81,8 @@ public class LevelSetupTests
 
 		Engine.Tap ("btn_play");
 		Engine.RunSeconds (3);
-		Assert.Equal (750, PlayerPrefs.GetFloat ("TotalCoins"));
+		// 250 coins for trajectory; the 5 gems complete the "Spend 5 Gems" goal, which pays 200.
+		Assert.Equal (950, PlayerPrefs.GetFloat ("TotalCoins"));
 		Assert.Equal (5, PlayerPrefs.GetFloat ("TotalGems"));
 		Assert.Equal (-2, scr_CannonMove.trj_power);
 		Assert.Equal (-2, scr_CannonMove.magnet_power);

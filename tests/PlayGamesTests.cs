@@ -4,8 +4,8 @@ using System.Xml;
 using UnityEngine;
 using Xunit;
 
-// Play Games sign-in, leaderboards and the cloud backup. The level-complete screen is not reached
-// by play yet: its calls into CloudDataController are made here as s_level_completed makes them.
+// Play Games sign-in, leaderboards and the cloud backup. One test plays level 1; the others make
+// CloudDataController's calls as s_level_completed, s_level_failed and s_notintroducedGoal make them.
 public class PlayGamesTests : IDisposable
 {
 	public PlayGamesTests ()
@@ -54,6 +54,22 @@ public class PlayGamesTests : IDisposable
 		Assert.Contains ("playgames: show leaderboards: none", Engine.Lines);
 	}
 
+	// A later start is signed out again; signing in there shows no sync note, and the map still
+	// answers afterwards.
+	[Fact]
+	public void SigningInAgainOnALaterStartLeavesTheMapWorking ()
+	{
+		string data = GameHost.Start ();
+		SignInOnTheMap ();
+		GameHost.Start (data);
+		Engine.Tap ("btn_G+");
+		Engine.RunSeconds (3.5f);
+		Assert.Equal (1, PlayerPrefs.GetInt ("GoogleSignIn"));
+		Assert.DoesNotContain ("text alertPopup(Clone)/title_text: Sync Successful!", Engine.Lines);
+		Engine.Back ();
+		Assert.True (Engine.QuitRequested);
+	}
+
 	[Fact]
 	public void AFailedSignInKeepsTheButtonAndSaysWhy ()
 	{
@@ -70,6 +86,12 @@ public class PlayGamesTests : IDisposable
 	public void TheFirstSignInFromTheLevelPromptPaysOnce ()
 	{
 		GameHost.Start ();
+		// The prompt comes after a level, which was started from its boost screen: closing the
+		// prompt opens that screen again.
+		Engine.Tap ("episod_1");
+		Engine.RunSeconds (1);
+		Engine.Tap ("level_1");
+		Engine.RunSeconds (1);
 		for (int i = 0; i < 2; i++) {
 			// As s_level_completed.callGPGS opens it.
 			GameObject prompt = (GameObject)UnityEngine.Object.Instantiate (Resources.Load ("prefab/SocialPopups/SocialConnect"));
@@ -78,6 +100,7 @@ public class PlayGamesTests : IDisposable
 			Engine.Tap ("SocialConnect(Clone)/btnLogin");
 			Engine.RunSeconds (2);
 			Assert.Null (GameObject.Find ("SocialConnect(Clone)"));
+			Assert.True (Engine.Find ("menu/power_screen").activeSelf);
 			Assert.Equal (30f, s_mainCamera.Coins);
 			Assert.Equal (2f, s_mainCamera.Gems);
 			PlayGameServices.signOut ();
@@ -93,8 +116,15 @@ public class PlayGamesTests : IDisposable
 	{
 		GameHost.Start ();
 		SignInOnTheMap ();
-		// A new start of the game: the player stays signed in to Play Games.
-		GameHost.StartLevel1 ();
+		// Level 1 as GameHost.StartLevel1 plays it, in this signed-in start.
+		Engine.Tap ("episod_1");
+		Engine.RunSeconds (1);
+		Engine.Tap ("level_1");
+		Engine.RunSeconds (1);
+		Engine.Tap ("btn_play");
+		Engine.RunSeconds (3);
+		Engine.Tap ("0_energy_popup(Clone)0");
+		Engine.RunSeconds (1);
 		SetCoins (120);
 		GameHost.ShootAtTheMine ();
 		int score = GameHost.Int ("SELECT levelScore FROM levelInfo WHERE id = 1");
@@ -103,7 +133,6 @@ public class PlayGamesTests : IDisposable
 		Assert.Equal (score.ToString (), file.SelectSingleNode ("Resources/Level[@id=1]").Attributes ["sc"].Value);
 		Assert.Equal (file.InnerXml, PlayGameServices.stateData [1]);
 		Assert.Equal (score, PlayGameServices.scores ["YOUR_LEADERBOARD_ID_EPISODE_1"]);
-		PlayGameServices.signOut ();
 
 		GameHost.Start ();
 		SignInOnTheMap ();
@@ -149,7 +178,6 @@ public class PlayGamesTests : IDisposable
 		cloud.StartCoroutine (cloud.UpdateGoalData (3, "3stars", "05032024", 1));
 		Engine.RunSeconds (1.5f);
 		Assert.Contains ("id=\"3\" d=\"05032024\" s=\"1\"", PlayGameServices.stateData [0]);
-		PlayGameServices.signOut ();
 
 		GameHost.Start ();
 		SignInOnTheMap ();

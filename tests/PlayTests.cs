@@ -52,4 +52,15 @@ public class PlayTests
 		Assert.Equal (-2, scr_CannonMove.skip_power);
 		Assert.True (GameHost.Script<s_level_completed> ("menu/level_completed").enabled);
 	}
+
+	[Fact]
+	public void TheBackKeyInPlayOpensThePause ()
+	{
+		GameHost.StartLevel1 ();
+		Engine.Back ();
+		Engine.RunSeconds (1);
+		Assert.NotNull (GameObject.Find ("pause(Clone)"));
+		Assert.Equal (1, scr_MC_Play.Pause_active);
+		Assert.False (Engine.QuitRequested);
+	}
 }

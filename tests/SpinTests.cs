@@ -50,7 +50,8 @@ public class SpinTests
 		Assert.True (GameHost.Script<DailySpinHandler> ("DailySpin_Root(Clone)").enabled);
 		Assert.Equal ("text DailySpin_Root(Clone)/Other/Spin/txt_AvailableSpin: 0 Spin", Spins ());
 		Assert.Contains ("text 0_energy_popup(Clone)0/sprite/message_text: 2 Spins For 10 Gems", Engine.Lines);
-		Assert.Contains (Engine.Lines, l => l.StartsWith ("text DailySpin_Root(Clone)/Btn_timer/timer_text: +1 in 23:59:"));
+		// A day from the spin, to the second of the clock the stand-in's now() reads.
+		Assert.Contains (Engine.Lines, l => System.Text.RegularExpressions.Regex.IsMatch (l, @"^text DailySpin_Root\(Clone\)/Btn_timer/timer_text: \+1 in (23:59:\d\d|24:00:00)$"));
 	}
 
 	[Fact]

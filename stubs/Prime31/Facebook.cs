@@ -351,7 +351,7 @@ internal static class FacebookService
 
 	internal static void closeSession()
 	{
-		File.Delete(sessionFile);
+		if (Engine.DataFolder != null) File.Delete(sessionFile);
 	}
 
 	internal static void grant(string[] newPermissions)

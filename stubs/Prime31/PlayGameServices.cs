@@ -4,8 +4,8 @@
 // (setStateData, the old AppState slots) are kept in memory in static dictionaries that tests can
 // read; loadCloudData gives back what setStateData stored. Every call prints one line; every event
 // comes later, through Engine.Post. Nothing is kept between runs; within one run (a test that starts
-// the game again) the player stays signed in until signOut or reset, and events skip the handlers
-// of scripts left from an earlier start.
+// the game again) the account's scores, achievements and cloud state stay, but a new start of the
+// game is signed out, and events skip the handlers of scripts left from an earlier start.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -48,7 +48,9 @@ public class PlayGameServices
 	// Cloud state by slot key.
 	public static readonly Dictionary<int, string> stateData = new Dictionary<int, string>();
 
-	private static bool signedIn;
+	// The game that signed in (its camera): a new start of the game is signed out.
+	private static GameObject session;
+	private static bool signedIn { get { return session != null; } }
 	private static bool nextSignInFails;
 
 	// For tests only: the next authenticate fails (authenticationFailedEvent).
@@ -60,7 +62,7 @@ public class PlayGameServices
 	// For tests only: signed out, no scores, achievements or cloud state, no arranged failure.
 	public static void reset()
 	{
-		signedIn = false;
+		session = null;
 		nextSignInFails = false;
 		scores.Clear();
 		achievements.Clear();
@@ -83,7 +85,7 @@ public class PlayGameServices
 				GPGManager.authenticationFailed(fail ? "Sign-in failed." : "Network error.");
 				return;
 			}
-			signedIn = true;
+			session = Camera.main.gameObject;
 			GPGManager.authenticationSucceeded(localPlayerId);
 		});
 	}
@@ -91,7 +93,7 @@ public class PlayGameServices
 	public static void signOut()
 	{
 		Engine.Print("playgames: sign out");
-		signedIn = false;
+		session = null;
 	}
 
 	public static bool isSignedIn()

@@ -458,6 +458,14 @@ namespace UnityEngine
 			return name.Length > 0 && !name.Contains ("(Clone)") && !prefabNames.Contains (name);
 		}
 
+		internal static bool Complete (Transform t)
+		{
+			for (; t != null; t = t.parent)
+				if (t.gameObject.complete)
+					return true;
+			return false;
+		}
+
 		internal static Transform MakePlaceholder (string name, Transform parent)
 		{
 			var go = new GameObject (name, false);
@@ -578,6 +586,7 @@ namespace UnityEngine
 		{
 			var go = new GameObject (src.name, false) { tag = src.tag, layer = src.layer };
 			go.activeSelfFlag = src.activeSelfFlag;
+			go.complete = src.complete;
 			map [src] = go;
 			map [src.transform] = go.transform;
 			go.transform.localPosition = src.transform.localPosition;
@@ -786,6 +795,9 @@ namespace UnityEngine
 			switch (key) {
 			case "inactive":
 				go.activeSelfFlag = false;
+				return;
+			case "complete":
+				go.complete = true;
 				return;
 			case "tag":
 				go.tag = val;

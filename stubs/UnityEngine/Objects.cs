@@ -196,6 +196,8 @@ namespace UnityEngine
 		internal bool activeSelfFlag = true;
 		// False for prefab templates that Resources.Load hands out: they get no messages.
 		internal bool inScene;
+		// Set by the "complete" token: the file lists every child of this tree.
+		internal bool complete;
 		Transform trans;
 
 		public string tag = "Untagged";
@@ -434,7 +436,7 @@ namespace UnityEngine
 			foreach (string part in name.Split ('/')) {
 				Transform next = t.children.FirstOrDefault (c => c.name == part && !c.destroyed);
 				if (next == null) {
-					if (!Engine.MayInvent (part))
+					if (!Engine.MayInvent (part) || Engine.Complete (t))
 						return null;
 					next = Engine.MakePlaceholder (part, t);
 				}
