@@ -128,6 +128,9 @@ public class scr_MC_Play : MonoBehaviour {
 			if (scr_CannonMove.skip_power == 1 && zombiTarget > 0) {
 				scr_CannonMove.skip_power = -2;
 				zombiTarget = 0;
+				// Level 20's skip tutorial (Pause_active 1) closes itself on this tap and opens
+				// nothing after it, so the level completes from here.
+				Pause_active = 0;
 				StartCoroutine(levelComplete());
 			}
 			break;

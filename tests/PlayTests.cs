@@ -63,4 +63,26 @@ public class PlayTests
 		Assert.Equal (1, scr_MC_Play.Pause_active);
 		Assert.False (Engine.QuitRequested);
 	}
+
+	[Fact]
+	public void TappingSkipInLevel20sTutorialCompletesTheLevel ()
+	{
+		string data = GameHost.Start ();
+		GameHost.Int ("UPDATE levelInfo SET status = 1 WHERE id <= 20");
+		GameHost.Start (data);
+		Engine.Tap ("episod_1");
+		Engine.RunSeconds (1);
+		Engine.Tap ("level_20");
+		Engine.RunSeconds (5);
+		// The skip boost's unlock popup comes first.
+		Engine.Tap ("btn_continue");
+		Engine.RunSeconds (4);
+		Engine.Tap ("btn_play");
+		Engine.RunSeconds (4);
+		Assert.Equal (1, scr_CannonMove.skip_power);
+		Engine.Tap ("btnPowSKIP");
+		Engine.RunSeconds (2);
+		Assert.Equal (0, scr_MC_Play.zombiTarget);
+		Assert.True (GameHost.Script<s_level_completed> ("menu/level_completed").enabled);
+	}
 }
