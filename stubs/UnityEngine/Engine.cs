@@ -149,9 +149,10 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in behaviours)
 				if (Runs (b) && b.started)
 					Call (b, "LateUpdate", null);
-			if (LiveBehaviours ().Any (b => HasMethod (b.GetType (), "OnGUI"))) {
+			var gui = LiveBehaviours ().Where (b => HasMethod (b.GetType (), "OnGUI")).ToList ();
+			if (gui.Count > 0) {
 				Event.current = new Event { type = Input.touches.Any (t => t.phase == TouchPhase.Ended) ? EventType.MouseUp : EventType.Repaint };
-				foreach (MonoBehaviour b in LiveBehaviours ())
+				foreach (MonoBehaviour b in gui)
 					if (Runs (b))
 						Call (b, "OnGUI", null);
 			}
@@ -565,7 +566,7 @@ namespace UnityEngine
 			if (src == null) {
 				if (ReferenceEquals (original, null))
 					throw new ArgumentException ("The Object you want to instantiate is null.");
-				return (Object)typeof(object).GetMethod ("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke (original, null);
+				return (Object)memberwise.Invoke (original, null);
 			}
 			string path;
 			Print ("instantiate " + (prefabPaths.TryGetValue (src, out path) ? path : PathOf (src)));

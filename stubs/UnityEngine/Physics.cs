@@ -53,13 +53,19 @@ namespace UnityEngine
 			// The HUD's buttons sit on their own layer in the game: bodies pass them by; so do the
 			// parts of one object (a ragdoll's joints ignore each other).
 			colliders.RemoveAll (c => c.gameObject.tag == "GUI_Button");
-			var moving = colliders.Where (c => { Rigidbody r = BodyOf (c); return r != null && !r.isKinematic; }).ToList ();
+			var bodyOf = colliders.ToDictionary (c => c, BodyOf);
+			var moving = colliders.Where (c => bodyOf [c] != null && !bodyOf [c].isKinematic).ToList ();
+			var order = new Dictionary<Collider, int> ();
+			for (int i = 0; i < moving.Count; i++)
+				order [moving [i]] = i;
 			var now = new HashSet<Tuple<Collider, Collider>> ();
 			foreach (Collider a in moving)
 				foreach (Collider b in colliders) {
-					if (ReferenceEquals (a, b) || BodyOf (a) == BodyOf (b) || a.transform.root == b.transform.root)
+					if (ReferenceEquals (a, b) || bodyOf [a] == bodyOf [b] || a.transform.root == b.transform.root)
 						continue;
-					var key = ReferenceEquals (BodyOf (b), null) || moving.IndexOf (b) < 0 || moving.IndexOf (a) < moving.IndexOf (b) ? Tuple.Create (a, b) : Tuple.Create (b, a);
+					// A pair of moving boxes is counted once, in the order they were found.
+					int ib;
+					var key = !order.TryGetValue (b, out ib) || order [a] < ib ? Tuple.Create (a, b) : Tuple.Create (b, a);
 					if (now.Contains (key) || !Overlap (a, b))
 						continue;
 					now.Add (key);
