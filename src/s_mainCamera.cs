@@ -109,6 +109,14 @@ public class s_mainCamera : MonoBehaviour
 	
 	
 	
+	// Sent at the first start (above) and by the settings' blood switch and the less-gore popup;
+	// the weapons read BloodStatus when they start.
+	void setBloodOpecity(int status)
+	{
+		PlayerPrefs.SetInt("BloodStatus", status);
+	}
+	
+	
 	private void loadData()
 	{
 		connectionString = "URI=file:" + Application.persistentDataPath + "/newData.db";				

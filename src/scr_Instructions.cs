@@ -48,6 +48,21 @@ public class scr_Instructions : MonoBehaviour {
 	
 	void Update ()
 	{
+		// The back key opens the pause over the step, as the boost tutorials do
+		// (s_powerInstructions, scr_GPPowerInst); the resume gives the step its taps back.
+		if (Input.GetKeyUp(KeyCode.Escape) && allowClick) {
+			allowClick = false;
+			scr_MC_Play.Pause_active = 1;
+			scr_CannonMove.allowTouch = 0;
+			s_pause.InstructionsOnScreen = 1;
+			GameObject pauseScreen = (GameObject)Instantiate(Resources.Load("prefab/pause"));
+			if (s_SettingScreen.sound_status == 1) {
+				pauseScreen.audio.Play();
+			}
+			s_touch_handler.openPopupTime = 0.7f;
+			Camera.main.SendMessage("OpenPopUps", pauseScreen);
+			PlayerPrefs.SetInt("TotalKilledZombie", scr_CannonMove.TOTALKILLEDZOMBIE);
+		}
 		if (!allowClick || Input.touchCount == 0) {
 			return;
 		}

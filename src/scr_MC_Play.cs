@@ -200,12 +200,6 @@ public class scr_MC_Play : MonoBehaviour {
 		txt_gems.Commit();
 	}
 	
-	// Sent by s_mainCamera at the first start and by the settings' blood switch; the weapons
-	// read BloodStatus when they start.
-	void setBloodOpecity(int status) {
-		PlayerPrefs.SetInt("BloodStatus", status);
-	}
-	
 	// ---- the coins and gems store ----
 	// Sent by the store when it is asked for a page it does not have (ShopDetails_Weapon.LoadCoinData):
 	// the store closes and the screen under it takes taps again.

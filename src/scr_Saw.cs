@@ -1,5 +1,7 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
 
 /// <summary>
 /// Saw weapon of a level, modelled on the landmine and the gear wheel: the first zombie part that
@@ -15,7 +17,7 @@ public class scr_Saw : MonoBehaviour {
 	{
 		// Each saw adds one to the level target, as the landmine and the gear wheel do.
 		scr_MC_Play.zombiTarget++;
-		bloodOpecity = PlayerPrefs.GetInt("BloodStatus", 0);
+		setBloodOpecity();
 	}
 	
 	void OnCollisionEnter (Collision c)
@@ -53,6 +55,7 @@ public class scr_Saw : MonoBehaviour {
 				nextScore = nextScore + nextScore;
 			}
 			scr_CannonMove.TOTALKILLEDZOMBIE++;
+			checkingGoals(part);
 			if (scr_MC_Play.zombiTarget == 0) {
 				StartCoroutine(scr_MC_Play.levelComplete());
 			}
@@ -67,9 +70,40 @@ public class scr_Saw : MonoBehaviour {
 		scr_MC_Play.txtMScore.Commit();
 	}
 	
-	// Sent by the settings' blood switch to the weapons in play.
+	// Sent by the settings' blood switch to the weapons in play: any nonzero BloodStatus selects
+	// the gore scream, as on the gear wheel.
 	void setBloodOpecity ()
 	{
 		bloodOpecity = PlayerPrefs.GetInt("BloodStatus", 0);
+		audio.clip = (AudioClip)Resources.Load(bloodOpecity == 0 ? "Zombie Scream/ZombieScreamCrush" : "Zombie Scream/ZombieScreamCrush-Gore");
+	}
+	
+	// The kill, head shot and zombie type goals for one kill, as the landmine and the gear wheel
+	// count them; each advances at most once.
+	void checkingGoals (Transform part)
+	{
+		bool killCounted = false, headCounted = false;
+		foreach (goals G in s_mainCamera.mlist_notCompletedGoals) {
+			bool counts = false;
+			if (!killCounted && G.shortName.Contains("GP_Kill")) {
+				killCounted = counts = true;
+			} else if (!headCounted && part.name == "Head" && G.shortName.Contains("GP_HS")) {
+				headCounted = counts = true;
+			} else if (G.shortName.Contains("GP_KT")) {
+				counts = Regex.Replace(part.parent.name, "[^0-9]+", string.Empty) == Regex.Replace(G.shortName, "[^0-9]+", string.Empty);
+			} else if (G.shortName == "GP_LC_DifZ") {
+				if (scr_MC_Play.zombieTypes == null) {
+					scr_MC_Play.zombieTypes = new List<int>();
+				}
+				scr_MC_Play.zombieTypes.Add(int.Parse(Regex.Replace(part.parent.name, "[^0-9]+", string.Empty)));
+			}
+			if (counts) {
+				G.currentValue++;
+				print(G.name + " Count :" + G.currentValue);
+				if (G.currentValue == G.limit) {
+					Camera.main.SendMessage("goal_Complete", s_mainCamera.mlist_notCompletedGoals.IndexOf(G));
+				}
+			}
+		}
 	}
 }

@@ -117,10 +117,18 @@ public class PauseTests
 	}
 
 	[Fact]
-	public void ResumeGivesAnOpenTutorialItsTapBackAndLeavesTheCannonToIt ()
+	public void BackOrHomeOverATutorialPausesAndResumeGivesItsTapBack ()
 	{
 		GameHost.Start ();
 		Play ("episod_1", "level_1");
+		Engine.Back ();
+		Engine.RunSeconds (1);
+		Assert.NotNull (GameObject.Find ("pause(Clone)"));
+		Assert.Equal (1, s_pause.InstructionsOnScreen);
+		Engine.Tap ("btn_resume");
+		Engine.RunSeconds (1.5f);
+		Assert.Null (GameObject.Find ("pause(Clone)"));
+
 		Engine.Home ();
 		Assert.Equal (1, s_pause.InstructionsOnScreen);
 		Engine.Tap ("0_energy_popup(Clone)0");

@@ -14,8 +14,8 @@ public class PlayTests
 		Assert.True (scr_MC_Play.newScore > 0);
 		Assert.True (GameHost.Script<s_level_completed> ("menu/level_completed").enabled);
 		Assert.Equal (1, GameHost.Int ("SELECT status FROM levelInfo WHERE id = 2"));
-		// A body hit scores half of what a head shot would: one star.
-		Assert.Equal (1, GameHost.Int ("SELECT totalStar FROM levelInfo WHERE id = 1"));
+		// One zombie for the level's one target: three stars.
+		Assert.Equal (3, GameHost.Int ("SELECT totalStar FROM levelInfo WHERE id = 1"));
 	}
 
 	[Fact]

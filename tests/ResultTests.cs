@@ -87,14 +87,16 @@ public class ResultTests
 		Assert.Contains ("r=\"3\"", File.ReadAllText (Application.persistentDataPath + "/CloudData_Level.xml"));
 		Assert.True (Active ("menu/level_completed/star_3/star_active"));
 
-		// Retry rebuilds the level from its boost screen; a one-star replay pays nothing and keeps
-		// the three stars and the better score.
+		// Retry rebuilds the level from its boost screen; a one-star replay (a miss, then the mine)
+		// pays nothing, keeps the three stars and the better score, and tells how to get three.
 		Engine.Tap ("btn_retry");
 		Engine.RunSeconds (2);
 		Engine.Tap ("btn_play");
 		Engine.RunSeconds (3);
 		Engine.Tap ("0_energy_popup(Clone)0");
 		Engine.RunSeconds (1);
+		Engine.Drag (300, 300, 200, 700);
+		Engine.RunSeconds (6);
 		GameHost.ShootAtTheMine ();
 		Engine.RunSeconds (2);
 		Assert.Equal (3, GameHost.Int ("SELECT totalStar FROM levelInfo WHERE id = 1"));
@@ -102,6 +104,7 @@ public class ResultTests
 		Assert.Equal (1f, PlayerPrefs.GetFloat ("TotalGems"));
 		Assert.Equal (0f, PlayerPrefs.GetFloat ("TotalCoins"));
 		Assert.False (Active ("menu/level_completed/star_3/star_active"));
+		Assert.Contains ("text menu/level_completed/message2: Complete Level With 11 Zombies Left To Get 3 Stars.", Engine.Lines);
 	}
 
 	[Fact]
@@ -287,7 +290,8 @@ public class ResultTests
 	[Fact]
 	public void NextAfterLevel12WithBloodOnOffersLessGore ()
 	{
-		PlayLevel (12, () => PlayerPrefs.SetInt ("BloodStatus", 1));
+		// Blood is on since the first start.
+		PlayLevel (12);
 		Skip ();
 		// The play took one energy, the win gives it back.
 		Assert.Equal (10, PlayerPrefs.GetInt ("TotalEnergy"));
@@ -300,6 +304,16 @@ public class ResultTests
 		Assert.Null (GameObject.Find ("alertPopup(Clone)"));
 		Assert.True (Active ("menu/power_screen"));
 		Assert.Equal ("13", LevelEditor.EditLevel_ID);
+	}
+
+	[Fact]
+	public void ASawKillCountsTowardTheKillGoal ()
+	{
+		PlayLevel (27);
+		Engine.Drag (300, 300, 540, 540);
+		Engine.RunSeconds (4);
+		Assert.Equal (1, scr_MC_Play.zombiTarget);
+		Assert.Equal (1, s_mainCamera.mlist_notCompletedGoals.Find (g => g.shortName == "GP_Kill_25").currentValue);
 	}
 
 	[Fact]

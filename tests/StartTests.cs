@@ -14,6 +14,8 @@ public class StartTests
 		Assert.True (GameHost.Script<s_menu_scroll> ("menu/main_screen/main_design").enabled);
 		Assert.Null (GameObject.Find ("splash"));
 		Assert.Contains ("googleiab: init", Engine.Lines);
+		Assert.DoesNotContain (Engine.Lines, l => l.Contains ("has no receiver"));
+		Assert.Equal (1, PlayerPrefs.GetInt ("BloodStatus"));
 
 		// A second start keeps the installed database and the PlayerPrefs.
 		GameHost.Int ("UPDATE levelInfo SET status = 1 WHERE id = 2");
