@@ -660,7 +660,7 @@ public class fbModule : MonoBehaviour
 										// When a different account signs in, friends, cached
 										// photos and requests from the previous account are
 										// discarded.
-										if (me.Length > 0 &&  !me.Contains(tempId))
+										if (!me.Equals("0") &&  !me.Contains(tempId))
 										{
 												data.Clear();
 												oldTexture.Clear();

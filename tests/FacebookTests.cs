@@ -182,6 +182,8 @@ public class FacebookTests
 	{
 		string data = StartFresh ();
 		LoginAndCloseSettings ();
+		// A later start, signed in from the saved session, fetches the requests before the player.
+		GameHost.Start (data);
 		Assert.Contains ("text menu/main_screen/btn_fbmail/text_social_media: 4", Engine.Lines);
 		int energy = s_mainCamera.energy = 5;
 		Engine.Tap ("btn_fbmail");
