@@ -111,10 +111,11 @@ public class s_touch_handler : MonoBehaviour {
 					openPopupTime = 0.7F;
 					StartCoroutine (OpenPopUps (episodUnlock));
 				}
-			} else if (!dailySpinOpened && (PlayerPrefs.GetInt ("totalSpin", 1) > 0 || (PlayerPrefs.GetInt ("spinUsed", 0) == 1 && (DateTime.UtcNow - new DateTime (1970, 1, 1)).TotalSeconds - double.Parse (PlayerPrefs.GetString ("DailySpinTime")) > 86400))) {
+			} else if (!dailySpinOpened && s_mainCamera.isInternetAvailable () && (PlayerPrefs.GetInt ("totalSpin", 1) > 0 || (PlayerPrefs.GetInt ("spinUsed", 0) == 1 && (DateTime.UtcNow - new DateTime (1970, 1, 1)).TotalSeconds - double.Parse (PlayerPrefs.GetString ("DailySpinTime")) > 86400))) {
 				// A spin is waiting (the first one, bought ones, or the free one a day after the
-				// last free spin, which the wheel adds by the server time): the wheel opens, a frame
-				// after the map has set its click flags up (s_menu.onActive), so the wheel's hold.
+				// last free spin, which the wheel adds by the server time, so only online): the wheel
+				// opens, a frame after the map has set its click flags up (s_menu.onActive), so the
+				// wheel's hold on the map's taps (s_menu_scroll.pop_up_Flag) stays.
 				yield return null;
 				dailySpinOpened = true;
 				GameObject dailySpin = (GameObject)Instantiate (Resources.Load ("prefab/DailySpin_Root"));

@@ -15,14 +15,14 @@ public class SpinTests
 	}
 
 	// A second start with these spin prefs, the wheel left open if the map opens it.
-	static void Restart (int totalSpin, int spinUsed, double secondsSinceSpin)
+	static void Restart (int totalSpin, int spinUsed, double secondsSinceSpin, bool offline = false)
 	{
 		string data = GameHost.Start ();
 		PlayerPrefs.SetInt ("totalSpin", totalSpin);
 		PlayerPrefs.SetInt ("spinUsed", spinUsed);
 		PlayerPrefs.SetString ("DailySpinTime", ((long)((DateTime.UtcNow - new DateTime (1970, 1, 1)).TotalSeconds - secondsSinceSpin)).ToString ());
 		PlayerPrefs.Save ();
-		GameHost.Start (data, keepWheel: true);
+		GameHost.Start (data, offline, true);
 	}
 
 	[Fact]
@@ -94,10 +94,12 @@ public class SpinTests
 		Assert.Equal (0, PlayerPrefs.GetInt ("spinUsed"));
 		Assert.Equal ("text DailySpin_Root(Clone)/Other/Spin/txt_AvailableSpin: 1 Spin", Spins ());
 
-		// Less than a day: no spin, no wheel.
+		// Less than a day, or offline (no server time): no spin, no wheel.
 		Restart (0, 1, 86000);
 		Assert.Null (GameObject.Find ("DailySpin_Root(Clone)"));
 		Assert.Equal (0, PlayerPrefs.GetInt ("totalSpin"));
+		Restart (0, 1, 86500, true);
+		Assert.Null (GameObject.Find ("DailySpin_Root(Clone)"));
 	}
 
 	[Fact]
