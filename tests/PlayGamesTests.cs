@@ -110,11 +110,12 @@ public class PlayGamesTests : IDisposable
 	}
 
 	// The path: a won level goes to the backup file, the cloud and the lab's leaderboard;
-	// a new device (empty data folder) gets the level and the coins back when the player signs in.
+	// when the device's data is lost, a later run gets the level and the coins back from the
+	// account's file when the player signs in.
 	[Fact]
 	public void APlayedLevelIsBackedUpAndComesBackOnANewDevice ()
 	{
-		GameHost.Start ();
+		string data = GameHost.Start ();
 		SignInOnTheMap ();
 		// Level 1 as GameHost.StartLevel1 plays it, in this signed-in start.
 		Engine.Tap ("episod_1");
@@ -134,7 +135,11 @@ public class PlayGamesTests : IDisposable
 		Assert.Equal (file.InnerXml, PlayGameServices.stateData [1]);
 		Assert.Equal (score, PlayGameServices.scores ["YOUR_LEADERBOARD_ID_EPISODE_1"]);
 
-		GameHost.Start ();
+		foreach (string f in Directory.GetFiles (data))
+			if (Path.GetFileName (f) != "playgames.json")
+				File.Delete (f);
+		PlayGameServices.reset ();
+		GameHost.Start (data);
 		SignInOnTheMap ();
 		Assert.Equal (score, GameHost.Int ("SELECT levelScore FROM levelInfo WHERE id = 1"));
 		Assert.Equal (1, GameHost.Int ("SELECT status FROM levelInfo WHERE id = 2"));

@@ -1,13 +1,18 @@
 // Stand-in for Prime31's Google Play Game Services plug-in (PlayGameServices, GPGManager): a local
 // service for one player. authenticate signs the local player in (unless a test arranged a
 // failure, or the network is off); leaderboard scores, unlocked achievements and cloud state
-// (setStateData, the old AppState slots) are kept in memory in static dictionaries that tests can
-// read; loadCloudData gives back what setStateData stored. Every call prints one line; every event
-// comes later, through Engine.Post. Nothing is kept between runs; within one run (a test that starts
-// the game again) the account's scores, achievements and cloud state stay, but a new start of the
-// game is signed out, and events skip the handlers of scripts left from an earlier start.
+// (setStateData, the old AppState slots) are kept in static dictionaries that tests can read;
+// loadCloudData gives back what setStateData stored. Every call prints one line; every event comes
+// later, through Engine.Post. As the service kept them for the account, the scores, achievements
+// and cloud state are also written to playgames.json in the data folder, a file of their own that
+// the game's PlayerPrefs and database leave alone, and read back at sign-in, so a later run on the
+// folder finds them; within one run (a test that starts the game again) they stay in memory, but a
+// new start of the game is signed out, and events skip the handlers of scripts left from an
+// earlier start.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using Prime31;
 using UnityEngine;
 
 public static class GPGManager
@@ -59,7 +64,8 @@ public class PlayGameServices
 		nextSignInFails = true;
 	}
 
-	// For tests only: signed out, no scores, achievements or cloud state, no arranged failure.
+	// For tests only: as a new run, signed out, no scores, achievements or cloud state in memory
+	// (the data folder's file stays), no arranged failure.
 	public static void reset()
 	{
 		session = null;
@@ -85,6 +91,7 @@ public class PlayGameServices
 				GPGManager.authenticationFailed(fail ? "Sign-in failed." : "Network error.");
 				return;
 			}
+			load();
 			session = Camera.main.gameObject;
 			GPGManager.authenticationSucceeded(localPlayerId);
 		});
@@ -109,6 +116,7 @@ public class PlayGameServices
 		if (!scores.TryGetValue(leaderboardId, out best) || score > best)
 		{
 			scores[leaderboardId] = score;
+			save();
 		}
 	}
 
@@ -117,6 +125,7 @@ public class PlayGameServices
 		Engine.Print("playgames: unlock achievement " + achievementId);
 		if (!signedIn) return;
 		achievements[achievementId] = true;
+		save();
 	}
 
 	public static void setStateData(string data, int key)
@@ -124,6 +133,7 @@ public class PlayGameServices
 		Engine.Print("playgames: save cloud state " + key + " (" + data.Length + " characters)");
 		if (!signedIn) return;
 		stateData[key] = data;
+		save();
 	}
 
 	public static void loadCloudData(int key)
@@ -140,6 +150,26 @@ public class PlayGameServices
 				GPGManager.loadCloudDataForKeyFailed(signedIn ? "No cloud state for key " + key : "Not signed in.");
 			}
 		});
+	}
+
+	private static string file { get { return Path.Combine(Engine.DataFolder, "playgames.json"); } }
+
+	private static void save()
+	{
+		File.WriteAllText(file, Json.encode(new object[] { scores, achievements, stateData }));
+	}
+
+	// What an earlier run on this data folder kept, if any.
+	private static void load()
+	{
+		if (!File.Exists(file)) return;
+		List<object> saved = (List<object>)Json.jsonDecode(File.ReadAllText(file));
+		scores.Clear();
+		achievements.Clear();
+		stateData.Clear();
+		foreach (KeyValuePair<string, object> s in (Dictionary<string, object>)saved[0]) scores[s.Key] = (long)s.Value;
+		foreach (string a in ((Dictionary<string, object>)saved[1]).Keys) achievements[a] = true;
+		foreach (KeyValuePair<string, object> s in (Dictionary<string, object>)saved[2]) stateData[int.Parse(s.Key)] = (string)s.Value;
 	}
 
 	public static void showAchievements()
