@@ -18,12 +18,13 @@ static class GameHost
 	}
 
 	// The map opens the daily spin wheel when a spin is waiting (a first start has one); unless the
-	// test is about the wheel, its close button closes it, leaving the map as it was.
-	public static string Start (string data = null, bool offline = false, bool keepWheel = false)
+	// test is about the wheel, its close button closes it, leaving the map as it was. A test that
+	// needs a known random draw gives the seed.
+	public static string Start (string data = null, bool offline = false, bool keepWheel = false, int? seed = null)
 	{
 		data = data ?? NewDataFolder ();
 		Engine.Output = null;
-		Engine.Boot (data, offline);
+		Engine.Boot (data, offline, seed);
 		Engine.LoadScene ("Splash", false);
 		Engine.RunSeconds (5);
 		if (!keepWheel && Engine.Find ("DailySpin_Root(Clone)") != null) {

@@ -28,7 +28,7 @@ public class SpinTests
 	[Fact]
 	public void AFirstStartOpensTheWheelAndSpinGrantsTheDrawnPrize ()
 	{
-		GameHost.Start (keepWheel: true);
+		GameHost.Start (keepWheel: true, seed: 1);
 		Assert.Equal ("text DailySpin_Root(Clone)/Other/Spin/txt_AvailableSpin: 1 Spin", Spins ());
 		s_mainCamera.energy = 5;
 		float coins = s_mainCamera.Coins, gems = s_mainCamera.Gems;

@@ -18,11 +18,11 @@ public class UnlockGoalTests : IDisposable
 	}
 
 	// A second start on the first one's data with the first levels open.
-	static string StartWithOpenLevels (int openLevels)
+	static string StartWithOpenLevels (int openLevels, int? seed = null)
 	{
 		string data = GameHost.Start ();
 		GameHost.Int ("UPDATE levelInfo SET status = 1 WHERE id <= " + openLevels);
-		GameHost.Start (data);
+		GameHost.Start (data, seed: seed);
 		return data;
 	}
 
@@ -107,7 +107,8 @@ public class UnlockGoalTests : IDisposable
 	[Fact]
 	public void LevelTenUnlocksTheSecondZombie ()
 	{
-		StartWithOpenLevels (10);
+		// Seed 1 names the second zombie among the four shots.
+		StartWithOpenLevels (10, 1);
 		OpenLevel ("level_10");
 		Engine.RunSeconds (2);
 		Assert.Equal (1, PlayerPrefs.GetInt ("zombie_unlocked"));

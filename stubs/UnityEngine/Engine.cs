@@ -62,8 +62,9 @@ namespace UnityEngine
 		}
 
 		// A fresh start of the game on a data folder: no scene, the game's static fields back at
-		// their start values, PlayerPrefs read from the folder.
-		public static void Boot (string dataFolder, bool offline)
+		// their start values, PlayerPrefs read from the folder, Random seeded from the clock as
+		// Unity seeds it each run (or with seed, for a test that needs a known draw).
+		public static void Boot (string dataFolder, bool offline, int? seed = null)
 		{
 			// The old world goes as at a quit: its live scripts hear OnDisable first, so they let go
 			// of what they subscribed to (the plug-ins' static events).
@@ -88,7 +89,7 @@ namespace UnityEngine
 			Time.time = 0;
 			Time.frameCount = 0;
 			Time.timeScale = 1;
-			Random.rng = new System.Random (1);
+			Random.rng = seed.HasValue ? new System.Random (seed.Value) : new System.Random ();
 			QuitRequested = false;
 			Lines.Clear ();
 			Offline = offline;

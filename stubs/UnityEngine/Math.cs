@@ -189,7 +189,7 @@ namespace UnityEngine
 
 	public sealed class Random
 	{
-		internal static System.Random rng = new System.Random (1);
+		internal static System.Random rng = new System.Random ();
 
 		// Like Unity: the integer form excludes max, the float form includes it.
 		public static int Range (int min, int max) { return max <= min ? min : rng.Next (min, max); }
