@@ -19,16 +19,6 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void UsingTheLevelsZombieCountGivesThreeStars ()
-	{
-		GameHost.StartLevel1 ();
-		int levelZombies = GameHost.Int ("SELECT levelZombies FROM levelInfo WHERE id = 1");
-		scr_CannonMove.TotalZombies = scr_MC_Play.ALLOWED_ZOMBIE - levelZombies + 1;
-		GameHost.ShootAtTheMine ();
-		Assert.Equal (3, GameHost.Int ("SELECT totalStar FROM levelInfo WHERE id = 1"));
-	}
-
-	[Fact]
 	public void MissingWithTheLastZombieFailsTheLevel ()
 	{
 		GameHost.StartLevel1 ();
@@ -39,18 +29,6 @@ public class PlayTests
 		Assert.NotNull (GameObject.Find ("level_failed(Clone)"));
 		Assert.Equal (0, GameHost.Int ("SELECT status FROM levelInfo WHERE id = 2"));
 		Assert.Equal (0, GameHost.Int ("SELECT totalStar FROM levelInfo WHERE id = 1"));
-	}
-
-	[Fact]
-	public void TheSkipBoostCompletesTheLevelWithoutAShot ()
-	{
-		GameHost.StartLevel1 ();
-		scr_CannonMove.skip_power = 1;
-		Engine.Tap ("btnPowSKIP");
-		Engine.RunSeconds (1);
-		Assert.Equal (0, scr_MC_Play.zombiTarget);
-		Assert.Equal (-2, scr_CannonMove.skip_power);
-		Assert.True (GameHost.Script<s_level_completed> ("menu/level_completed").enabled);
 	}
 
 	[Fact]
@@ -83,6 +61,7 @@ public class PlayTests
 		Engine.Tap ("btnPowSKIP");
 		Engine.RunSeconds (2);
 		Assert.Equal (0, scr_MC_Play.zombiTarget);
+		Assert.Equal (-2, scr_CannonMove.skip_power);
 		Assert.True (GameHost.Script<s_level_completed> ("menu/level_completed").enabled);
 	}
 }

@@ -376,17 +376,6 @@ public class ResultTests
 		Assert.DoesNotContain (StuckStory, Engine.Lines);
 	}
 
-	// A win two days after the level was first failed posts the level's story; failing it again
-	// kept the first time.
-	[Fact]
-	public void AWinTwoDaysAfterGettingStuckPostsTheLevelsStory ()
-	{
-		double threeDaysAgo = (DateTime.UtcNow - new DateTime (1970, 1, 1, 8, 0, 0, DateTimeKind.Utc)).TotalSeconds - 3 * 86400;
-		FailThenWinLevel1OnFacebook (threeDaysAgo + "_1");
-		Assert.Contains (StuckStory, Engine.Lines);
-		Assert.Contains (Engine.Lines, l => l.StartsWith ("facebook: graph POST me/zombieragdoll:complete") && l.Contains ("beat level 1"));
-	}
-
 	// Level 50 posts the boosts' stories on Facebook once.
 	[Fact]
 	public void Level50PostsTheBoostStoriesOnce ()

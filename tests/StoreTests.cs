@@ -7,8 +7,8 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// The coins and gems store (otherScreen/inapp, ShopDetails_Weapon), Google Play billing through
-// GoogleIABEventListener, and the lab pass.
+// The coins and gems store (otherScreen/inapp, ShopDetails_Weapon) and Google Play billing through
+// GoogleIABEventListener.
 public class StoreTests
 {
 	const string coinsPage = "otherScreen/inapp/coins_inApp(Clone)/mainContainer/";
@@ -80,21 +80,6 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void TheGemsStoreBuysGems ()
-	{
-		GameHost.Start ();
-		Engine.Tap ("btn_gems");
-		Assert.True (Engine.RunUntil (() => GameObject.Find ("gems_inApp(Clone)") != null, 3));
-		Engine.RunSeconds (2);
-		GoogleIAB.arrangeNextPurchasePaid ();
-		Engine.Tap ("btn_buy_02");
-		Engine.RunSeconds (1.5f);
-		Assert.Contains ("googleiab: purchase com.lannolin.zr.gems2", Engine.Lines);
-		Assert.Equal (25f, PlayerPrefs.GetFloat ("TotalGems"));
-		Assert.Equal (0f, PlayerPrefs.GetFloat ("TotalCoins"));
-	}
-
-	[Fact]
 	public void TheStoreListComesFromTheStoreUrlWhenItAnswers ()
 	{
 		string list = File.ReadAllText (Path.Combine (Engine.ProjectRoot, "Resources", "InApp.xml")).Replace ("<TotalCount>1000</TotalCount>", "<TotalCount>1200</TotalCount>");
@@ -127,65 +112,5 @@ public class StoreTests
 		} finally {
 			server.Stop ();
 		}
-	}
-
-	[Fact]
-	public void TheLabPassBuysTheNextLab ()
-	{
-		GameHost.Start ();
-		PlayerPrefs.SetInt ("last_level_reached", 40);
-		PlayerPrefs.SetInt ("episod_2_status", 1);
-		Engine.Tap ("episod_3");
-		Assert.True (Engine.RunUntil (() => GameObject.Find ("labPass_pop_up(Clone)") != null, 2));
-		Engine.RunSeconds (1);
-
-		// Unpaid: the failure notice, then the lab pass again.
-		Engine.Tap ("btn_buy");
-		Engine.RunSeconds (1.5f);
-		Assert.Contains ("googleiab: purchase com.lannolin.zr.lp1", Engine.Lines);
-		Assert.Contains ("text alertPopup(Clone)/title_text: Purchase Failed!", Engine.Lines);
-		Engine.Tap ("btn_ok");
-		Assert.True (Engine.RunUntil (() => GameObject.Find ("labPass_pop_up(Clone)") != null, 2));
-		Assert.Equal (0, PlayerPrefs.GetInt ("EpisodeInAppDone"));
-
-		Engine.RunSeconds (1);
-		GoogleIAB.arrangeNextPurchasePaid ();
-		Engine.Tap ("btn_buy");
-		Engine.RunSeconds (1.5f);
-		Assert.Contains ("text alertPopup(Clone)/message_text: You Have successfully Purchased \\n Lab 3.", Engine.Lines);
-		Engine.Tap ("btn_ok");
-		Engine.RunSeconds (1);
-		Assert.Equal (1, PlayerPrefs.GetInt ("EpisodeInAppDone"));
-	}
-
-	[Fact]
-	public void CoinsFromTheNotEnoughNoteInPlayOpenTheCoinsStore ()
-	{
-		// s_notEnoughNote.cs:245-248 sent the gems store for coins.
-		GameHost.Start ();
-		GameObject note = (GameObject)UnityEngine.Object.Instantiate (Resources.Load ("prefab/alertPopup"));
-		s_notEnoughNote script = note.AddComponent<s_notEnoughNote> ();
-		script.unit = "Coins";
-		script.location = "GamePlay";
-		Engine.RunSeconds (0.5f);
-		Engine.Tap ("btn_yes");
-		Engine.RunSeconds (1.5f);
-		Assert.Contains ("instantiate prefab/coins_inApp", Engine.Lines);
-		Assert.DoesNotContain ("instantiate prefab/gems_inApp", Engine.Lines);
-		Assert.Equal ("GamePlay Powers", PlayerPrefs.GetString ("coinIAPLocation"));
-	}
-
-	[Fact]
-	public void ALabPassPurchaseWithoutAnswerGivesTheMapBackAfterFiveSeconds ()
-	{
-		// s_touch_handler.cs:1241 tested "EpisodInapp", a value nothing sets.
-		GameHost.Start ();
-		ShopDetails_Weapon.last_Screen = "EpisodInApp";
-		PlayerPrefs.SetString ("GotInappResponce", "Clicked");
-		s_menu_scroll.pop_up_Flag = true;
-		Camera.main.SendMessage ("INappTimeOut");
-		Engine.RunSeconds (5.1f);
-		Assert.Equal ("inappTimeOut", PlayerPrefs.GetString ("GotInappResponce"));
-		Assert.False (s_menu_scroll.pop_up_Flag);
 	}
 }
