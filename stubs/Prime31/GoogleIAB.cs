@@ -1,8 +1,8 @@
 // Stand-in for Prime31's Google Play In-App Billing plug-in (GoogleIAB, GoogleIABManager,
-// GooglePurchase). There is no store here: billing is supported, the inventory is empty, and a
-// purchase goes unpaid (purchaseFailedEvent) unless a test has called arrangeNextPurchasePaid.
-// Every call prints one line; every event comes later, through Engine.Post, and skips the handlers
-// of scripts left from an earlier start (a test that starts the game again).
+// GooglePurchase). There is no store here: a purchase goes unpaid (purchaseFailedEvent) unless a
+// test has called arrangeNextPurchasePaid. Every call prints one line; a purchase's event comes
+// later, through Engine.Post, and skips the handlers of scripts left from an earlier start (a test
+// that starts the game again).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -10,28 +10,15 @@ using UnityEngine;
 public class GooglePurchase
 {
 	public string productId { get; set; }
-	public string developerPayload { get; set; }
-	public string orderId { get; set; }
-	public string purchaseToken { get; set; }
 }
 
 public static class GoogleIABManager
 {
-	public static event Action billingSupportedEvent;
-	public static event Action<string> billingNotSupportedEvent;
-	public static event Action<List<GooglePurchase>> queryInventorySucceededEvent;
-	public static event Action<string> queryInventoryFailedEvent;
 	public static event Action<GooglePurchase> purchaseSucceededEvent;
 	public static event Action<string> purchaseFailedEvent;
-	public static event Action<GooglePurchase> consumePurchaseSucceededEvent;
-	public static event Action<string> consumePurchaseFailedEvent;
 
-	internal static void billingSupported() { if (billingSupportedEvent != null) billingSupportedEvent(); }
-	internal static void queryInventorySucceeded(List<GooglePurchase> purchases) { if (queryInventorySucceededEvent != null) queryInventorySucceededEvent(purchases); }
 	internal static void purchaseSucceeded(GooglePurchase p) { foreach (Action<GooglePurchase> h in live(purchaseSucceededEvent)) h(p); }
 	internal static void purchaseFailed(string error) { foreach (Action<string> h in live(purchaseFailedEvent)) h(error); }
-	internal static void consumePurchaseSucceeded(GooglePurchase p) { if (consumePurchaseSucceededEvent != null) consumePurchaseSucceededEvent(p); }
-	internal static void consumePurchaseFailed(string error) { if (consumePurchaseFailedEvent != null) consumePurchaseFailedEvent(error); }
 
 	// The handlers whose script is still in the running game: a script of an earlier start (its
 	// root object gone) is skipped, as a new process would not have it.
@@ -51,9 +38,6 @@ public static class GoogleIABManager
 public class GoogleIAB
 {
 	private static bool nextPurchasePaid;
-	private static int orders;
-	// Bought and not yet consumed, by product id.
-	private static readonly Dictionary<string, GooglePurchase> owned = new Dictionary<string, GooglePurchase>();
 
 	// For tests only: the next purchaseProduct is paid and succeeds. Nothing else sets this.
 	public static void arrangeNextPurchasePaid()
@@ -64,13 +48,11 @@ public class GoogleIAB
 	public static void init(string publicKey)
 	{
 		Engine.Print("googleiab: init");
-		Engine.Post(GoogleIABManager.billingSupported);
 	}
 
 	public static void queryInventory(string[] skus)
 	{
 		Engine.Print("googleiab: query inventory (" + string.Join(",", skus) + ")");
-		Engine.Post(() => GoogleIABManager.queryInventorySucceeded(new List<GooglePurchase>()));
 	}
 
 	public static void purchaseProduct(string sku, string developerPayload)
@@ -83,29 +65,12 @@ public class GoogleIAB
 			Engine.Post(() => GoogleIABManager.purchaseFailed("User canceled. (response: -1005:User cancelled)"));
 			return;
 		}
-		orders++;
-		GooglePurchase purchase = new GooglePurchase {
-			productId = sku,
-			developerPayload = developerPayload,
-			orderId = "local-order." + orders,
-			purchaseToken = "local-token." + orders,
-		};
-		owned[sku] = purchase;
+		GooglePurchase purchase = new GooglePurchase { productId = sku };
 		Engine.Post(() => GoogleIABManager.purchaseSucceeded(purchase));
 	}
 
 	public static void consumeProduct(string sku)
 	{
 		Engine.Print("googleiab: consume " + sku);
-		GooglePurchase purchase;
-		if (owned.TryGetValue(sku, out purchase))
-		{
-			owned.Remove(sku);
-			Engine.Post(() => GoogleIABManager.consumePurchaseSucceeded(purchase));
-		}
-		else
-		{
-			Engine.Post(() => GoogleIABManager.consumePurchaseFailed("Item not owned: " + sku));
-		}
 	}
 }

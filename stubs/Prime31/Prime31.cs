@@ -11,8 +11,7 @@ namespace Prime31
 {
 	public enum HTTPVerb
 	{
-		GET,
-		POST
+		GET
 	}
 
 	public class P31Error

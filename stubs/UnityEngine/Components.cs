@@ -1,14 +1,10 @@
 // Stand-in for the Unity 4 engine (UnityEngine): the engine components and assets the game
 // touches. Nothing is drawn or heard: art components keep their state, the camera maps screen
 // points to the world, colliders and bodies take part in the stand-in physics (Engine.Physics).
-using System;
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
 	public class AudioClip : Object
 	{
-		public float length { get { return 0; } }
 	}
 
 	public class AudioSource : Behaviour
@@ -19,7 +15,6 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1;
 		public bool loop;
-		public bool mute;
 
 		public bool isPlaying { get { return playing && (loop || playFrame == Time.frameCount); } }
 
@@ -30,7 +25,6 @@ namespace UnityEngine
 		}
 
 		public void Stop () { playing = false; }
-		public void Pause () { playing = false; }
 
 		public void PlayOneShot (AudioClip clip) { }
 		public void PlayOneShot (AudioClip clip, float volumeScale) { }
@@ -38,19 +32,10 @@ namespace UnityEngine
 
 	public class Texture : Object
 	{
-		public int width { get; internal set; }
-		public int height { get; internal set; }
 	}
 
 	public class Texture2D : Texture
 	{
-		public Texture2D (int width, int height)
-		{
-			this.width = width;
-			this.height = height;
-		}
-
-		public bool LoadImage (byte[] data) { return data != null; }
 	}
 
 	public class TextAsset : Object
@@ -64,8 +49,6 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		readonly Dictionary<string, object> props = new Dictionary<string, object> ();
-
 		Texture texture;
 		internal Renderer owner;
 
@@ -81,9 +64,8 @@ namespace UnityEngine
 			}
 		}
 
-		public void SetColor (string propertyName, Color c) { props [propertyName] = c; }
-		public void SetTextureOffset (string propertyName, Vector2 offset) { props [propertyName + "_offset"] = offset; }
-		public Color GetColor (string propertyName) { object o; return props.TryGetValue (propertyName, out o) ? (Color)o : color; }
+		public void SetColor (string propertyName, Color c) { }
+		public void SetTextureOffset (string propertyName, Vector2 offset) { }
 		internal Material Copy () { return (Material)MemberwiseClone (); }
 	}
 
@@ -92,8 +74,7 @@ namespace UnityEngine
 		Material mat;
 
 		public bool enabled = true;
-		public Material material { get { return mat ?? (mat = new Material { owner = this }); } set { mat = value; } }
-		public Material sharedMaterial { get { return material; } set { material = value; } }
+		public Material material { get { return mat ?? (mat = new Material { owner = this }); } }
 		public bool isVisible { get; internal set; }
 
 		internal override void OnCloned ()
@@ -107,24 +88,11 @@ namespace UnityEngine
 
 	public class Animation : Behaviour
 	{
-		public bool isPlaying { get; private set; }
-		public bool Play () { isPlaying = true; return true; }
-		public bool Play (string name) { return Play (); }
-		public void Stop () { isPlaying = false; }
+		public bool Play () { return true; }
+		public void Stop () { }
 	}
 
-	public class ParticleSystem : Component
-	{
-		public bool isPlaying { get; private set; }
-		public void Play () { isPlaying = true; }
-		public void Stop () { isPlaying = false; }
-	}
-
-	public class ScriptableObject : Object
-	{
-	}
-
-	public class GUISkin : ScriptableObject
+	public class GUISkin : Object
 	{
 	}
 
@@ -141,27 +109,13 @@ namespace UnityEngine
 		public Vector3 center;
 	}
 
-	public class SphereCollider : Collider
-	{
-		public float radius = 0.5f;
-		public Vector3 center;
-	}
-
-	public class Joint : Component
-	{
-		public Rigidbody connectedBody;
-	}
-
-	public class CharacterJoint : Joint
+	public class CharacterJoint : Component
 	{
 	}
 
 	public enum ForceMode
 	{
-		Force,
-		Acceleration,
-		Impulse,
-		VelocityChange
+		Impulse
 	}
 
 	public class Rigidbody : Component
@@ -179,32 +133,17 @@ namespace UnityEngine
 		public bool freezeRotation;
 		public Vector3 centerOfMass;
 
-		public void AddForce (Vector3 force) { AddForce (force, ForceMode.Force); }
-
+		// The game pushes only with ForceMode.Impulse.
 		public void AddForce (Vector3 force, ForceMode mode)
 		{
 			if (isKinematic)
 				return;
 			sleeping = false;
-			switch (mode) {
-			case ForceMode.Force:
-				velocity += force * (Time.fixedDeltaTime / mass);
-				break;
-			case ForceMode.Acceleration:
-				velocity += force * Time.fixedDeltaTime;
-				break;
-			case ForceMode.Impulse:
-				velocity += force / mass;
-				break;
-			default:
-				velocity += force;
-				break;
-			}
+			velocity += force / mass;
 		}
 
 		public void AddRelativeForce (Vector3 force, ForceMode mode) { AddForce (transform.rotation * force, mode); }
-		public void AddRelativeForce (Vector3 force) { AddRelativeForce (force, ForceMode.Force); }
-		// A continuous torque (ForceMode.Force), the unit inertia taken as the mass.
+		// A continuous torque, the unit inertia taken as the mass.
 		public void AddTorque (float x, float y, float z) { if (!isKinematic) angularVelocity += new Vector3 (x, y, z) * (Time.fixedDeltaTime / mass); }
 		public void Sleep () { sleeping = true; velocity = Vector3.zero; angularVelocity = Vector3.zero; }
 		public void WakeUp () { sleeping = false; }
@@ -218,7 +157,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
 		public ContactPoint[] contacts { get; internal set; }
-		public Vector3 relativeVelocity { get; internal set; }
 		public Vector3 impactForceSum { get; internal set; }
 	}
 
@@ -226,9 +164,7 @@ namespace UnityEngine
 	// at the origin, orthographicSize world units from the centre to the top edge.
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 5;
-		public float fieldOfView = 60;
 
 		public static Camera main { get { return Engine.MainCamera (); } }
 		public static Camera mainCamera { get { return main; } }

@@ -46,7 +46,6 @@ namespace UnityEngine
 				}
 				return projectRoot;
 			}
-			set { projectRoot = value; }
 		}
 
 		public static void Print (string line)
@@ -319,7 +318,7 @@ namespace UnityEngine
 
 		static void SetTouch (Vector2 p, Vector2 delta, TouchPhase phase, Transform target)
 		{
-			Input.touches = new[] { new Touch { position = p, deltaPosition = delta, phase = phase, tapCount = 1 } };
+			Input.touches = new[] { new Touch { position = p, deltaPosition = delta, phase = phase } };
 			Input.touchTarget = target;
 			Input.mousePosition = p;
 		}
@@ -425,7 +424,7 @@ namespace UnityEngine
 
 		internal static bool IsArt (Type t)
 		{
-			return !t.IsAbstract && (typeof(Renderer).IsAssignableFrom (t) || t == typeof(AudioSource) || t == typeof(Animation) || t == typeof(ParticleSystem) || artTypes.Contains (t.Name));
+			return !t.IsAbstract && (typeof(Renderer).IsAssignableFrom (t) || t == typeof(AudioSource) || t == typeof(Animation) || artTypes.Contains (t.Name));
 		}
 
 		static readonly string[] assemblies = { "Assembly-CSharp", "tk2d", "iTween", "Prime31", "PoolManager", "Boomlagoon.JSON" };
@@ -717,7 +716,6 @@ namespace UnityEngine
 			if (!additive)
 				foreach (GameObject r in roots.ToArray ())
 					DestroyNow (r);
-			Application.loadedLevelName = name;
 			Print ("load scene " + name);
 			foreach (GameObject r in Build (file))
 				Spawn (r);
@@ -858,14 +856,6 @@ namespace UnityEngine
 		internal static void Track (AsyncOperation op)
 		{
 			operations.Add (op);
-		}
-
-		internal static void Later (MonoBehaviour b, string method, float time)
-		{
-			timed.Add (new KeyValuePair<float, Action> (Time.time + time, () => {
-				if (Runs (b))
-					Call (b, method, null);
-			}));
 		}
 	}
 }

@@ -48,17 +48,6 @@ namespace UnityEngine
 			return Engine.Instantiate (original);
 		}
 
-		public static Object Instantiate (Object original, Vector3 position, Quaternion rotation)
-		{
-			Object o = Engine.Instantiate (original);
-			GameObject go = o as GameObject;
-			if (go != null) {
-				go.transform.position = position;
-				go.transform.rotation = rotation;
-			}
-			return o;
-		}
-
 		public static void Destroy (Object obj)
 		{
 			Engine.Destroy (obj, 0);
@@ -67,15 +56,6 @@ namespace UnityEngine
 		public static void Destroy (Object obj, float t)
 		{
 			Engine.Destroy (obj, t);
-		}
-
-		public static void DestroyImmediate (Object obj)
-		{
-			Engine.DestroyNow (obj);
-		}
-
-		public static void DontDestroyOnLoad (Object obj)
-		{
 		}
 
 		public static Object FindObjectOfType (Type type)
@@ -116,16 +96,12 @@ namespace UnityEngine
 		public Animation animation { get { return owner.animation; } }
 		public bool active { get { return owner.active; } set { owner.active = value; } }
 		public T GetComponent<T> () where T : Component { return owner.GetComponent<T> (); }
-		public Component GetComponent (Type type) { return owner.GetComponent (type); }
 		public Component GetComponent (string type) { return owner.GetComponent (type); }
 		public T[] GetComponents<T> () where T : Component { return owner.GetComponents<T> (); }
 		public T[] GetComponentsInChildren<T> () where T : Component { return owner.GetComponentsInChildren<T> (); }
-		public T GetComponentInChildren<T> () where T : Component { return owner.GetComponentsInChildren<T> ().FirstOrDefault (); }
-		public bool CompareTag (string t) { return owner.tag == t; }
 		public void SendMessage (string methodName) { owner.SendMessage (methodName); }
 		public void SendMessage (string methodName, object value) { owner.SendMessage (methodName, value); }
 		public void SendMessage (string methodName, SendMessageOptions options) { owner.SendMessage (methodName, options); }
-		public void SendMessage (string methodName, object value, SendMessageOptions options) { owner.SendMessage (methodName, value, options); }
 
 		// Called on a copy made by Instantiate, before it is attached to its new object.
 		internal virtual void OnCloned ()
@@ -181,13 +157,6 @@ namespace UnityEngine
 		{
 			Engine.StopCoroutines (this, null);
 		}
-
-		public void Invoke (string methodName, float time)
-		{
-			Engine.Later (this, methodName, time);
-		}
-
-		public bool useGUILayout { get; set; }
 	}
 
 	public sealed class GameObject : Object
@@ -202,8 +171,6 @@ namespace UnityEngine
 
 		public string tag = "Untagged";
 		public int layer;
-
-		public GameObject () : this ("New Game Object") { }
 
 		public GameObject (string name) : this (name, true) { }
 
@@ -257,7 +224,6 @@ namespace UnityEngine
 		public Animation animation { get { return GetComponent<Animation> (); } }
 		public Rigidbody rigidbody { get { return Engine.Existing<Rigidbody> (this); } }
 		public Collider collider { get { return Engine.Existing<Collider> (this); } }
-		public Camera camera { get { return Engine.Existing<Camera> (this); } }
 
 		public T AddComponent<T> () where T : Component
 		{
@@ -272,12 +238,6 @@ namespace UnityEngine
 			components.Add (c);
 			Engine.ComponentAdded (c);
 			return c;
-		}
-
-		public Component AddComponent (string className)
-		{
-			Type t = Engine.TypeByName (className);
-			return t == null ? null : AddComponent (t);
 		}
 
 		public T GetComponent<T> () where T : Component
@@ -321,18 +281,10 @@ namespace UnityEngine
 				Collect (c, list);
 		}
 
-		public bool CompareTag (string t) { return tag == t; }
-
 		public void SendMessage (string methodName) { Engine.SendMessage (this, methodName, null, false, SendMessageOptions.RequireReceiver); }
 		public void SendMessage (string methodName, object value) { Engine.SendMessage (this, methodName, value, true, SendMessageOptions.RequireReceiver); }
 		public void SendMessage (string methodName, SendMessageOptions options) { Engine.SendMessage (this, methodName, null, false, options); }
 		public void SendMessage (string methodName, object value, SendMessageOptions options) { Engine.SendMessage (this, methodName, value, true, options); }
-
-		public void BroadcastMessage (string methodName)
-		{
-			foreach (GameObject go in Engine.Descendants (this).ToArray ())
-				Engine.SendMessage (go, methodName, null, false, SendMessageOptions.DontRequireReceiver);
-		}
 
 		public static GameObject Find (string name)
 		{
@@ -347,11 +299,6 @@ namespace UnityEngine
 		public static GameObject FindGameObjectWithTag (string tag)
 		{
 			return FindWithTag (tag);
-		}
-
-		public static GameObject[] FindGameObjectsWithTag (string tag)
-		{
-			return Engine.SceneObjects ().Where (g => g.tag == tag && g.activeInHierarchy).ToArray ();
 		}
 	}
 
@@ -480,30 +427,11 @@ namespace UnityEngine
 			return new Vector3 (s.x == 0 ? 0 : local.x / s.x, s.y == 0 ? 0 : local.y / s.y, s.z == 0 ? 0 : local.z / s.z);
 		}
 
-		public Vector3 up { get { return rotation * Vector3.up; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
-
-		public void Translate (Vector3 d)
-		{
-			localPos += d;
-		}
 
 		public void Rotate (float x, float y, float z)
 		{
 			localRot = localRot * Quaternion.Euler (x, y, z);
-		}
-
-		public void Rotate (Vector3 e)
-		{
-			Rotate (e.x, e.y, e.z);
-		}
-
-		public bool IsChildOf (Transform p)
-		{
-			for (Transform t = this; !ReferenceEquals (t, null); t = t.parentT)
-				if (ReferenceEquals (t, p))
-					return true;
-			return false;
 		}
 	}
 }

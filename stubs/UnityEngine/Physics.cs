@@ -81,7 +81,7 @@ namespace UnityEngine
 		static void Bounds (Collider c, out Vector3 min, out Vector3 max)
 		{
 			Vector3 s = c.transform.lossyScale;
-			Vector3 size = c is BoxCollider ? ((BoxCollider)c).size : Vector3.one * (c is SphereCollider ? ((SphereCollider)c).radius * 2 : 1);
+			Vector3 size = c is BoxCollider ? ((BoxCollider)c).size : Vector3.one;
 			Vector3 centre = c.transform.position + (c is BoxCollider ? Vector3.Scale (s, ((BoxCollider)c).center) : Vector3.zero);
 			Vector3 half = new Vector3 (Math.Abs (size.x * s.x), Math.Abs (size.y * s.y), Math.Abs (size.z * s.z)) / 2;
 			min = centre - half;
@@ -137,7 +137,7 @@ namespace UnityEngine
 		{
 			Rigidbody r = BodyOf (other);
 			float mass = r == null ? 1 : r.mass;
-			return new Collision { collider = other, contacts = new[] { new ContactPoint { point = point } }, relativeVelocity = rel, impactForceSum = rel * mass / Time.fixedDeltaTime };
+			return new Collision { collider = other, contacts = new[] { new ContactPoint { point = point } }, impactForceSum = rel * mass / Time.fixedDeltaTime };
 		}
 
 		static void Notify (Collider c, string message, object arg)

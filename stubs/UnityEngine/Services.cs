@@ -15,22 +15,18 @@ namespace UnityEngine
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android }
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-	public enum KeyCode { None, Escape, Menu, Home }
-	public enum EventType { MouseDown, MouseUp, MouseMove, MouseDrag, KeyDown, KeyUp, ScrollWheel, Repaint, Layout, Used = 12 }
+	public enum ScreenOrientation { LandscapeLeft }
+	public enum TextAnchor { LowerCenter }
+	public enum TouchPhase { Began, Moved, Ended, Canceled }
+	public enum KeyCode { None, Escape }
+	public enum EventType { MouseUp, Repaint }
 
 	public class UnityException : Exception
 	{
 		public UnityException (string message) : base (message) { }
 	}
 
-	public class YieldInstruction
-	{
-	}
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float seconds;
 
@@ -40,7 +36,7 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal System.Collections.IEnumerator routine;
 		internal MonoBehaviour owner;
@@ -51,7 +47,7 @@ namespace UnityEngine
 		internal Coroutine parent;
 	}
 
-	public class AsyncOperation : YieldInstruction
+	public class AsyncOperation
 	{
 		internal int framesLeft;
 		internal Action onDone;
@@ -63,7 +59,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log (object message) { Engine.Print (Convert.ToString (message, CultureInfo.InvariantCulture)); }
-		public static void LogWarning (object message) { Engine.Print ("warning: " + message); }
 		public static void LogError (object message) { Engine.Print ("error: " + message); }
 	}
 
@@ -72,8 +67,6 @@ namespace UnityEngine
 		public static int width { get { return 1280; } }
 		public static int height { get { return 720; } }
 		public static ScreenOrientation orientation { get; set; }
-		public static bool autorotateToPortrait { get; set; }
-		public static int sleepTimeout { get; set; }
 	}
 
 	public static class Time
@@ -81,8 +74,6 @@ namespace UnityEngine
 		public const float fixedDeltaTime = 1f / 60f;
 
 		public static float time { get; internal set; }
-		public static float deltaTime { get { return fixedDeltaTime; } }
-		public static float realtimeSinceStartup { get { return time; } }
 		public static int frameCount { get; internal set; }
 		public static float timeScale { get; set; }
 	}
@@ -90,10 +81,7 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static string persistentDataPath { get { return Engine.DataFolder; } }
-		public static string dataPath { get { return Engine.ProjectRoot; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static string loadedLevelName { get; internal set; }
-		public static bool isEditor { get { return false; } }
 
 		public static NetworkReachability internetReachability {
 			get { return Engine.Offline ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork; }
@@ -195,7 +183,6 @@ namespace UnityEngine
 		public static int GetInt (string key) { return GetInt (key, 0); }
 		public static float GetFloat (string key) { return GetFloat (key, 0); }
 		public static string GetString (string key) { return GetString (key, ""); }
-		public static bool HasKey (string key) { return values.ContainsKey (key); }
 
 		public static int GetInt (string key, int defaultValue)
 		{
@@ -249,7 +236,7 @@ namespace UnityEngine
 			if (ext2 == ".prefab")
 				o = Engine.LoadPrefab (file, name);
 			else if (ext2 == ".png" || ext2 == ".jpg")
-				o = new Texture2D (0, 0) { name = name };
+				o = new Texture2D { name = name };
 			else if (ext2 == ".wav" || ext2 == ".mp3" || ext2 == ".ogg")
 				o = new AudioClip { name = name };
 			else
@@ -289,11 +276,9 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; internal set; }
 		public Vector2 position { get; internal set; }
 		public Vector2 deltaPosition { get; internal set; }
 		public TouchPhase phase { get; internal set; }
-		public int tapCount { get; internal set; }
 	}
 
 	// The stand-in touch screen: the start or a test queues taps, drags and the back key.
@@ -308,10 +293,6 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get; internal set; }
 		public static bool GetKeyDown (KeyCode key) { return key != KeyCode.None && keyDown == key; }
 		public static bool GetKeyUp (KeyCode key) { return key != KeyCode.None && keyUp == key; }
-		public static bool GetKey (KeyCode key) { return GetKeyDown (key); }
-		public static bool GetMouseButtonDown (int button) { return touches.Length > 0 && touches [0].phase == TouchPhase.Began; }
-		public static bool GetMouseButtonUp (int button) { return touches.Length > 0 && touches [0].phase == TouchPhase.Ended; }
-		public static bool GetMouseButton (int button) { return touches.Length > 0; }
 
 		internal static Transform TargetAt (Vector3 p)
 		{
@@ -326,7 +307,6 @@ namespace UnityEngine
 	{
 		public static Event current { get; internal set; }
 		public EventType type { get; internal set; }
-		public Vector2 mousePosition { get; internal set; }
 	}
 
 	public static class Physics
@@ -346,17 +326,14 @@ namespace UnityEngine
 			Transform t = ray.target;
 			if (t != null && t.gameObject.activeInHierarchy) {
 				hitInfo.transform = t;
-				hitInfo.point = t.position;
 				return true;
 			}
 			return false;
 		}
-
-		public static void IgnoreLayerCollision (int a, int b, bool ignore) { }
 	}
 
 	// HTTP and file:// downloads on a worker thread; a coroutine that yields it waits for the end.
-	public sealed class WWW : IDisposable
+	public sealed class WWW
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds (10) };
 		readonly Task task;
@@ -364,11 +341,8 @@ namespace UnityEngine
 
 		public string url { get; private set; }
 		public string error { get; private set; }
-		public bool isDone { get { return task.IsCompleted; } }
-		public float progress { get { return isDone ? 1 : 0; } }
-		public byte[] bytes { get { return data ?? new byte[0]; } }
 		public string text { get { return data == null ? "" : Encoding.UTF8.GetString (data); } }
-		public Texture2D texture { get { return new Texture2D (data == null ? 8 : 2, 2); } }
+		public Texture2D texture { get { return new Texture2D (); } }
 
 		public WWW (string url)
 		{
@@ -400,8 +374,6 @@ namespace UnityEngine
 			task.Wait ();
 		}
 
-		public void Dispose () { }
-
 		public static string EscapeURL (string s)
 		{
 			return Uri.EscapeDataString (s).Replace ("%20", "+");
@@ -417,8 +389,6 @@ namespace UnityEngine
 	public class AndroidJavaObject : IDisposable
 	{
 		public AndroidJavaObject (string className, params object[] args) { }
-		public void Call (string methodName, params object[] args) { }
-		public ReturnType Call<ReturnType> (string methodName, params object[] args) { return default(ReturnType); }
 		public void CallStatic (string methodName, params object[] args) { }
 		public ReturnType CallStatic<ReturnType> (string methodName, params object[] args) { return default(ReturnType); }
 		public FieldType GetStatic<FieldType> (string fieldName) { return default(FieldType); }

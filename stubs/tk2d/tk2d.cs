@@ -1,6 +1,6 @@
 // Stand-in for 2D Toolkit 1.x (tk2dBaseSprite, tk2dSprite, tk2dAnimatedSprite, tk2dTextMesh).
-// Nothing is drawn: a sprite keeps its sprite id and colour, an animated sprite whether it plays,
-// and a text mesh prints its text on Commit, as a player would read it.
+// Nothing is drawn: a sprite keeps its sprite id and colour, and a text mesh prints its text on
+// Commit, as a player would read it.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -41,34 +41,20 @@ public class tk2dSprite : tk2dBaseSprite
 
 public class tk2dAnimatedSprite : tk2dSprite
 {
-	public int clipId;
-
-	private bool playing;
-
-	public bool Playing
-	{
-		get { return playing; }
-	}
-
 	public void Play()
 	{
-		playing = true;
 	}
 
 	public void Play(int clipId)
 	{
-		this.clipId = clipId;
-		playing = true;
 	}
 
 	public void PlayFromFrame(int frame)
 	{
-		playing = true;
 	}
 
 	public void Stop()
 	{
-		playing = false;
 	}
 }
 
@@ -78,7 +64,7 @@ public class tk2dTextMesh : MonoBehaviour
 
 	public Color color = new Color(1, 1, 1, 1);
 
-	public TextAnchor anchor; // UpperLeft, the first value
+	public TextAnchor anchor;
 
 	public Vector3 scale = new Vector3(1, 1, 1);
 
