@@ -3,7 +3,7 @@ using System.Collections;
 
 /// <summary>
 /// Hands Google Play billing's answers to the store that asked: the zombie shop while it is open
-/// (it hides otherScreen/inapp, s_zombieShop.cs:17), otherwise the coins and gems store on
+/// (it hides otherScreen/inapp, s_zombieShop.Start), otherwise the coins and gems store on
 /// otherScreen/inapp, which also answers for the lab pass. A bought product is consumed so that it
 /// can be bought again.
 /// </summary>

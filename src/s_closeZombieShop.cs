@@ -85,7 +85,7 @@ public class s_closeZombieShop : MonoBehaviour {
 			levelFailed.SendMessage("setBool");
 			levelFailed.transform.position = new Vector3(20f, 0f, -5f);
 			Camera.main.SendMessage("OpenPopUps", levelFailed);
-		} else if (last_Screen == "allLevelCompleted" || last_Screen == "allLevelComplete") {
+		} else if (last_Screen == "allLevelComplete") {
 			Camera.main.SendMessage("OpenPopUps", GameObject.Find("allLevelComplete(Clone)"));
 			GameObject.Find("allLevelComplete(Clone)").SendMessage("setBool");
 		} else if (last_Screen == "getMoreZombies") {

@@ -147,8 +147,8 @@ public class s_pause : MonoBehaviour {
 			scr_CannonMove.allowCannonMove = 1;
 			if (instructions == 1) {
 				// The tutorial lets the cannon fire when it is done; the boost tutorials keep the
-				// level paused and the cannon still until then (s_powerInstructions.cs:19,
-				// scr_GPPowerInst.cs:26).
+				// level paused and the cannon still until then (s_powerInstructions.Start,
+				// scr_GPPowerInst.Start).
 				GameObject tutorial = GameObject.Find ("p_GPPowerInst(Clone)");
 				if (tutorial == null) {
 					tutorial = GameObject.Find ("0_energy_popup(Clone)0");

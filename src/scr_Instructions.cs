@@ -24,7 +24,7 @@ public class scr_Instructions : MonoBehaviour {
 		redArrow.localEulerAngles = new Vector3(0, 0, step._arrowRotation);
 		transform.FindChild("hand").position = step._handPosition;
 		// The aim tutorial leaves a half-transparent aim where the hand points, as scr_GPPowerInst
-		// does; the landmine removes it when it is hit (scr_landmine.cs:141-145).
+		// does; the landmine removes it when it is hit (scr_landmine.OnCollisionEnter).
 		if (step._levelno == 28) {
 			GameObject aim = GameObject.Find("main").transform.FindChild("gameplay_top").FindChild("p_aim").gameObject;
 			GameObject guideAim = (GameObject)Instantiate(aim);

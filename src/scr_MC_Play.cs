@@ -28,7 +28,7 @@ public class scr_MC_Play : MonoBehaviour {
 	
 	/// <summary>
 	/// Runs once per level (level_complete_called): stops the cannon and opens the level-complete
-	/// screen, unless a popup is up, whose closing opens it (ShopDetails_Weapon.cs:510-520).
+	/// screen, unless a popup is up, whose closing opens it (as ShopDetails_Weapon.OnBackPress does).
 	/// </summary>
 	public static IEnumerator levelComplete() {
 		if (level_complete_called == 1 || zombiTarget != 0) {
@@ -67,7 +67,7 @@ public class scr_MC_Play : MonoBehaviour {
 		// What a level can score: every target killed by a head shot and every obstacle touched.
 		maxScore = TOTALTARGETS * 1500 + TOTALOBSTACLES * 25;
 		// While a boost tutorial is up (Pause_active 1) it lets touches through only on the boost
-		// buttons (s_powerInstructions.cs:200-206), so allowTouch alone gates the HUD.
+		// buttons (s_powerInstructions.Update), so allowTouch alone gates the HUD.
 		if (scr_CannonMove.allowTouch != 1) {
 			return;
 		}

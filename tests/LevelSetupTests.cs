@@ -86,7 +86,7 @@ public class LevelSetupTests
 		Assert.Equal (5, PlayerPrefs.GetFloat ("TotalGems"));
 		Assert.Equal (-2, scr_CannonMove.trj_power);
 		Assert.Equal (-2, scr_CannonMove.magnet_power);
-		// The gems spent reach the camera's spendGems (s_levelPower.cs:874).
+		// The gems spent reach the camera's spendGems (s_levelPower.startGamePlay).
 		Assert.Equal (5, s_mainCamera.mlist_notCompletedGoals.Find (g => g.shortName == "gemsSpend5").currentValue);
 	}
 

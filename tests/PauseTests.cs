@@ -137,7 +137,7 @@ public class PauseTests
 	}
 
 	// A hazard that fails the level under the pause leaves its failed screen to the resume
-	// (s_level_failed.cs:42-45 drops a failed screen opened under a popup).
+	// (s_level_failed.Start drops a failed screen opened under a popup).
 	[Fact]
 	public void ALevelLostUnderThePauseOpensTheFailedScreenOnResume ()
 	{
