@@ -1147,18 +1147,9 @@ public class fbModule : MonoBehaviour
 								if(data[i].level == -1)//if score is -1 it means the friends haven't installed our game,so not populaing images for these appropariate fbIds.
 								continue;
 					
-								// The closing parenthesis is added when i reaches listId.Count-1,
-								// so the query is only complete when data and listId have the same
-								// length.
-								if (listId.Count - 1 == i)
-								{
-										query = query + data [i].id + ")";
-								}
-								else
-								{
-										query = query + data [i].id + ",";
-								}
+								query = query + data [i].id + ",";
 						}
+						query = query.TrimEnd (',') + ")";//each id is followed by a comma, the last one becomes the closing parenthesis
 						Facebook.instance.graphRequest ("fql?q=" + WWW.EscapeURL (query),HTTPVerb.GET, photoHandler);//fetching images
 
 
