@@ -356,8 +356,7 @@ public class ResultTests
 	{
 		GameHost.Start ();
 		LoginToFacebook ();
-		if (stuckMark != null)
-			PlayerPrefs.SetString ("FBPost_StuckOnLevel", stuckMark);
+		PlayerPrefs.SetString ("FBPost_StuckOnLevel", stuckMark);
 		Engine.Tap ("episod_1");
 		Engine.RunSeconds (1);
 		Engine.Tap ("level_1");
@@ -367,9 +366,7 @@ public class ResultTests
 		Engine.Tap ("0_energy_popup(Clone)0");
 		Engine.RunSeconds (1);
 		MissTheLastZombie ();
-		Assert.EndsWith ("_1", PlayerPrefs.GetString ("FBPost_StuckOnLevel"));
-		if (stuckMark != null)
-			Assert.Equal (stuckMark, PlayerPrefs.GetString ("FBPost_StuckOnLevel"));
+		Assert.Equal (stuckMark, PlayerPrefs.GetString ("FBPost_StuckOnLevel"));
 		Engine.Tap ("btn_retry");
 		Engine.RunSeconds (2);
 		Engine.Tap ("btn_play");
@@ -382,12 +379,15 @@ public class ResultTests
 		Assert.Equal ("", PlayerPrefs.GetString ("FBPost_StuckOnLevel"));
 	}
 
-	// A failure online marks the level stuck as "<time>_<level>"; a win soon after posts nothing.
+	// A failure online marks the level stuck as "<time>_<level>"; a win two days after the level
+	// was first failed posts the level's story; failing it again kept the first time.
 	[Fact]
-	public void AWinSoonAfterGettingStuckPostsNoStory ()
+	public void AWinTwoDaysAfterGettingStuckPostsTheLevelsStory ()
 	{
-		FailThenWinLevel1OnFacebook (null);
-		Assert.DoesNotContain (StuckStory, Engine.Lines);
+		double threeDaysAgo = (DateTime.UtcNow - new DateTime (1970, 1, 1, 8, 0, 0, DateTimeKind.Utc)).TotalSeconds - 3 * 86400;
+		FailThenWinLevel1OnFacebook (threeDaysAgo + "_1");
+		Assert.Contains (StuckStory, Engine.Lines);
+		Assert.Contains (Engine.Lines, l => l.StartsWith ("facebook: graph POST me/zombieragdoll:complete") && l.Contains ("beat level 1"));
 	}
 
 	// Level 50 posts the boosts' stories on Facebook once.
