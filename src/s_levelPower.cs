@@ -832,6 +832,7 @@ public class s_levelPower : MonoBehaviour
 			// The float total is turned into a string and parsed as an int. This only works while
 			// totals hold whole numbers.
 			PlayerPrefs.SetInt("coinsSpend",totalCoinSpend + int.Parse(totalCoins.ToString()));
+			Camera.main.SendMessage("spendCoins",(int)totalCoins);
 			if(magnetPower)
 			{
 				SocialHandler.FLURRYHALPER("Power Boosts","01_Boost_Selected_Boost_Screen","Magnet");

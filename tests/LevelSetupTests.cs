@@ -90,6 +90,28 @@ public class LevelSetupTests
 		Assert.Equal (5, s_mainCamera.mlist_notCompletedGoals.Find (g => g.shortName == "gemsSpend5").currentValue);
 	}
 
+	// Coins spent on boosts reach the camera's spendCoins (s_levelPower.startGamePlay): with 1,900
+	// spent before, trajectory's 250 completes "Spend 2,000 Coins", which pays 2 gems.
+	[Fact]
+	public void CoinsSpentOnBoostsCompleteTheSpendCoinsGoal ()
+	{
+		string data = GameHost.Start ();
+		PlayerPrefs.SetFloat ("TotalCoins", 3000);
+		PlayerPrefs.SetInt ("goalPrefs_1", 1900);
+		PlayerPrefs.Save ();
+		GameHost.Int ("UPDATE levelInfo SET status = 1 WHERE id <= 9");
+		GameHost.Int ("UPDATE goalInfo SET status = 1 WHERE id <= 32");
+		GameHost.Start (data);
+		OpenBoostScreen ("level_9");
+		Engine.Tap ("btn_plus_trejectory");
+		Engine.Tap ("btn_play");
+		Engine.RunSeconds (3);
+		Assert.Contains ("text otherScreen/goal_achieved/goal_text: Spend 2,000 Coins", Engine.Lines);
+		Assert.Equal (1, GameHost.Int ("SELECT status FROM goalInfo WHERE id = 33"));
+		Assert.Equal (2750, PlayerPrefs.GetFloat ("TotalCoins"));
+		Assert.Equal (2, PlayerPrefs.GetFloat ("TotalGems"));
+	}
+
 	[Fact]
 	public void ABoostThePlayerCannotAffordOpensTheNoticeAndChargesNothing ()
 	{
