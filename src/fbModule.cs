@@ -194,6 +194,11 @@ public class fbModule : MonoBehaviour
 		        fileStream.Dispose();
 			}
 			var path = "URI=file:" + Application.persistentDataPath + "/newData.db";
+			// A connection opened by an earlier enable is closed before it is replaced.
+			if (dbcon != null)
+			{
+				dbcon.Close();
+			}
 			dbcon = new SqliteConnection(path);
 			dbcon.Open();
 			// The table holds one row per sent request: owner, friend, type and server timestamp.
@@ -206,7 +211,10 @@ public class fbModule : MonoBehaviour
 			if(reader.HasRows){}
 				
 		}
-		catch(Exception){}
+		catch(Exception e)
+		{
+			showLog("Database error: "+e.Message);
+		}
 	}
 
 		public static void closeDatabase()
@@ -547,8 +555,8 @@ public class fbModule : MonoBehaviour
 		private static void pageLikedHandler(string error, object result)
 		{
 				JSONObject jsonObject = JSONObject.Parse (Json.jsonEncode (result));
-				JSONArray jArray = jsonObject.GetArray ("data");
-				if (jArray.Length> 0)
+				JSONArray jArray = jsonObject != null ? jsonObject.GetArray ("data") : null;
+				if (jArray != null && jArray.Length> 0)
 				{
 						graphRequestEvent.fire (true, "pageLike");
 				}
@@ -854,10 +862,10 @@ public class fbModule : MonoBehaviour
         FacebookAndroid.logout();
         StopCoroutine ("downloadImage");
         PlayerPrefs.SetInt("CheckPublishPermission", 0);
-        // The cached photos of the listed friends are dropped.
-        for(int i=0;i<data.Count;i++)
+        // Every cached photo is dropped.
+        foreach(string id in oldTexture.Keys.ToList())
         {
-            oldTexture.Remove(data[i].id);
+            oldTexture.Remove(id);
             showLog("Entry Removed");
         }
         data.Clear();
@@ -884,7 +892,12 @@ public class fbModule : MonoBehaviour
 				listInviteData = new List<FriendsData> ();
 
 				JSONObject jsonObject = JSONObject.Parse (Prime31.Json.jsonEncode(result));
-				JSONArray jarray = jsonObject.GetArray ("data");
+				JSONArray jarray = jsonObject != null ? jsonObject.GetArray ("data") : null;
+				if (jarray == null)
+				{
+						graphRequestEvent.fire(false,"inviteFriends");
+						return;
+				}
 				foreach (JSONValue val in jarray)
 				{
 						JSONObject tempObj = val.Obj;
@@ -1108,10 +1121,8 @@ public class fbModule : MonoBehaviour
 						tempString=userTempObj["id"].ToString();
 						tempString=removeQuotes(tempString);
 
-						// Duplicate friend ids from the scores response are skipped. The match
-						// uses Contains, so an id that is a substring of a stored id also counts
-						// as present.
-						int index = listId.FindIndex (delegate(string f) { return f.Contains (tempString);});
+						// Duplicate friend ids from the scores response are skipped.
+						int index = listId.FindIndex (delegate(string f) { return f.Equals (tempString);});
 
 						if (index == -1)
 						{
@@ -1383,8 +1394,8 @@ public class fbModule : MonoBehaviour
 						}
 						tempData=null;
 			}
-				// Levels are compared as strings, so 10 sorts before 9.
-				data.Sort((fbData, fbData2) => string.Compare(fbData.level.ToString(), fbData2.level.ToString()));
+				// Levels are compared as numbers, so 9 sorts before 10.
+				data.Sort((fbData, fbData2) => fbData.level.CompareTo(fbData2.level));
 	}
 
     /// <summary>
@@ -1663,6 +1674,7 @@ public class fbModule : MonoBehaviour
 								canSendLife=false;
 							}
 						}
+						reader.Close();
 
 
 						query = "SELECT reqTimeStamp FROM facebookReqData WHERE meId = @meId AND fbId = @fbId AND data = 'ask_life'";
@@ -1686,6 +1698,7 @@ public class fbModule : MonoBehaviour
 								canAskForLife=false;
 							}
 						}
+						reader.Close();
 
 						//Checking whether ticket is already accepted by requesting user or not
 						query = "SELECT reqTimeStamp FROM facebookReqData WHERE meId = @meId AND fbId = @fbId AND data = 'ticket_accepted'";
@@ -1704,6 +1717,7 @@ public class fbModule : MonoBehaviour
 										canSendTicket = false;
 								}
 						}
+						reader.Close();
 
 
 				}
@@ -1792,12 +1806,13 @@ public class fbModule : MonoBehaviour
 
 						if (data.Equals ("ticket_accepted"))
 						{
-								// This clears every ticket_accepted row for the current user, not
-								// just this sender's.
-								var query="DELETE FROM facebookReqData WHERE meId = @meId AND data=@data;";
+								// This clears the current user's ticket_accepted row for this
+								// sender only.
+								var query="DELETE FROM facebookReqData WHERE meId = @meId AND fbid=@fbId AND data=@data;";
 								IDbCommand command = dbcon.CreateCommand ();
 								command.CommandText = query;
 								command.Parameters.Add(new SqliteParameter("@meId", me));
+								command.Parameters.Add(new SqliteParameter("@fbId", sender_uid));
 								command.Parameters.Add(new SqliteParameter("@data", data));
 								SqliteDataReader reader = (SqliteDataReader)command.ExecuteReader ();
 						}

@@ -1183,7 +1183,7 @@ public class h_FBLoadData : MonoBehaviour
 				isFB_NoteCalled = true;
 				foreach(Transform child in FBDetails.transform)
 				{
-					if(child.name.Contains("Backg"))
+					if(!child.name.Contains("Backg"))
 					{
 						Destroy(child.gameObject);
 					}//Backgrou
@@ -2526,7 +2526,7 @@ public class h_FBLoadData : MonoBehaviour
 						SName = "Facebook Friends At Level";
 					}
 					SocialHandler.FLURRYHALPER(SName,"Action","See Who is Playing");
-					SocialHandler.FLURRYHALPER(FB_Last_DisScreen,"Action","Send Life Count "+CountSendLife.ToString("00"));
+					SocialHandler.FLURRYHALPER(SName,"Action","Send Life Count "+CountSendLife.ToString("00"));
 					CountSendLife = 0;
 					iTween.Stop(FBDetails, true);
 					SName 							= null;
@@ -2891,7 +2891,7 @@ public class h_FBLoadData : MonoBehaviour
 			if(Friends.Count() > 3)
 			{
 				FBMoveContainer.GetComponent<scroller_FB>().allow_scroll = true;
-				if(MoveYPostion > Yposition)
+				if(MoveYPostion < Yposition)
 				{
 					ShowFBLog("MoveYPostion is called");
 					MoveYPostion 			-= 1.7f;

@@ -108,6 +108,40 @@ public class FacebookTests
 	}
 
 	[Fact]
+	public void FriendsAreOrderedByLevelAndTheListScrollsToItsLowestRow ()
+	{
+		StartFresh ();
+		LoginAndCloseSettings ();
+		// As numbers: 3 before 14 before 23.
+		Assert.Equal (fbModule.data.Select (f => f.level).OrderBy (l => l), fbModule.data.Select (f => f.level));
+		Engine.Tap ("FBLabDialog_2");
+		Engine.RunSeconds (3);
+		Engine.Tap ("btn_FB_FR_List");
+		Engine.RunSeconds (3);
+		// Five friends: four rows on the left, one on the right; a drag up lifts the left column.
+		Engine.Drag (640, 100, 640, 700);
+		Engine.RunSeconds (1);
+		Assert.True (GameObject.Find ("FB_OverAllList/OverAllMoveContainer").transform.localPosition.y > 0);
+	}
+
+	[Fact]
+	public void ARepeatedLabPassRequestKeepsTheOtherFriendsAcceptedPasses ()
+	{
+		StartFresh ();
+		LoginFromSettings ();
+		// Passes accepted earlier from Alex and Riley; Riley's request comes again at the next login.
+		GameHost.Scalar ("INSERT INTO facebookReqData (meId, fbId, data) VALUES ('100001', '100002', 'ticket_accepted'), ('100001', '100007', 'ticket_accepted')");
+		Engine.Tap ("btn_fb");
+		Engine.Tap ("btn_fb");
+		Engine.RunSeconds (1);
+		Engine.Tap ("btnFbLogin");
+		Assert.True (Engine.RunUntil (() => GameObject.Find ("FB_LoginPage") == null, 12));
+		Engine.RunSeconds (2);
+		Assert.Contains (Engine.Lines, l => l.StartsWith ("facebook: graph GET 500004?") && l.EndsWith ("&method=delete"));
+		Assert.Equal (1, GameHost.Int ("SELECT count(*) FROM facebookReqData WHERE fbId = '100002' AND data = 'ticket_accepted'"));
+	}
+
+	[Fact]
 	public void SendingEnergyWritesALifeRowAndASecondSendWithinADayIsRefused ()
 	{
 		StartFresh ();
