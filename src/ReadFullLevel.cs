@@ -192,14 +192,16 @@ public class ReadFullLevel : MonoBehaviour
 
     /// <summary>
     /// Blinks a sprite by lowering green and blue towards 0 and raising them back, with red and
-    /// alpha kept at 1. This runs 30 cycles of about 0.07 s per step. The counter is shared by
-    /// every running blink, and each new call resets it to 0.
+    /// alpha kept at 1. This runs 30 cycles of about 0.07 s per step. Each blink counts its own
+    /// cycles; colorBlink is shared by every running blink, each new call resets it to 0 and
+    /// StopBlinking ends them all through it.
     /// </summary>
     private IEnumerator decreaseAlpha(tk2dSprite sprite)
     {
         //decrease Alpha
         colorBlink = 0;
-        while (colorBlink < 30)
+        int cycles = 0;
+        while (colorBlink < 30 && cycles < 30)
         {
             for (float ic = 1; ic >= 0; ic -= 0.2f)
             {
@@ -223,15 +225,15 @@ public class ReadFullLevel : MonoBehaviour
             {
                 sprite.color = new Color(1, 1, 1, 1);
             }
-            colorBlink++;
+            cycles++;
         }
     }
 
     private IEnumerator StopBlinking()
     {
-        // Setting the counter to 29 lets each running blink finish its current cycle and exit.
+        // Setting the counter to 30 lets each running blink finish its current cycle and exit.
         // After one second every coroutine on this component is stopped.
-        colorBlink = 29;
+        colorBlink = 30;
         yield return new WaitForSeconds(1.0f);
         StopAllCoroutines();
     }

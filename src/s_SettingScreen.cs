@@ -282,9 +282,9 @@ public class s_SettingScreen : MonoBehaviour {
 		Starcollected=null;
 
 		tk2dTextMesh txtTimePlayed2 = transform.FindChild("TimePlayed").FindChild("txtTimePlayed").GetComponent<tk2dTextMesh>();
-		// Only the Hours component is shown, so totals of a day or more wrap: 90000 s shows as
-		// 01:00:00.
-		txtTimePlayed2.text = string.Format("{0:D2}:{1:D2}:{2:D2}", TimeSpan.FromSeconds(txtTimePlayed).Hours, TimeSpan.FromSeconds(txtTimePlayed).Minutes,TimeSpan.FromSeconds(txtTimePlayed).Seconds);
+		// The whole hours are shown, so totals of a day or more keep their days: 90000 s shows as
+		// 25:00:00.
+		txtTimePlayed2.text = string.Format("{0:D2}:{1:D2}:{2:D2}", (int)TimeSpan.FromSeconds(txtTimePlayed).TotalHours, TimeSpan.FromSeconds(txtTimePlayed).Minutes,TimeSpan.FromSeconds(txtTimePlayed).Seconds);
 		txtTimePlayed2.Commit();
 		txtTimePlayed2=null;
 		

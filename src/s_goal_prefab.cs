@@ -4,11 +4,11 @@ using System;
 using System.Data;
 
 /// <summary>
-/// Goal-achieved banner on otherScreen/goal_achieved, added by s_touch_handler.goalAnimation for
-/// each goal queued by goal_Complete; goal_completed is the goal's index in
-/// s_mainCamera.mlist_notCompletedGoals. updateData shows the goal, marks it done in goalInfo,
-/// unlocks its achievement, pays its reward and backs it up, as s_notintroducedGoal.updateGoalData
-/// does.
+/// Goal-achieved banner on otherScreen/goal_achieved, added once by s_touch_handler.goalAnimation,
+/// which sends updateData for each goal queued by goal_Complete; goal_completed is the goal's
+/// index in s_mainCamera.mlist_notCompletedGoals. updateData shows the goal, marks it done in
+/// goalInfo, unlocks its achievement, pays its reward and backs it up, as
+/// s_notintroducedGoal.updateGoalData does.
 /// </summary>
 public class s_goal_prefab : MonoBehaviour {
 	
@@ -33,8 +33,7 @@ public class s_goal_prefab : MonoBehaviour {
 			reward_text.text = "+" + goal.rewardQty + " Energy";
 		reward_text.Commit();
 		
-		// goalAnimation adds one more of this script for each goal of a chain, and the message
-		// reaches them all: the goal is paid only while it is still open.
+		// A goal queued more than once in a chain is paid only while it is still open.
 		if(goal.status != 0)
 			yield break;
 		goal.status = 1;

@@ -195,6 +195,7 @@ public class s_mainCamera : MonoBehaviour
 		{
 			levelNo=reader.GetInt32(0);
 		}
+		reader.Close();
 		
 		
 		if(levelNo>1)
@@ -233,8 +234,8 @@ public class s_mainCamera : MonoBehaviour
 	
 	/// <summary>
 	/// Applies power and zombie unlocks for the level band that levelNo falls in. The bands are
-	/// checked in order and do not overlap. Values under 8 change nothing. Note that
-	/// zombie_unlocked is not increasing across bands: 20 to 31 sets 4, while 32 to 35 sets 2.
+	/// checked in order and do not overlap. Values under 8 change nothing. zombie_unlocked never
+	/// falls from one band to a later one.
 	/// </summary>
 	private IEnumerator unlockStatus(int levelNo) 
 	{
@@ -260,7 +261,7 @@ public class s_mainCamera : MonoBehaviour
 				PlayerPrefs.SetInt("power_1_unlocked",1);
 				PlayerPrefs.SetInt("power_2_unlocked",1);
 				PlayerPrefs.SetInt("power_6_unlocked",3);
-				PlayerPrefs.SetInt("zombie_unlocked",4);
+				PlayerPrefs.SetInt("zombie_unlocked",2);
 		}
 		else if(levelNo>=32 && levelNo<=35)
 		{
@@ -369,6 +370,8 @@ public class s_mainCamera : MonoBehaviour
 		
 		reader.Close();
 		reader=null;
+		cmnd_read.Dispose();
+		cmnd_read=null;
 		
 		
 		for(int i=0;i<=mlist_notCompletedGoals.Count-1;i++)

@@ -121,7 +121,7 @@ public class s_menu : MonoBehaviour {
 		}
 		
 		if(transform.FindChild("btn_rateMain") != null && PlayerPrefs.GetInt("DoneReview", 0) == 0)
-			GameObject.Find("btn_rateMain").SetActive(true);
+			transform.FindChild("btn_rateMain").gameObject.SetActive(true);
 		
 		
 		
@@ -292,7 +292,7 @@ public class s_menu : MonoBehaviour {
 		IDbCommand cmnd = s_mainCamera.dbcon.CreateCommand();
 		string sqlQuery = "UPDATE levelInfo SET status = 1 WHERE id = "+((i*20)-19)+"";
 		cmnd.CommandText = sqlQuery;
-		cmnd.ExecuteReader();
+		cmnd.ExecuteNonQuery();
 		cmnd.Dispose();cmnd = null;
 		
 		StartCoroutine(pipe_anim(i));
@@ -508,7 +508,7 @@ public class s_menu : MonoBehaviour {
 			child_image.color = new Color(1,1,1,i);
 			yield return new WaitForSeconds(0.03f);
 			if(i <= 0.3) {
-				StartCoroutine(startAnimation(child_image));
+				StartCoroutine("startAnimation", child_image);
 				break;
 			}
 		}

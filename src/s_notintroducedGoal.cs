@@ -79,8 +79,7 @@ public class s_notintroducedGoal : MonoBehaviour {
 			updateIdParam.ParameterName = "@id";
 			updateIdParam.Value = goalId;
 			dbcmd.Parameters.Add(updateIdParam);
-		    // ExecuteReader still runs the UPDATE; the reader it returns is never closed.
-		    dbcmd.ExecuteReader();
+		    dbcmd.ExecuteNonQuery();
 			dbcmd.Dispose();
 			dbcmd = null;
 

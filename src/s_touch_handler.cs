@@ -675,7 +675,7 @@ public class s_touch_handler : MonoBehaviour {
 			}
 			yield return new WaitForSeconds(.5F);
 			
-			if (s_mainCamera.isInternetAvailable ()) {
+			if (s_mainCamera.isInternetAvailable () && PlayerPrefs.GetInt ("DoneReview", 0) == 0) {
 				SocialHandler.FLURRYHALPER("Rate Us" , "03_Rate_Us_Location", "Main Menu");
 				s_mainCamera.increase_count = 0;
 				Application.OpenURL ("market://details?id=com.lannolin.zombieragdoll");
@@ -1135,7 +1135,8 @@ public class s_touch_handler : MonoBehaviour {
 			yield return new WaitForSeconds(1.5F);
 		} else {
 			goal_achieved = GameObject.Find ("otherScreen").transform.FindChild ("goal_achieved").gameObject;
-			goal_achieved.AddComponent<s_goal_prefab> ();
+			if (goal_achieved.GetComponent<s_goal_prefab> () == null)
+				goal_achieved.AddComponent<s_goal_prefab> ();
 			goal_achieved.SendMessage ("updateData");
 			yield return new WaitForSeconds(1F);
 		}
@@ -1216,10 +1217,12 @@ public class s_touch_handler : MonoBehaviour {
 		dbcmd = null;
 		if(j<goalToComplete.Count)
 		{
+			// Marked first and removed together, so no removal shifts the goals still to remove.
 			for(int k=j;k<goalToComplete.Count;k++)
 			{
-				s_mainCamera.mlist_notCompletedGoals.RemoveAt(goalToComplete[k]);
+				s_mainCamera.mlist_notCompletedGoals[goalToComplete[k]] = null;
 			}
+			s_mainCamera.mlist_notCompletedGoals.RemoveAll(g => g == null);
 		}
 		
 		s_mainCamera.mlist_notCompletedGoals.Sort((G1,G2) => G1.priority.CompareTo(G2.priority));

@@ -145,7 +145,7 @@ public class scr_GPPowerInst : MonoBehaviour
 			scr_CannonMove cannon = FindObjectOfType (typeof(scr_CannonMove)) as scr_CannonMove;
 			// Aims the cannon at the hand position (target y minus 1); subtracting 180 degrees
 			// points it toward the target and not away from it.
-			float angle = Mathf.Atan2 (cannon.transform.position.y - handY-1f, cannon.transform.position.x - handX) * Mathf.Rad2Deg - 180;
+			float angle = Mathf.Atan2 (cannon.transform.position.y - (handY-1f), cannon.transform.position.x - handX) * Mathf.Rad2Deg - 180;
 			iTween.RotateTo (cannon.gameObject, iTween.Hash ("z", angle, "time", 3));
 		}
 		yield return new WaitForSeconds (1);

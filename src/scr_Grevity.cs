@@ -54,7 +54,7 @@ public class scr_Grevity : MonoBehaviour
 			
 			c.transform.root.rigidbody.isKinematic = true;
 			iTween.MoveTo(c.transform.root.gameObject, transform.position, 0.75f);
-			iTween.ScaleUpdate(c.transform.root.gameObject, Vector3.zero, 0.65f);
+			iTween.ScaleTo(c.transform.root.gameObject, iTween.Hash("scale", Vector3.zero, "time", 0.65f));
 			// Only the first zombie scores 25 and advances the goal.
 			if (zombiCount == 0) {
 				zombiCount++;

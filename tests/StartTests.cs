@@ -26,6 +26,19 @@ public class StartTests
 		Assert.Equal (7, PlayerPrefs.GetInt ("marker"));
 	}
 
+	// The map, shown again, shows its hidden rate button to a player who has not rated the game.
+	[Fact]
+	public void TheMapShowsAHiddenRateButtonToAPlayerWhoHasNotRated ()
+	{
+		GameHost.Start ();
+		GameObject rate = Engine.Find ("menu/main_screen/btn_rateMain");
+		rate.SetActive (false);
+		s_menu map = GameHost.Script<s_menu> ("menu/main_screen");
+		map.enabled = false;
+		map.enabled = true;
+		Assert.True (rate.activeSelf);
+	}
+
 	[Fact]
 	public void BackOnTheMapQuits ()
 	{
