@@ -7,6 +7,7 @@ using System.Linq;
 using System.Data;
 using System.Text;
 using System.IO;
+using System.Globalization;
 
 public class CloudDataController : MonoBehaviour {
 
@@ -81,7 +82,7 @@ public class CloudDataController : MonoBehaviour {
 			NodeAttrib.Value=score.ToString();
 			xnNode.Attributes.Append(NodeAttrib);
 			NodeAttrib=xml_Level.CreateAttribute("t");
-			NodeAttrib.Value=playtime.ToString();
+			NodeAttrib.Value=playtime.ToString(CultureInfo.InvariantCulture);
 			xnNode.Attributes.Append(NodeAttrib);
 		}
 		else
@@ -89,7 +90,7 @@ public class CloudDataController : MonoBehaviour {
 			xnNode.Attributes.GetNamedItem("s").Value=state.ToString();
 			xnNode.Attributes.GetNamedItem("r").Value=stars.ToString();
 			xnNode.Attributes.GetNamedItem("sc").Value=score.ToString();
-			xnNode.Attributes.GetNamedItem("t").Value=playtime.ToString();
+			xnNode.Attributes.GetNamedItem("t").Value=playtime.ToString(CultureInfo.InvariantCulture);
 		}
 
 		RootNode_Level.ChildNodes.Item(1).Attributes.GetNamedItem("value").Value=FileEncryptor.Encrypt(PlayerPrefs.GetFloat("TotalCoins",0).ToString());
@@ -97,7 +98,7 @@ public class CloudDataController : MonoBehaviour {
 		RootNode_Level.ChildNodes.Item(3).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("BloodStatus",0).ToString();
 		RootNode_Level.ChildNodes.Item(4).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("setSoundStatus",1).ToString();
 		RootNode_Level.ChildNodes.Item(5).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("setMusicStatus",1).ToString();
-		RootNode_Level.ChildNodes.Item(6).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetFloat("setVolume",1.0f).ToString();
+		RootNode_Level.ChildNodes.Item(6).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetFloat("setVolume",1.0f).ToString(CultureInfo.InvariantCulture);
 		RootNode_Level.ChildNodes.Item(7).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("bragEnabledFB",1).ToString();
 		RootNode_Level.ChildNodes.Item(8).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("fb_opend",1).ToString();
 		RootNode_Level.ChildNodes.Item(9).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("ZPReload",0).ToString();
@@ -146,7 +147,7 @@ public class CloudDataController : MonoBehaviour {
 		RootNode_Level.ChildNodes.Item(3).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("BloodStatus",0).ToString();
 		RootNode_Level.ChildNodes.Item(4).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("setSoundStatus",1).ToString();
 		RootNode_Level.ChildNodes.Item(5).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("setMusicStatus",1).ToString();
-		RootNode_Level.ChildNodes.Item(6).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetFloat("setVolume",1.0f).ToString();
+		RootNode_Level.ChildNodes.Item(6).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetFloat("setVolume",1.0f).ToString(CultureInfo.InvariantCulture);
 		RootNode_Level.ChildNodes.Item(7).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("bragEnabledFB",1).ToString();
 		RootNode_Level.ChildNodes.Item(8).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("fb_opend",1).ToString();
 		RootNode_Level.ChildNodes.Item(9).Attributes.GetNamedItem("value").Value=PlayerPrefs.GetInt("ZPReload",0).ToString();
@@ -224,7 +225,7 @@ public class CloudDataController : MonoBehaviour {
 						XmlNode xnNode=xml_Level.SelectSingleNode("Resources/Level[@id="+i+"]");
 						if(xnNode!=null)
 						{
-							insert_Data_updated(i,int.Parse(xnNode.Attributes.GetNamedItem("sc").Value),int.Parse(xnNode.Attributes.GetNamedItem("r").Value),float.Parse(xnNode.Attributes.GetNamedItem("t").Value));
+							insert_Data_updated(i,int.Parse(xnNode.Attributes.GetNamedItem("sc").Value),int.Parse(xnNode.Attributes.GetNamedItem("r").Value),float.Parse(xnNode.Attributes.GetNamedItem("t").Value,CultureInfo.InvariantCulture));
 						}
 					}
 					catch
@@ -242,7 +243,8 @@ public class CloudDataController : MonoBehaviour {
 				string sql="update levelInfo set status = 1 where id = "+(MaxCompletedLevelID+1);
 				IDbCommand dbcmd=s_mainCamera.dbcon.CreateCommand();
 				dbcmd.CommandText=sql;
-				IDataReader reader=dbcmd.ExecuteReader();
+				dbcmd.ExecuteNonQuery();
+				dbcmd.Dispose();
 			}
 
 			float CoinsCount=float.Parse(FileEncryptor.Decrypt(RootNode_Level.ChildNodes.Item(1).Attributes.GetNamedItem("value").Value.ToString()));
@@ -260,7 +262,7 @@ public class CloudDataController : MonoBehaviour {
 			PlayerPrefs.SetInt("BloodStatus",int.Parse(RootNode_Level.ChildNodes.Item(3).Attributes.GetNamedItem("value").Value.ToString()));
 			PlayerPrefs.SetInt("setSoundStatus",int.Parse(RootNode_Level.ChildNodes.Item(4).Attributes.GetNamedItem("value").Value.ToString()));
 			PlayerPrefs.SetInt("setMusicStatus",int.Parse(RootNode_Level.ChildNodes.Item(5).Attributes.GetNamedItem("value").Value.ToString()));
-			PlayerPrefs.SetFloat("setVolume",float.Parse(RootNode_Level.ChildNodes.Item(6).Attributes.GetNamedItem("value").Value.ToString()));
+			PlayerPrefs.SetFloat("setVolume",float.Parse(RootNode_Level.ChildNodes.Item(6).Attributes.GetNamedItem("value").Value.ToString(),CultureInfo.InvariantCulture));
 			PlayerPrefs.SetInt("bragEnabledFB",int.Parse(RootNode_Level.ChildNodes.Item(7).Attributes.GetNamedItem("value").Value.ToString()));
 			PlayerPrefs.SetInt("fb_opend",int.Parse(RootNode_Level.ChildNodes.Item(8).Attributes.GetNamedItem("value").Value.ToString()));
 			PlayerPrefs.SetInt("ZPReload",int.Parse(RootNode_Level.ChildNodes.Item(9).Attributes.GetNamedItem("value").Value.ToString()));
@@ -399,10 +401,17 @@ public class CloudDataController : MonoBehaviour {
 		xmlCloudFile.Load(Application.persistentDataPath+"/CloudData_Goal_Temp.xml");
 		XmlNode CloudMaxLevelNode=xmlCloudFile.SelectSingleNode("Resources/LastSavedLevel");
 		
+			// A goal completed here that the cloud's copy has still open is kept completed.
+			foreach(XmlNode localGoal in xml_Goal.SelectNodes("Resources/Goal[@s='1']"))
+			{
+				XmlNode cloudGoal=xmlCloudFile.SelectSingleNode("Resources/Goal[@id="+localGoal.Attributes.GetNamedItem("id").Value+"]");
+				if(cloudGoal!=null && cloudGoal.Attributes.GetNamedItem("s").Value!="1")
+					cloudGoal.ParentNode.ReplaceChild(xmlCloudFile.ImportNode(localGoal,true),cloudGoal);
+			}
 			xmlCloudFile.Save(Application.persistentDataPath+"/CloudData_Goal.xml");
 			File.Delete(Application.persistentDataPath+"/CloudData_Goal_Temp.xml");
 			xml_Goal.Load(Application.persistentDataPath+"/CloudData_Goal.xml");
-			for(int i=1;i<=10;i++)
+			for(int i=1;i<=xml_Goal.SelectNodes("Resources/Goal").Count;i++)
 			{
 				XmlNode xnNode=xml_Goal.SelectSingleNode("Resources/Goal[@id="+i+"]");
 				if(xnNode.Attributes.GetNamedItem("s").Value=="1")
@@ -439,7 +448,7 @@ public class CloudDataController : MonoBehaviour {
 		int dd=0;
 		while(reader.Read()) 
 		{
-			if(goalToComplete.Count>0)
+			if(dd<goalToComplete.Count)
 			{
 				if(s_mainCamera.mlist_notCompletedGoals.Any(p=> p.id == reader.GetInt32(0)))
 				{
@@ -483,9 +492,25 @@ public class CloudDataController : MonoBehaviour {
 	void insert_Data_updated(int levelID,int score,int stars,float time)
 	{
 		IDbCommand dbcmd=s_mainCamera.dbcon.CreateCommand();
-		string sql3="UPDATE levelInfo SET levelScore = "+score+",levelTime = "+time+",levelBestTime = "+time+",totalStar = "+stars+",status = "+1+" WHERE id = "+levelID+string.Empty;
+		string sql3="UPDATE levelInfo SET levelScore = @score,levelTime = @time,levelBestTime = @time,totalStar = @stars,status = "+1+" WHERE id = @levelID"+string.Empty;
 		dbcmd.CommandText=sql3;
-		dbcmd.ExecuteReader();
+		IDbDataParameter scoreParam=dbcmd.CreateParameter();
+		scoreParam.ParameterName="@score";
+		scoreParam.Value=score;
+		dbcmd.Parameters.Add(scoreParam);
+		IDbDataParameter timeParam=dbcmd.CreateParameter();
+		timeParam.ParameterName="@time";
+		timeParam.Value=time;
+		dbcmd.Parameters.Add(timeParam);
+		IDbDataParameter starsParam=dbcmd.CreateParameter();
+		starsParam.ParameterName="@stars";
+		starsParam.Value=stars;
+		dbcmd.Parameters.Add(starsParam);
+		IDbDataParameter levelParam=dbcmd.CreateParameter();
+		levelParam.ParameterName="@levelID";
+		levelParam.Value=levelID;
+		dbcmd.Parameters.Add(levelParam);
+		dbcmd.ExecuteNonQuery();
 		dbcmd.Dispose();
 		dbcmd=null;
 		sql3=null;
@@ -499,7 +524,7 @@ public class CloudDataController : MonoBehaviour {
 		dateParam.ParameterName="@dateCompleted";
 		dateParam.Value=(object)DateCompleted ?? DBNull.Value;
 		dbcmd.Parameters.Add(dateParam);
-		dbcmd.ExecuteReader();
+		dbcmd.ExecuteNonQuery();
 		dbcmd.Dispose();
 		dbcmd=null;
 		CompletedGoals.Add(GoalID);
@@ -512,7 +537,7 @@ public class CloudDataController : MonoBehaviour {
 			IDbCommand dbcmd=s_mainCamera.dbcon.CreateCommand();
 			string sql3="UPDATE levelInfo SET status = "+1+" WHERE id = "+LastCompletedLevel+string.Empty;
 			dbcmd.CommandText=sql3;
-			dbcmd.ExecuteReader();
+			dbcmd.ExecuteNonQuery();
 			dbcmd.Dispose();
 			dbcmd=null;
 			sql3=null;
@@ -546,7 +571,7 @@ public class CloudDataController : MonoBehaviour {
 			PlayerPrefs.SetInt("BloodStatus",int.Parse(RootNode_LevelTemp.ChildNodes.Item(3).Attributes.GetNamedItem("value").Value.ToString()));
 			PlayerPrefs.SetInt("setSoundStatus",int.Parse(RootNode_LevelTemp.ChildNodes.Item(4).Attributes.GetNamedItem("value").Value.ToString()));
 			PlayerPrefs.SetInt("setMusicStatus",int.Parse(RootNode_LevelTemp.ChildNodes.Item(5).Attributes.GetNamedItem("value").Value.ToString()));
-			PlayerPrefs.SetFloat("setVolume",float.Parse(RootNode_LevelTemp.ChildNodes.Item(6).Attributes.GetNamedItem("value").Value.ToString()));
+			PlayerPrefs.SetFloat("setVolume",float.Parse(RootNode_LevelTemp.ChildNodes.Item(6).Attributes.GetNamedItem("value").Value.ToString(),CultureInfo.InvariantCulture));
 			PlayerPrefs.SetInt("bragEnabledFB",int.Parse(RootNode_LevelTemp.ChildNodes.Item(7).Attributes.GetNamedItem("value").Value.ToString()));
 			PlayerPrefs.SetInt("fb_opend",int.Parse(RootNode_LevelTemp.ChildNodes.Item(8).Attributes.GetNamedItem("value").Value.ToString()));
 			PlayerPrefs.SetInt("ZPReload",int.Parse(RootNode_LevelTemp.ChildNodes.Item(9).Attributes.GetNamedItem("value").Value.ToString()));

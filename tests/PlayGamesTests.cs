@@ -191,6 +191,30 @@ public class PlayGamesTests : IDisposable
 		Assert.DoesNotContain (s_mainCamera.mlist_notCompletedGoals, g => g.id == 3);
 	}
 
+	// Goal 1 (scrolling through the labs) completes just after the tap on G+, and the account
+	// brings goals 3 and 12, done on another device, while its banner is still up: the goal list
+	// and the achievements are refreshed, and goals past the first ten are restored too.
+	[Fact]
+	public void CloudGoalsComingBackDuringAGoalsBannerAreRestored ()
+	{
+		XmlDocument cloud = new XmlDocument ();
+		cloud.LoadXml (Resources.Load ("CloudData_Goal").ToString ());
+		cloud.SelectSingleNode ("Resources/Goal[@id=3]").Attributes ["s"].Value = "1";
+		cloud.SelectSingleNode ("Resources/Goal[@id=12]").Attributes ["s"].Value = "1";
+		PlayGameServices.stateData [0] = cloud.InnerXml;
+		GameHost.Start ();
+		for (int swipe = 0; swipe < 3; swipe++)
+			Engine.Drag (900, 360, 300, 360);
+		Engine.Tap ("btn_G+");
+		Engine.RunSeconds (0.2f);
+		Engine.Drag (900, 360, 300, 360);
+		Engine.RunSeconds (6);
+		Assert.Equal (1, GameHost.Int ("SELECT status FROM goalInfo WHERE id = 1"));
+		Assert.True (PlayGameServices.achievements.ContainsKey ("YOUR_ACHIEVEMENT_ID_3"));
+		Assert.DoesNotContain (s_mainCamera.mlist_notCompletedGoals, g => g.id == 3);
+		Assert.Equal (1, GameHost.Int ("SELECT status FROM goalInfo WHERE id = 12"));
+	}
+
 	// A restore that ends on a lab's last level opens the next lab when the lab pass was bought:
 	// from the cloud at sign-in, and from the backup file when the prefs were wiped (the database
 	// kept 40 levels open).
