@@ -37,18 +37,19 @@ public class s_loadScreen : MonoBehaviour
 		{
 				try {
 						// The bundled database is copied only on first run, so an existing file
-						// keeps the player's saved progress. Any IO error is swallowed and loading
-						// continues.
+						// keeps the player's saved progress. On an IO error the partial copy is
+						// removed, so the next start copies it again, and loading continues.
 						if (File.Exists (Application.persistentDataPath + "/newData.db")) {
 						} else {
 								TextAsset txt = Resources.Load ("newData") as TextAsset;
-								FileStream fStream = new FileStream (Application.persistentDataPath + "/newData.db", FileMode.OpenOrCreate);
-								fStream.Write (txt.bytes, 0, txt.bytes.Length);
-								fStream.Flush ();
-								fStream.Close ();
-								fStream.Dispose ();
+								using (FileStream fStream = new FileStream (Application.persistentDataPath + "/newData.db", FileMode.OpenOrCreate)) {
+										fStream.Write (txt.bytes, 0, txt.bytes.Length);
+										fStream.Flush ();
+										fStream.Close ();
+								}
 						}
 				} catch {
+						File.Delete (Application.persistentDataPath + "/newData.db");
 				}
 				setText ();
 				Material m_Load = transform.FindChild ("battery").FindChild ("Loader").renderer.material;
