@@ -19,6 +19,8 @@ public class FileEncryptor : MonoBehaviour {
 
             ICryptoTransform cTransform = tdes.CreateEncryptor();
             byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+            cTransform.Dispose();
+            tdes.Clear();
             return Convert.ToBase64String(resultArray, 0, resultArray.Length);
         } catch(FormatException fe) {
             return toEncrypt;
@@ -40,6 +42,8 @@ public class FileEncryptor : MonoBehaviour {
 
             ICryptoTransform cTransform = tdes.CreateDecryptor();
             byte[] resultArray = cTransform.TransformFinalBlock(toDecryptArray, 0, toDecryptArray.Length);
+            cTransform.Dispose();
+            tdes.Clear();
             return Encoding.UTF8.GetString(resultArray);
         } catch(FormatException fe) {
             return toDecrypt;
