@@ -600,14 +600,15 @@ public class s_level_failed : MonoBehaviour {
 	
 	
 	/// <summary>
-	/// Sums stars for the episode in s_menu.episod_no. Episode n covers levels 20n-19 to 20n; for
-	/// example, episode 2 covers 21 to 40. Episode 1 also sums levelScore. The stars are stored
-	/// under the episode of the failed level, which then replaces episod_no.
+	/// Sums stars for the episode of the failed level, which replaces s_menu.episod_no. Episode n
+	/// covers levels 20n-19 to 20n; for example, episode 2 covers 21 to 40. Episode 1 also sums
+	/// levelScore. The stars are stored under that episode.
 	/// </summary>
 	void getTotalStar()
 	{
 		try
 		{
+			s_menu.episod_no = (Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20));
 			int maxLevel = 20 *s_menu.episod_no;
 			int minLevel = maxLevel-19;
 			dbcmd = s_mainCamera.dbcon.CreateCommand();
@@ -927,9 +928,6 @@ public class s_level_failed : MonoBehaviour {
 
 			GC_Collect();
 			yield return new WaitForSeconds(0.2f);
-			// The level id is moved on before the power or energy screens open, because those
-			// screens read it.
-			LevelEditor.EditLevel_ID = (int.Parse(LevelEditor.EditLevel_ID)+1).ToString();
 			scr_MC_Play.zombiTarget = 0;
 			scr_MC_Play.newScore = 0;
 			scr_MC_Play.maxScore = 0;
@@ -937,6 +935,9 @@ public class s_level_failed : MonoBehaviour {
 			s_touch_handler.closePopupTime = 0.3f;
 			if(!episod_unlocked)
 			{
+				// The level id is moved on before the power or energy screens open, because those
+				// screens read it; the unlock below keeps the failed level's id.
+				LevelEditor.EditLevel_ID = (int.Parse(LevelEditor.EditLevel_ID)+1).ToString();
 				if(s_mainCamera.energy>0)
 				{
 					Camera.main.SendMessage("ClosePopUps",gameObject);

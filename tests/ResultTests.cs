@@ -231,6 +231,23 @@ public class ResultTests
 		Assert.Equal (0, PlayerPrefs.GetInt ("NumberOfRetry"));
 	}
 
+	// Failing the last level of a lab reached earlier, whose lab is still locked (its next level
+	// open), offers the lab's unlock on Next and keeps the failed level as the last played.
+	[Fact]
+	public void NextOnAFailedLastLevelOfALabOffersTheLabPassForThatLevel ()
+	{
+		PlayLevel (60, () => {
+			PlayerPrefs.SetInt ("last_level_reached", 60);
+			GameHost.Int ("UPDATE levelInfo SET status = 1 WHERE id = 61");
+		});
+		MissTheLastZombie ();
+		Engine.Tap ("btn_next");
+		Engine.RunSeconds (2);
+		Assert.NotNull (GameObject.Find ("labPass_pop_up(Clone)"));
+		Assert.Equal ("60", LevelEditor.EditLevel_ID);
+		Assert.Equal (60, PlayerPrefs.GetInt ("last_played_level"));
+	}
+
 	[Fact]
 	public void RetryWithoutEnergyOffersTheFreeReloadOnce ()
 	{
