@@ -943,7 +943,7 @@ public class s_level_completed : MonoBehaviour {
 		addQueryParameter(dbcmd,"@star",starValue);
 		addQueryParameter(dbcmd,"@id",int.Parse(LevelEditor.EditLevel_ID));
 		dbcmd.CommandText = strTableName;
-		dbcmd.ExecuteReader();
+		dbcmd.ExecuteNonQuery();
 
 		//	DISPOSE OPRATIONS
 		dbcmd.Dispose ();
@@ -992,7 +992,7 @@ public class s_level_completed : MonoBehaviour {
 					strTableName = "UPDATE levelInfo set status = 1 WHERE id = @id";
 					dbcmd2.CommandText = strTableName;
 					addQueryParameter(dbcmd2,"@id",int.Parse(LevelEditor.EditLevel_ID)+1);
-					dbcmd2.ExecuteReader();
+					dbcmd2.ExecuteNonQuery();
 
 					//	DISPOSE OPRATIONS
 					dbcmd2.Dispose ();
@@ -1016,8 +1016,8 @@ public class s_level_completed : MonoBehaviour {
 	}
 	
 	void getTotalStar () {
-		// episod_no is the menu's current episode, which may differ from the played level's
-		// episode until it is reset inside the loop.
+		// The stars are summed for the played level's episode, which becomes the menu's episode.
+		s_menu.episod_no = Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20);
 		int epScore = 20*(s_menu.episod_no);
 		int minScore = epScore-19;
 		dbcmd = s_mainCamera.dbcon.CreateCommand ();

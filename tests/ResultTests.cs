@@ -505,6 +505,11 @@ public class ResultTests
 		Engine.RunSeconds (2);
 		Assert.Equal ("61", LevelEditor.EditLevel_ID);
 		Assert.True (Active ("menu/power_screen"));
+		// Lab 4's star total counts its own levels, though the map's lab is still lab 3.
+		Engine.Tap ("btn_play");
+		Engine.RunSeconds (3);
+		Skip ();
+		Assert.Equal (1, PlayerPrefs.GetInt ("episod_4_star"));
 	}
 
 	[Fact]
