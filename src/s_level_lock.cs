@@ -215,6 +215,7 @@ public class s_level_lock : MonoBehaviour
 						}
 						child_val++;
 				}
+				reader.Close ();
 				cmnd.Dispose ();
 				cmnd = null;
 				if (transform.parent.parent.FindChild ("star").transform.childCount > 0) {
@@ -403,7 +404,9 @@ public class s_level_lock : MonoBehaviour
 			
 						tk2dSprite title_image = active_level.GetComponent<tk2dSprite> ();
 						tk2dSprite child_image1 = active_level.transform.GetChild (0).GetComponent<tk2dSprite> ();
-						StartCoroutine (startAnimation (child_image1));
+						// A redraw replaces the pulse that an earlier fill started.
+						StopCoroutine ("startAnimation");
+						StartCoroutine ("startAnimation", child_image1);
 						child_image1 = null;
 						title_image = null;
 						Camera.main.SendMessage ("update_Data");
@@ -430,7 +433,7 @@ public class s_level_lock : MonoBehaviour
 						child_image.color = new Color (1, 1, 1, j);
 						yield return new WaitForSeconds (0.03f);
 						if (j <= 0.05) {
-								StartCoroutine (startAnimation (child_image));
+								StartCoroutine ("startAnimation", child_image);
 								break;
 						}
 				}
