@@ -33,6 +33,7 @@ public class s_allLevelComplete : MonoBehaviour
 	private bool episod_unlocked = false;
 
 	private bool allow_click = false;
+	private bool energy_added = false;
 
 
 	IDbCommand dbcmd;
@@ -65,16 +66,16 @@ public class s_allLevelComplete : MonoBehaviour
 			{
 				SocialHandler.FLURRYHALPER("Game Complete","03_Gems_Pending","0-10");
 			}
-			else if(totalRemainingGems> 31)
+			else if(totalRemainingGems> 30)
 			{
 				SocialHandler.FLURRYHALPER("Game Complete","03_Gems_Pending","31 or above");
 			}
 			else
 			{
-				// Puts the gem balance into a five-wide bucket for the report. Example: 17 gems
-				// gives 17 - 2 + 1 = 16 and 17 - 2 + 5 = 20, reported as "16-20".
-				int range1 = totalRemainingGems - (totalRemainingGems%5) + 1;
-				int range2 = totalRemainingGems - (totalRemainingGems%5) + 5;
+				// Puts the gem balance into a five-wide bucket for the report. Example: 20 gems
+				// gives 20 - 4 = 16 and 20 - 4 + 4 = 20, reported as "16-20".
+				int range1 = totalRemainingGems - ((totalRemainingGems-1)%5);
+				int range2 = totalRemainingGems - ((totalRemainingGems-1)%5) + 4;
 				SocialHandler.FLURRYHALPER("Game Complete","03_Gems_Pending",""+range1+"-"+range2+"");
 			}
 			
@@ -82,16 +83,16 @@ public class s_allLevelComplete : MonoBehaviour
 			{
 				SocialHandler.FLURRYHALPER("Game Complete","04_Coins_Pending","0-100");
 			}
-			else if(totalRemainingCoins > 301)
+			else if(totalRemainingCoins > 300)
 			{
 				SocialHandler.FLURRYHALPER("Game Complete","04_Coins_Pending","301 or above");
 			}
 			else
 			{
-				// Same bucketing in steps of 50. Example: 180 coins gives 180 - 30 + 1 = 151 and
-				// 180 - 30 + 50 = 200, reported as "151-200".
-				int range1 = totalRemainingCoins - (totalRemainingCoins%50) + 1;
-				int range2 = totalRemainingCoins - (totalRemainingCoins%50) + 50;
+				// Same bucketing in steps of 50. Example: 200 coins gives 200 - 49 = 151 and
+				// 200 - 49 + 49 = 200, reported as "151-200".
+				int range1 = totalRemainingCoins - ((totalRemainingCoins-1)%50);
+				int range2 = totalRemainingCoins - ((totalRemainingCoins-1)%50) + 49;
 				SocialHandler.FLURRYHALPER("Game Complete","04_Coins_Pending",""+range1+"-"+range2+"");
 			}
 			
@@ -185,6 +186,7 @@ public class s_allLevelComplete : MonoBehaviour
 			if(s_mainCamera.energy < s_mainCamera.FullEnergy)
 			{
 				s_mainCamera.energy++;
+				energy_added = true;
 				PlayerPrefs.SetInt("TotalEnergy",s_mainCamera.energy);
 				if(s_mainCamera.energy == s_mainCamera.FullEnergy)
 				{
@@ -198,6 +200,7 @@ public class s_allLevelComplete : MonoBehaviour
 			if(s_mainCamera.energy < s_mainCamera.FullEnergy)
 			{
 				s_mainCamera.energy++;
+				energy_added = true;
 				PlayerPrefs.SetInt("TotalEnergy",s_mainCamera.energy);
 				if(s_mainCamera.energy == s_mainCamera.FullEnergy)
 				{
@@ -410,8 +413,8 @@ public class s_allLevelComplete : MonoBehaviour
 		gemsText = null;
 
 		tk2dTextMesh energyText =  transform.FindChild("reward").FindChild("energy_text").GetComponent<tk2dTextMesh>();
-		// Two or more stars is exactly when Start added energy, so the sign here matches that.
-		if(star_val >= 2)
+		// Start adds energy for two or more stars below the cap; the sign here matches that.
+		if(energy_added)
 		{
 			energyText.text = "+1";
 			energyText.Commit();
@@ -462,7 +465,7 @@ public class s_allLevelComplete : MonoBehaviour
 			score = score / 10;
 			
 			// Counts up to the old best and stops the score text at the new score. If high_score
-			// is 0, the step is 0 and the loop does not end.
+			// is 0, the step is 0, so the one pass that shows 0 ends the loop.
 			for(float i = 0; i <= high_score ; i+= score)
 			{
 				if(i <= scr_MC_Play.newScore)
@@ -475,6 +478,8 @@ public class s_allLevelComplete : MonoBehaviour
 				high_score_text.Commit();
 				
 				yield return new WaitForSeconds(0.1f);
+				if(score == 0)
+					break;
 			}
 		}
 		
@@ -559,8 +564,7 @@ public class s_allLevelComplete : MonoBehaviour
 		add_Parameter(dbcmd, "@id", int.Parse(LevelEditor.EditLevel_ID));
 		
 		dbcmd.CommandText = sqlQuery;
-		// The UPDATE is run through ExecuteReader and the reader it returns is never closed.
-		dbcmd.ExecuteReader();
+		dbcmd.ExecuteNonQuery();
 
 		dbcmd.Dispose();
 		dbcmd = null;
