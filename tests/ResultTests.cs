@@ -231,6 +231,23 @@ public class ResultTests
 		Assert.Equal (0, PlayerPrefs.GetInt ("NumberOfRetry"));
 	}
 
+	// Failing the last level of a lab reached earlier, whose lab is still locked (its next level
+	// open), offers the lab's unlock on Next and keeps the failed level as the last played.
+	[Fact]
+	public void NextOnAFailedLastLevelOfALabOffersTheLabPassForThatLevel ()
+	{
+		PlayLevel (60, () => {
+			PlayerPrefs.SetInt ("last_level_reached", 60);
+			GameHost.Int ("UPDATE levelInfo SET status = 1 WHERE id = 61");
+		});
+		MissTheLastZombie ();
+		Engine.Tap ("btn_next");
+		Engine.RunSeconds (2);
+		Assert.NotNull (GameObject.Find ("labPass_pop_up(Clone)"));
+		Assert.Equal ("60", LevelEditor.EditLevel_ID);
+		Assert.Equal (60, PlayerPrefs.GetInt ("last_played_level"));
+	}
+
 	[Fact]
 	public void RetryWithoutEnergyOffersTheFreeReloadOnce ()
 	{
@@ -488,6 +505,11 @@ public class ResultTests
 		Engine.RunSeconds (2);
 		Assert.Equal ("61", LevelEditor.EditLevel_ID);
 		Assert.True (Active ("menu/power_screen"));
+		// Lab 4's star total counts its own levels, though the map's lab is still lab 3.
+		Engine.Tap ("btn_play");
+		Engine.RunSeconds (3);
+		Skip ();
+		Assert.Equal (1, PlayerPrefs.GetInt ("episod_4_star"));
 	}
 
 	[Fact]
