@@ -184,6 +184,9 @@ public class DailySpinHandler : MonoBehaviour
     /// </summary>
     void timeStampHandler(string error, object result)
     {
+        // A failed request brings an error and no result, so there is no time to read.
+        if (error != null)
+            return;
         JSONObject jsonObject = JSONObject.Parse(Json.jsonEncode(result));
         var jsonObj = jsonObject.GetArray("data");
         
@@ -436,9 +439,9 @@ public class DailySpinHandler : MonoBehaviour
         {
             PlayerPrefs.SetInt("spinUsed",1);
             print("in spin used == 0 to 1");
-            // This stores the last server time fetched. If no response has arrived yet, it is the
-            // field's default value.
-            PlayerPrefs.SetString("DailySpinTime", currentFbTimestamp.ToString());
+            // This stores the last server time fetched. If no response has arrived yet, the
+            // device's clock gives the time instead, so the day is counted from this spin.
+            PlayerPrefs.SetString("DailySpinTime", (currentFbTimestamp > 0 ? currentFbTimestamp : (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds).ToString());
         }
 
         if (PlayerPrefs.GetInt("dailySpinVisit", 0) < 3)
@@ -734,10 +737,8 @@ public class DailySpinHandler : MonoBehaviour
             ProbilityFactor = (int)TotalNonAssignedProbability / TotalNonProbabiltyObjects;
             if (TotalNonProbabiltyObjects > 1)
             {
-                // This uses the remainder modulo 2, not modulo the number of unassigned entries.
-                // So at most one extra ticket is ever added, and only to the first unassigned
-                // entry.
-                ProbabilityErrorFactor = (int)TotalNonAssignedProbability % 2;
+                // The tickets left over by the division all go to the first unassigned entry.
+                ProbabilityErrorFactor = (int)TotalNonAssignedProbability % TotalNonProbabiltyObjects;
             }
             bool doAddErrorToFirstObject = false;
             for (int i = 0; i < DailySpinPower_lst.Count; i++)
@@ -746,7 +747,7 @@ public class DailySpinHandler : MonoBehaviour
                 {
                     if (doAddErrorToFirstObject == false)
                     {
-                        if (ProbabilityErrorFactor > 0)
+                        for (int i1 = 0; i1 < ProbabilityErrorFactor; i1++)
                         {
                             ProbabilityList.Add(DailySpinPower_lst[i].GetPowerID());
                         }

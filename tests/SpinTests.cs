@@ -102,6 +102,28 @@ public class SpinTests
 		Assert.Null (GameObject.Find ("DailySpin_Root(Clone)"));
 	}
 
+	// A spin made offline, the wheel back from the gems store with no server time: the day is
+	// counted from the spin, so the next start has no free spin waiting.
+	[Fact]
+	public void ASpinWithoutTheServerTimeStartsTheDayAtTheSpin ()
+	{
+		string data = GameHost.Start (keepWheel: true);
+		s_mainCamera.Gems = 0;
+		Engine.Tap ("Btn_Buy");
+		Engine.RunSeconds (2);
+		Engine.Offline = true;
+		Engine.Tap ("btn_back");
+		Engine.RunSeconds (1.5f);
+		Engine.Tap ("Spin");
+		Assert.True (Engine.RunUntil (RewardShown, 40));
+		Assert.Equal (1, PlayerPrefs.GetInt ("spinUsed"));
+		PlayerPrefs.Save ();
+
+		GameHost.Start (data, false, true);
+		Assert.Null (GameObject.Find ("DailySpin_Root(Clone)"));
+		Assert.Equal (0, PlayerPrefs.GetInt ("totalSpin"));
+	}
+
 	[Fact]
 	public void EachSwipeOrTapSpendsOneSpinAndTheWheelStopsEachTime ()
 	{
@@ -122,5 +144,20 @@ public class SpinTests
 		Engine.Swipe (640, 600, 640, 100, "SpinWheel");
 		Assert.Equal (1, PlayerPrefs.GetInt ("totalSpin"));
 		Assert.True (Engine.RunUntil (RewardShown, 40));
+	}
+
+	// The slow creep that brings the wheel onto the prize starts afresh on each spin, so ten
+	// spins in a row each stop on theirs.
+	[Fact]
+	public void TenSpinsInARowEachStopOnThePrize ()
+	{
+		Restart (10, 0, 0);
+		for (int left = 9; left >= 0; left--) {
+			Engine.Tap ("Spin");
+			Assert.True (Engine.RunUntil (RewardShown, 40));
+			Assert.Equal (left, PlayerPrefs.GetInt ("totalSpin"));
+			Engine.Tap ("btn_ok");
+			Engine.RunSeconds (1.5f);
+		}
 	}
 }
