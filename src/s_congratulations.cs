@@ -11,7 +11,7 @@ public class s_congratulations : MonoBehaviour
     public int unit_value;
     public string unit;
     int episodNo;
-    bool allow_click = true;
+    bool allow_click = false;
 
     IEnumerator Start()
     {
@@ -72,7 +72,7 @@ public class s_congratulations : MonoBehaviour
         tk2dTextMesh btn_text = btn_ok.transform.GetChild(0).GetComponent<tk2dTextMesh>();
         btn_text.text = "OK";
         btn_text.Commit();
-        // Re-armed only after the texts are set, so OK cannot fire before the pop-up is filled in.
+        // Armed only after the texts are set, so OK cannot fire before the pop-up is filled in.
         allow_click = true;
         btn_ok = null;
         btn_text = null;
@@ -119,12 +119,12 @@ public class s_congratulations : MonoBehaviour
         {
             if (ShopDetails_Weapon.last_Screen == "power_screen_Energy")
             {
-                // The check uses the stored "energyGems" price, default 9, but always subtracts 9
-                // and sets energy to 10. With a stored price of 20 and 15 gems, the refill is
+                // The check and the charge use the stored "energyGems" price, default 9, and
+                // energy is set to 10. With a stored price of 20 and 15 gems, the refill is
                 // skipped.
                 if (s_mainCamera.Gems >= PlayerPrefs.GetInt("energyGems", 9))
                 {
-                    s_mainCamera.Gems -= 9f;
+                    s_mainCamera.Gems -= PlayerPrefs.GetInt("energyGems", 9);
                     s_mainCamera.energy = 10;
                 }
                 Camera.main.SendMessage("update_Data");
@@ -407,7 +407,7 @@ public class s_congratulations : MonoBehaviour
             {
                 if (s_mainCamera.Gems >= PlayerPrefs.GetInt("energyGems", 9))
                 {
-                    s_mainCamera.Gems -= 9f;
+                    s_mainCamera.Gems -= PlayerPrefs.GetInt("energyGems", 9);
                     s_mainCamera.energy = 10;
                 }
                 Camera.main.SendMessage("update_Data");

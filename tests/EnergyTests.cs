@@ -91,6 +91,59 @@ public class EnergyTests
 		Assert.Equal (8f, s_mainCamera.Gems);
 	}
 
+	// The gem refill at a stored price of 12 with 8 gems: the gems store, where 25 gems are bought;
+	// the congratulations opens.
+	static void BuyGemsForTheRefill ()
+	{
+		PlayerPrefs.SetInt ("energyGems", 12);
+		s_mainCamera.energy = 5;
+		s_mainCamera.Gems = 8;
+		Engine.Tap ("btnReffil");
+		Assert.True (Engine.RunUntil (() => Engine.Lines.Exists (l => l.Contains ("btnGemsId_02/details_02: 25")), 5));
+		GoogleIAB.arrangeNextPurchasePaid ();
+		Engine.Tap ("btn_buy_02");
+		Assert.True (Engine.RunUntil (() => GameObject.Find ("alertPopup(Clone)") != null, 5));
+	}
+
+	// Its OK then refills at the stored price, once, even when OK is tapped while the
+	// congratulations is still being filled in and again just after.
+	[Fact]
+	public void AfterBuyingGemsOkRefillsOnceAtTheStoredPrice ()
+	{
+		GameHost.Start ();
+		s_mainCamera.energy = 5;
+		Engine.Tap ("btn_energy");
+		Engine.RunSeconds (1.5f);
+		BuyGemsForTheRefill ();
+		Engine.Tap ("btn_ok");
+		Engine.RunSeconds (0.5f);
+		Engine.Tap ("btn_ok");
+		Engine.RunSeconds (2);
+		Assert.Null (GameObject.Find ("alertPopup(Clone)"));
+		Assert.Equal (10, s_mainCamera.energy);
+		Assert.Equal (21f, s_mainCamera.Gems);
+	}
+
+	// The same from the boost screen's energy button.
+	[Fact]
+	public void AfterBuyingGemsFromTheBoostScreenOkRefillsAtTheStoredPrice ()
+	{
+		GameHost.Start ();
+		s_mainCamera.energy = 5;
+		Engine.Tap ("episod_1");
+		Engine.RunSeconds (1);
+		Engine.Tap ("level_1");
+		Engine.RunSeconds (1.5f);
+		Engine.Tap ("menu/power_screen/buttons/btn_energy");
+		Engine.RunSeconds (1.5f);
+		BuyGemsForTheRefill ();
+		Engine.RunSeconds (1);
+		Engine.Tap ("btn_ok");
+		Engine.RunSeconds (2);
+		Assert.Equal (10, s_mainCamera.energy);
+		Assert.Equal (21f, s_mainCamera.Gems);
+	}
+
 	[Fact]
 	public void TimeAwayAndTheTimerAddEnergy ()
 	{
