@@ -645,7 +645,7 @@ public class s_levelPower : MonoBehaviour
 	IEnumerator changeAlphatoZero(tk2dSprite arrow)
 	{
 		arrow.color = new Color(1,1,1,1);
-		for(float i=1;i <= 0; i -= 0.1f)
+		for(float i=1;i >= 0; i -= 0.1f)
 		{
 			arrow.color = new Color(1,1,1,i);
 			yield return new WaitForSeconds(0.05f);
@@ -873,35 +873,40 @@ public class s_levelPower : MonoBehaviour
 			PlayerPrefs.SetInt("gemsSpend",totalGemSpend + int.Parse(totalGems.ToString()));
 			// The spend is also reported to the camera's spendGems handler, which takes an int.
 			Camera.main.SendMessage("spendGems",(int)totalGems);
-			if(magnetPower)
+			// When coins were charged too, the block above has already applied and counted the
+			// selected powers.
+			if(totalCoins <= 0)
 			{
-				SocialHandler.FLURRYHALPER("Power Boosts","01_Boost_Selected_Boost_Screen","Magnet");
-				scr_CannonMove.magnet_power = -2;
-				powerCount += 1;
-			}
-			if(stickyPower)
-			{
-				SocialHandler.FLURRYHALPER("Power Boosts","01_Boost_Selected_Boost_Screen","Sticky");
-				scr_CannonMove.sticky_power = -2;
-				powerCount += 1;
-			}
-			if(ghostPower)
-			{
-				SocialHandler.FLURRYHALPER("Power Boosts","01_Boost_Selected_Boost_Screen","Ghost");
-				scr_CannonMove.ghost_power = 1;
-				powerCount += 1;
-			}
-			if(trajectoryPower)
-			{
-				SocialHandler.FLURRYHALPER("Power Boosts","01_Boost_Selected_Boost_Screen","Trajectory");
-				scr_CannonMove.trj_power = -2;
-				powerCount += 1;
-			}
-			if(ttrPower)
-			{
-				SocialHandler.FLURRYHALPER("Power Boosts","01_Boost_Selected_Boost_Screen","Tap To Remove");
-				scr_CannonMove.ttr_power = 1;
-				powerCount += 1;
+				if(magnetPower)
+				{
+					SocialHandler.FLURRYHALPER("Power Boosts","01_Boost_Selected_Boost_Screen","Magnet");
+					scr_CannonMove.magnet_power = -2;
+					powerCount += 1;
+				}
+				if(stickyPower)
+				{
+					SocialHandler.FLURRYHALPER("Power Boosts","01_Boost_Selected_Boost_Screen","Sticky");
+					scr_CannonMove.sticky_power = -2;
+					powerCount += 1;
+				}
+				if(ghostPower)
+				{
+					SocialHandler.FLURRYHALPER("Power Boosts","01_Boost_Selected_Boost_Screen","Ghost");
+					scr_CannonMove.ghost_power = 1;
+					powerCount += 1;
+				}
+				if(trajectoryPower)
+				{
+					SocialHandler.FLURRYHALPER("Power Boosts","01_Boost_Selected_Boost_Screen","Trajectory");
+					scr_CannonMove.trj_power = -2;
+					powerCount += 1;
+				}
+				if(ttrPower)
+				{
+					SocialHandler.FLURRYHALPER("Power Boosts","01_Boost_Selected_Boost_Screen","Tap To Remove");
+					scr_CannonMove.ttr_power = 1;
+					powerCount += 1;
+				}
 			}
 		}
 		if(introducePowerId != 0)
@@ -1161,8 +1166,8 @@ public class s_levelPower : MonoBehaviour
 				System.Data.IDbCommand dbcmd_save = s_mainCamera.dbcon.CreateCommand();
 				string sql_save = "UPDATE levelInfo set totalRetry = "+(reader.GetInt32(0)+1)+" WHERE id = "+int.Parse(LevelEditor.EditLevel_ID);
 		        dbcmd_save.CommandText = sql_save;
-				// This runs an update through ExecuteReader and disposes it for each matching row.
-				dbcmd_save.ExecuteReader();
+				// This runs the update and disposes the command for each matching row.
+				dbcmd_save.ExecuteNonQuery();
 				dbcmd_save.Dispose();
 				dbcmd_save = null;
 				sql_save = null;
@@ -1626,6 +1631,8 @@ public class s_levelPower : MonoBehaviour
 			{
 				totalGems += mlist_power[id-1].power_price;
 			}
+			// Selected as a tap selects it, which also sets the power's flag for play.
+			ChangeSpriteId(go_hitObject.transform,id-1);
 			
 			tempSprite = go_hitObject.gameObject.GetComponent<tk2dSprite>();
 			tempSpritePowerBg = go_hitObject.transform.parent.GetChild(1).GetComponent<tk2dSprite>();
@@ -2102,12 +2109,14 @@ public class s_levelPower : MonoBehaviour
 			tk2dSprite sprite = Btn.GetComponent<tk2dSprite>();
 			// The panel slides in while the button fades, and the button is then hidden.
 			StartCoroutine(FB_OpenCLose(0));
-			for(float i =1; i <= 0; i -= 0.1f)
+			for(float i =1; i >= 0; i -= 0.1f)
 			{
 				sprite.color = new Color(1,1,1,i);
 				yield return new WaitForSeconds(0.05f);
 			}
 			Btn.SetActive(false);
+			// Opaque again for when closing the panel shows the button.
+			sprite.color = new Color(1,1,1,1);
 			sprite = null;
 		}
 		else if(Btn.name == "fb_close" && allow_click && play_clicked == false)

@@ -231,7 +231,7 @@ public class s_notEnoughNote : MonoBehaviour {
 			
 			iTween.MoveTo (this.gameObject, iTween.Hash ("x", -20, "easeType", "linear", "ignoretimescale", true, "time", .25f));
 			FB_Black.SetActive (true);
-			FB_Black.renderer.material.color = new Color (1, 1, 1, 0);
+			FB_Black.renderer.material.color = new Color (1, 1, 1, 1);
 			iTween.FadeTo (FB_Black, iTween.Hash ("a", 0, "time", .3f, "ignoretimescale", true, "easeType", "linear"));
 			
 			// A non-empty location means the popup came from gameplay; that opens the in-app
@@ -314,7 +314,7 @@ public class s_notEnoughNote : MonoBehaviour {
 		
 		iTween.MoveTo (this.gameObject, iTween.Hash ("x", -20, "easeType", "linear", "ignoretimescale", true, "time", .25f));
 		FB_Black.SetActive (true);
-		FB_Black.renderer.material.color = new Color (1, 1, 1, 0);
+		FB_Black.renderer.material.color = new Color (1, 1, 1, 1);
 		iTween.FadeTo (FB_Black, iTween.Hash ("a", 0, "time", .3f, "ignoretimescale", true, "easeType", "linear"));
 		
 		if(location != string.Empty)

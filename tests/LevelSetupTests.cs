@@ -86,6 +86,8 @@ public class LevelSetupTests
 		Assert.Equal (5, PlayerPrefs.GetFloat ("TotalGems"));
 		Assert.Equal (-2, scr_CannonMove.trj_power);
 		Assert.Equal (-2, scr_CannonMove.magnet_power);
+		// Each boost is counted and logged once, though both currencies were charged.
+		Assert.Single (Engine.Lines, l => l == "flurry: event Power Boosts {01_Boost_Selected_Boost_Screen=Trajectory}");
 		// The gems spent reach the camera's spendGems (s_levelPower.startGamePlay).
 		Assert.Equal (5, s_mainCamera.mlist_notCompletedGoals.Find (g => g.shortName == "gemsSpend5").currentValue);
 	}
