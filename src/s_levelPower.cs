@@ -873,40 +873,37 @@ public class s_levelPower : MonoBehaviour
 			PlayerPrefs.SetInt("gemsSpend",totalGemSpend + int.Parse(totalGems.ToString()));
 			// The spend is also reported to the camera's spendGems handler, which takes an int.
 			Camera.main.SendMessage("spendGems",(int)totalGems);
-			// When coins were charged too, the block above has already applied and counted the
+			// When coins were charged too, the coins branch has already applied and counted the
 			// selected powers.
-			if(totalCoins <= 0)
+			if(magnetPower && totalCoins <= 0)
 			{
-				if(magnetPower)
-				{
-					SocialHandler.FLURRYHALPER("Power Boosts","01_Boost_Selected_Boost_Screen","Magnet");
-					scr_CannonMove.magnet_power = -2;
-					powerCount += 1;
-				}
-				if(stickyPower)
-				{
-					SocialHandler.FLURRYHALPER("Power Boosts","01_Boost_Selected_Boost_Screen","Sticky");
-					scr_CannonMove.sticky_power = -2;
-					powerCount += 1;
-				}
-				if(ghostPower)
-				{
-					SocialHandler.FLURRYHALPER("Power Boosts","01_Boost_Selected_Boost_Screen","Ghost");
-					scr_CannonMove.ghost_power = 1;
-					powerCount += 1;
-				}
-				if(trajectoryPower)
-				{
-					SocialHandler.FLURRYHALPER("Power Boosts","01_Boost_Selected_Boost_Screen","Trajectory");
-					scr_CannonMove.trj_power = -2;
-					powerCount += 1;
-				}
-				if(ttrPower)
-				{
-					SocialHandler.FLURRYHALPER("Power Boosts","01_Boost_Selected_Boost_Screen","Tap To Remove");
-					scr_CannonMove.ttr_power = 1;
-					powerCount += 1;
-				}
+				SocialHandler.FLURRYHALPER("Power Boosts","01_Boost_Selected_Boost_Screen","Magnet");
+				scr_CannonMove.magnet_power = -2;
+				powerCount += 1;
+			}
+			if(stickyPower && totalCoins <= 0)
+			{
+				SocialHandler.FLURRYHALPER("Power Boosts","01_Boost_Selected_Boost_Screen","Sticky");
+				scr_CannonMove.sticky_power = -2;
+				powerCount += 1;
+			}
+			if(ghostPower && totalCoins <= 0)
+			{
+				SocialHandler.FLURRYHALPER("Power Boosts","01_Boost_Selected_Boost_Screen","Ghost");
+				scr_CannonMove.ghost_power = 1;
+				powerCount += 1;
+			}
+			if(trajectoryPower && totalCoins <= 0)
+			{
+				SocialHandler.FLURRYHALPER("Power Boosts","01_Boost_Selected_Boost_Screen","Trajectory");
+				scr_CannonMove.trj_power = -2;
+				powerCount += 1;
+			}
+			if(ttrPower && totalCoins <= 0)
+			{
+				SocialHandler.FLURRYHALPER("Power Boosts","01_Boost_Selected_Boost_Screen","Tap To Remove");
+				scr_CannonMove.ttr_power = 1;
+				powerCount += 1;
 			}
 		}
 		if(introducePowerId != 0)
