@@ -1033,9 +1033,6 @@ public class s_level_completed : MonoBehaviour {
 			reader = dbcmd.ExecuteReader ();
 			while (reader.Read ()) {
 				star_sum_val = reader.GetInt32 (0);
-				// The episode is recomputed from the level id before the star total is stored
-				// under its key.
-				s_menu.episod_no = Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20);
 				PlayerPrefs.SetInt("episod_"+s_menu.episod_no+"_star",reader.GetInt32 (0));
 				if(s_menu.episod_no == 1){
 					// Only the episode one query selects a second column, so reading index 1 is

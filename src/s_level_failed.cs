@@ -630,7 +630,6 @@ public class s_level_failed : MonoBehaviour {
 			while(reader.Read())
 			{
 				star_sum_val = reader.GetInt32(0);
-				s_menu.episod_no = (Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20));
 				PlayerPrefs.SetInt("episod_"+s_menu.episod_no+"_star",reader.GetInt32(0));
 				if(s_menu.episod_no == 1)
 					episod1Score = reader.GetInt32(1);
