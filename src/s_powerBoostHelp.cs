@@ -97,7 +97,7 @@ public class s_powerBoostHelp : MonoBehaviour {
         // open parent up
 
         s_touch_handler.closePopupTime = 0.3f;
-        Camera.main.SendMessage("ClosePopUps", GetComponent<Transform>().gameObject);
+        Camera.main.SendMessage("ClosePopUps", gameObject);
         // Waits the same 0.3 seconds as closePopupTime so the close animation ends before the next
         // screen opens.
         yield return new WaitForSeconds(0.3f);
