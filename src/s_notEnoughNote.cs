@@ -32,11 +32,11 @@ public class s_notEnoughNote : MonoBehaviour {
 		{
 			foreach (GameObject go in UnityEngine.Object.FindObjectsOfType (typeof(GameObject)) as GameObject[]) {
 				if (go.GetComponent<Rigidbody>() != null){
-					if(go.gameObject.GetComponent<scr_Zombi>() != null)
+					if(go.GetComponent<scr_Zombi>() != null)
 					{
 						// Each zombie's velocity is saved before Sleep so it can be restored
 						// later; Sleep alone loses it.
-						go.gameObject.GetComponent<scr_Zombi>().SleepVelocity = go.gameObject.rigidbody.velocity;
+						go.GetComponent<scr_Zombi>().SleepVelocity = go.rigidbody.velocity;
 						}
 					go.rigidbody.Sleep ();
 				}
@@ -326,7 +326,7 @@ public class s_notEnoughNote : MonoBehaviour {
 		} else {
 			
 			if(GameObject.Find("power_screen") != null){	
-				GameObject.Find("power_screen").gameObject.SendMessage ("showData");
+				GameObject.Find("power_screen").SendMessage ("showData");
 			}
 		}
 		
