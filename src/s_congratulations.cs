@@ -120,12 +120,12 @@ public class s_congratulations : MonoBehaviour
             if (ShopDetails_Weapon.last_Screen == "power_screen_Energy")
             {
                 // The check and the charge use the stored "energyGems" price, default 9, and
-                // energy is set to 10. With a stored price of 20 and 15 gems, the refill is
+                // energy is set to full. With a stored price of 20 and 15 gems, the refill is
                 // skipped.
                 if (s_mainCamera.Gems >= PlayerPrefs.GetInt("energyGems", 9))
                 {
                     s_mainCamera.Gems -= PlayerPrefs.GetInt("energyGems", 9);
-                    s_mainCamera.energy = 10;
+                    s_mainCamera.energy = s_mainCamera.FullEnergy;
                 }
                 Camera.main.SendMessage("update_Data");
             }
@@ -197,14 +197,14 @@ public class s_congratulations : MonoBehaviour
             s_mainCamera.Gems -= PlayerPrefs.GetInt("dailySpinGems", 10);
             PlayerPrefs.SetFloat("TotalGems", s_mainCamera.Gems);
             Camera.main.SendMessage("update_Data");
-            GameObject pooledObject = (GameObject)Instantiate(Resources.Load("prefab/dailySpinReward"));
+            GameObject spinReward = (GameObject)Instantiate(Resources.Load("prefab/dailySpinReward"));
             // The reward prefab is given s_spinPurchased, so this instance behaves as a bought
             // spin.
-            pooledObject.AddComponent<s_spinPurchased>();
+            spinReward.AddComponent<s_spinPurchased>();
             int totalAvailableSpins = PlayerPrefs.GetInt("totalSpin", 1);
             totalAvailableSpins += DailySpinHandler.SpinbuySlot;
             PlayerPrefs.SetInt("totalSpin", totalAvailableSpins);
-            pooledObject = null;
+            spinReward = null;
             ShopDetails_Weapon.last_Screen = string.Empty;
             GameObject FB_black = GameObject.Find("otherScreen").transform.FindChild("FB_Black").gameObject;
             if (FB_black.activeSelf)
@@ -248,7 +248,7 @@ public class s_congratulations : MonoBehaviour
             // Loads the zombie-pack count from PlayerPrefs, default 0, and shows it on the
             // now-active pack button.
             scr_CannonMove.ZPUSED = PlayerPrefs.GetInt("ZombiePack");
-            GameObject goBtnZP = GameObject.Find("btnzombiePack").gameObject;
+            GameObject goBtnZP = GameObject.Find("btnzombiePack");
             goBtnZP.transform.GetComponent<tk2dSprite>().spriteId = goBtnZP.transform.GetComponent<tk2dSprite>().GetSpriteIdByName("zombie-pack-button-active");
             tk2dTextMesh txtZP = goBtnZP.transform.FindChild("txtZPZombies").GetComponent<tk2dTextMesh>();
             txtZP.text = scr_CannonMove.ZPUSED.ToString();
@@ -331,12 +331,12 @@ public class s_congratulations : MonoBehaviour
                         {
                             try
                             {
-                                if (GPO.gameObject.GetComponent<scr_Zombi>() != null)
+                                if (GPO.GetComponent<scr_Zombi>() != null)
                                 {
-                                    Vector3 SleepVelocity = GPO.gameObject.GetComponent<scr_Zombi>().SleepVelocity;
+                                    Vector3 SleepVelocity = GPO.GetComponent<scr_Zombi>().SleepVelocity;
                                     if (!GPO.rigidbody.isKinematic)
                                     {
-                                        GPO.gameObject.rigidbody.velocity = SleepVelocity;
+                                        GPO.rigidbody.velocity = SleepVelocity;
                                         foreach (Transform t in GPO.transform)
                                         {
                                             if (t.GetComponent<Rigidbody>() != null)
@@ -408,7 +408,7 @@ public class s_congratulations : MonoBehaviour
                 if (s_mainCamera.Gems >= PlayerPrefs.GetInt("energyGems", 9))
                 {
                     s_mainCamera.Gems -= PlayerPrefs.GetInt("energyGems", 9);
-                    s_mainCamera.energy = 10;
+                    s_mainCamera.energy = s_mainCamera.FullEnergy;
                 }
                 Camera.main.SendMessage("update_Data");
                 s_menu_scroll.do_click = 0;
