@@ -309,7 +309,7 @@ public class ShopDetails_Weapon : MonoBehaviour
 				s_touch_handler.closePopupTime = 0.3f;
 				Camera.main.SendMessage("ClosePopUps", go);
 				yield return new WaitForSeconds(0.3f);
-				GameObject power = ((GameObject.Find("menu").transform.FindChild("power_screen"))as Transform).gameObject;
+				GameObject power = GameObject.Find("menu").transform.FindChild("power_screen").gameObject;
 				power.SendMessage("showData");
 				s_touch_handler.openPopupTime = 0.3f;
 				Camera.main.SendMessage("OpenPopUps",power);
@@ -355,14 +355,14 @@ public class ShopDetails_Weapon : MonoBehaviour
 				Camera.main.SendMessage("ClosePopUps", go);
 				yield return new WaitForSeconds(0.5f);
 				scr_MC_Play.game_mode = 0;
-				GameObject gameplay_top = (GameObject.Find("gameplay_top") as GameObject);
+				GameObject gameplay_top = GameObject.Find("gameplay_top");
 				gameplay_top.SetActiveRecursively(false);
 				gameplay_top.active = true;
-				(GameObject.Find("menu").transform.FindChild("buttons") as Transform).gameObject.SetActiveRecursively(true);
-				(GameObject.Find("menu").transform.FindChild("btn_energy") as Transform).gameObject.SetActiveRecursively(true);
-				(GameObject.Find("menu").transform.FindChild("main_screen") as Transform).gameObject.SetActiveRecursively(true);		
-				(GameObject.Find("menu").transform.FindChild("main_screen") as Transform).GetComponent<s_menu>().enabled = true;
-				(GameObject.Find("menu").transform.FindChild("main_screen").FindChild("main_design") as Transform).GetComponent<s_menu_scroll>().enabled = true;
+				GameObject.Find("menu").transform.FindChild("buttons").gameObject.SetActiveRecursively(true);
+				GameObject.Find("menu").transform.FindChild("btn_energy").gameObject.SetActiveRecursively(true);
+				GameObject.Find("menu").transform.FindChild("main_screen").gameObject.SetActiveRecursively(true);		
+				GameObject.Find("menu").transform.FindChild("main_screen").GetComponent<s_menu>().enabled = true;
+				GameObject.Find("menu").transform.FindChild("main_screen").FindChild("main_design").GetComponent<s_menu_scroll>().enabled = true;
 				GameObject.Find("menu").audio.enabled = true;
 				s_menu_scroll.menu_flag = true;
 				s_menu.episod_rays = true;
@@ -399,15 +399,15 @@ public class ShopDetails_Weapon : MonoBehaviour
 				s_touch_handler.closePopupTime = 0.3f;
 				Camera.main.SendMessage("ClosePopUps", go);
 				yield return new WaitForSeconds(0.3f);
-				GameObject pooledObject = (GameObject)Instantiate(Resources.Load("prefab/DailySpin_Root"));
+				GameObject dailySpin = (GameObject)Instantiate(Resources.Load("prefab/DailySpin_Root"));
 				s_touch_handler.openPopupTime = 0.3f;
-				Camera.main.SendMessage("OpenPopUps",pooledObject);
+				Camera.main.SendMessage("OpenPopUps",dailySpin);
 				
 				GameObject FB_black = GameObject.Find("otherScreen").transform.FindChild("FB_Black").gameObject;
 				if(FB_black.activeSelf)
 					FB_black.SetActive(false);
 				FB_black = null;
-				pooledObject = null;
+				dailySpin = null;
 				last_Screen = string.Empty;
 			}
 			else if(last_Screen == "FBoutOfEnergy")
@@ -415,10 +415,10 @@ public class ShopDetails_Weapon : MonoBehaviour
 				s_touch_handler.closePopupTime = 0.3f;
 				Camera.main.SendMessage("ClosePopUps", go);
 				yield return new WaitForSeconds(0.3f);
-				GameObject pooledObject = (GameObject)Instantiate(Resources.Load("prefab/energy_pop_up"));
+				GameObject energyPopUp = (GameObject)Instantiate(Resources.Load("prefab/energy_pop_up"));
 				s_touch_handler.openPopupTime = 0.3f;
-				Camera.main.SendMessage("OpenPopUps",pooledObject);
-				pooledObject = null;
+				Camera.main.SendMessage("OpenPopUps",energyPopUp);
+				energyPopUp = null;
 				last_Screen = string.Empty;
 			}
 			else if(last_Screen == "goal_click")
@@ -426,10 +426,10 @@ public class ShopDetails_Weapon : MonoBehaviour
 				s_touch_handler.closePopupTime = 0.3f;
 				Camera.main.SendMessage("ClosePopUps", go);
 				yield return new WaitForSeconds(0.3f);
-				GameObject pooledObject = (GameObject)Instantiate (Resources.Load("prefab/goalScreen"));
+				GameObject goalScreen = (GameObject)Instantiate (Resources.Load("prefab/goalScreen"));
 				s_touch_handler.openPopupTime = 0.3f;
-				Camera.main.SendMessage("OpenPopUps",pooledObject);
-				pooledObject = null;
+				Camera.main.SendMessage("OpenPopUps",goalScreen);
+				goalScreen = null;
 				last_Screen = string.Empty;
 			}
 			else if(last_Screen == "EpisodInApp")
@@ -437,8 +437,8 @@ public class ShopDetails_Weapon : MonoBehaviour
 				s_touch_handler.closePopupTime = 0.5f;
 				Camera.main.SendMessage("ClosePopUps", go);
 				yield return new WaitForSeconds(0.3f);
-				(GameObject.Find("menu").transform.FindChild("main_screen") as Transform).GetComponent<s_menu>().enabled = true;
-				(GameObject.Find("menu").transform.FindChild("main_screen").FindChild("main_design") as Transform).GetComponent<s_menu_scroll>().enabled = true;
+				GameObject.Find("menu").transform.FindChild("main_screen").GetComponent<s_menu>().enabled = true;
+				GameObject.Find("menu").transform.FindChild("main_screen").FindChild("main_design").GetComponent<s_menu_scroll>().enabled = true;
 				s_menu_scroll.menu_flag = true;
 				s_menu.episod_rays = true;
 				s_menu_scroll.pop_up_Flag = false;
@@ -463,20 +463,20 @@ public class ShopDetails_Weapon : MonoBehaviour
 				{
 					want_energy = (GameObject) Instantiate (Resources.Load ("prefab/energy_pop_up"));
 				}
-				else if(s_mainCamera.energy < 10)
+				else if(s_mainCamera.energy < s_mainCamera.FullEnergy)
 				{
 					want_energy = (GameObject) Instantiate (Resources.Load ("prefab/WantMoreEnergy"));
 				}
-				else if ((GameObject.Find("menu").transform.FindChild("main_screen").transform as Transform).gameObject.activeSelf)
+				else if (GameObject.Find("menu").transform.FindChild("main_screen").gameObject.activeSelf)
 				{
 					s_menu_scroll.do_click = 0;
 					s_menu_scroll.pop_up_Flag = false;
 				}
-				else if ((GameObject.Find("menu").transform.FindChild("power_screen") as Transform).gameObject.activeSelf)
+				else if (GameObject.Find("menu").transform.FindChild("power_screen").gameObject.activeSelf)
 				{
-					(GameObject.Find("menu").transform.FindChild("power_screen") as Transform).SendMessage("showData");
+					GameObject.Find("menu").transform.FindChild("power_screen").SendMessage("showData");
 				}
-				else if ((GameObject.Find("menu").transform.FindChild("level_screen") as Transform).gameObject.activeSelf)
+				else if (GameObject.Find("menu").transform.FindChild("level_screen").gameObject.activeSelf)
 				{
 					s_menu_scroll.do_click = 0;
 					s_menu_scroll.pop_up_Flag = false;
@@ -515,7 +515,7 @@ public class ShopDetails_Weapon : MonoBehaviour
 				{
 					Camera.mainCamera.SendMessage("ClosePopUps", go);
 				}
-				GameObject levelComplete = (GameObject.Find("menu").transform.FindChild("level_completed") as Transform).gameObject;
+				GameObject levelComplete = GameObject.Find("menu").transform.FindChild("level_completed").gameObject;
 				levelComplete.SetActiveRecursively(true);
 				levelComplete.transform.GetComponent<s_level_completed>().enabled = true;
 				levelComplete.SendMessage("init_levelComplete");
@@ -546,13 +546,13 @@ public class ShopDetails_Weapon : MonoBehaviour
 					{
 						try
 						{
-							if(GPO.gameObject.GetComponent<scr_Zombi>() != null)
+							if(GPO.GetComponent<scr_Zombi>() != null)
 							{
-								Vector3 SleepVelocity = GPO.gameObject.GetComponent<scr_Zombi>().SleepVelocity;
+								Vector3 SleepVelocity = GPO.GetComponent<scr_Zombi>().SleepVelocity;
 								
 								if(!GPO.rigidbody.isKinematic)
 								{
-									GPO.gameObject.rigidbody.velocity = SleepVelocity;
+									GPO.rigidbody.velocity = SleepVelocity;
 									foreach(Transform t in GPO.transform)
 									{
 										if(t.GetComponent<Rigidbody>() != null)
@@ -591,12 +591,12 @@ public class ShopDetails_Weapon : MonoBehaviour
 		_InAppCoinsRe = (GameObject)Instantiate(Resources.Load("prefab/coins_pop_up"));
 		_InAppCoinsRe.SetActiveRecursively(true);
 		_InAppCoinsRe.transform.parent = transform;
-		GameObject temp = (_InAppCoinsRe.transform.FindChild("box_image_2") as Transform).gameObject;
-		tk2dText = (temp.transform.FindChild("value_text") as Transform).GetComponent<tk2dTextMesh>();
+		GameObject priceBox = _InAppCoinsRe.transform.FindChild("box_image_2").gameObject;
+		tk2dText = priceBox.transform.FindChild("value_text").GetComponent<tk2dTextMesh>();
 		tk2dText.text = InAppQuote._totalCount.ToString();
 		tk2dText.Commit();
 		
-		tk2dText = (temp.transform.FindChild("price_text") as Transform).GetComponent<tk2dTextMesh>();
+		tk2dText = priceBox.transform.FindChild("price_text").GetComponent<tk2dTextMesh>();
 		tk2dText.text = InAppQuote._price + " $";
 		tk2dText.Commit();
 		
@@ -610,11 +610,11 @@ public class ShopDetails_Weapon : MonoBehaviour
 		_InAppGemsRe.SetActiveRecursively(true);
 		_InAppGemsRe.transform.parent = transform;
 		
-		GameObject temp = (_InAppGemsRe.transform.FindChild("box_image_2") as Transform).gameObject;
-		tk2dText = (temp.transform.FindChild("value_text") as Transform).GetComponent<tk2dTextMesh>();
+		GameObject priceBox = _InAppGemsRe.transform.FindChild("box_image_2").gameObject;
+		tk2dText = priceBox.transform.FindChild("value_text").GetComponent<tk2dTextMesh>();
 		tk2dText.text = InAppQuote._totalCount.ToString();
 		tk2dText.Commit();
-		tk2dText = (temp.transform.FindChild("price_text") as Transform).GetComponent<tk2dTextMesh>();
+		tk2dText = priceBox.transform.FindChild("price_text").GetComponent<tk2dTextMesh>();
 		tk2dText.text = InAppQuote._price + " $";
 		tk2dText.Commit();
 		SelectId = InAppQuote._Id;
