@@ -164,8 +164,7 @@ public class s_zombieShop : MonoBehaviour
 								}
 						}
 				}
-				GameObject play = transform.FindChild ("mainContainer").gameObject;
-				tk2dTextMesh total = play.transform.FindChild ("text_bg").FindChild ("total_text").GetComponent<tk2dTextMesh> ();
+				tk2dTextMesh total = transform.FindChild ("mainContainer").FindChild ("text_bg").FindChild ("total_text").GetComponent<tk2dTextMesh> ();
 				total.text = "Total : " + PlayerPrefs.GetInt ("ZombiePack", 0);
 				total.Commit ();
 				allow_click = true;
