@@ -79,9 +79,9 @@ public class s_levelPower : MonoBehaviour
 			Destroy(FBLoading);
 			FBLoading = null;
 		}
-		if(FBLoading == null && transform.FindChild("facebook_panel").transform.FindChild("FBLoading") != null)
+		if(FBLoading == null && transform.FindChild("facebook_panel").FindChild("FBLoading") != null)
 		{
-			Destroy(transform.FindChild("facebook_panel").transform.FindChild("FBLoading").gameObject);
+			Destroy(transform.FindChild("facebook_panel").FindChild("FBLoading").gameObject);
 		}
 		// fb_opend defaults to 1, so the friends panel starts open until the player closes it.
 		if(PlayerPrefs.GetInt("fb_opend", 1) == 0)
@@ -120,9 +120,9 @@ public class s_levelPower : MonoBehaviour
 		
 		// The energy button may have been left lifted forward by the level 9 popup, so its z is
 		// reset to 0.
-		if(transform.FindChild ("buttons").FindChild("btn_energy").transform.localPosition.z > 0.0f)
+		if(transform.FindChild ("buttons").FindChild("btn_energy").localPosition.z > 0.0f)
 		{
-			transform.FindChild ("buttons").FindChild("btn_energy").transform.localPosition = new Vector3(transform.FindChild ("buttons").FindChild("btn_energy").transform.localPosition.x,transform.FindChild ("buttons").FindChild("btn_energy").transform.localPosition.y,0);
+			transform.FindChild ("buttons").FindChild("btn_energy").localPosition = new Vector3(transform.FindChild ("buttons").FindChild("btn_energy").localPosition.x,transform.FindChild ("buttons").FindChild("btn_energy").localPosition.y,0);
 		}
 		
 		if(scr_MC_Play.game_mode == 0)	
@@ -257,9 +257,9 @@ public class s_levelPower : MonoBehaviour
 			Destroy(FBLoading);
 			FBLoading = null;	
 		}
-		if(FBLoading == null && transform.FindChild("facebook_panel").transform.FindChild("FBLoading") != null)
+		if(FBLoading == null && transform.FindChild("facebook_panel").FindChild("FBLoading") != null)
 		{
-			Destroy(transform.FindChild("facebook_panel").transform.FindChild("FBLoading").gameObject);
+			Destroy(transform.FindChild("facebook_panel").FindChild("FBLoading").gameObject);
 		}
 		// The ranking panel is built only if none exists yet. resetAllValue destroys it so the
 		// next visit rebuilds it.
@@ -278,7 +278,7 @@ public class s_levelPower : MonoBehaviour
 			}
 		}
 		
-		tk2dSprite btn_help_Sprite = transform.FindChild("mainContainer").transform.FindChild("btn_help" ).GetComponent<tk2dSprite>();
+		tk2dSprite btn_help_Sprite = transform.FindChild("mainContainer").FindChild("btn_help" ).GetComponent<tk2dSprite>();
 		if(flag == 0)
 		{
 			btn_help_Sprite.spriteId = btn_help_Sprite.GetSpriteIdByName("help-disable");
@@ -314,12 +314,12 @@ public class s_levelPower : MonoBehaviour
 				temp_id++;
 				// The power array is indexed by power_id - 1, so power_id 1 uses power[0]. An id
 				// above 6 here would fall outside the array.
-				power_Click = power[mlist_power[i].power_id-1].gameObject;
+				power_Click = power[mlist_power[i].power_id-1];
 				power_Click.SetActiveRecursively(true);
 				tk2dSprite power_back_Sprite = power_Click.transform.FindChild("power_bg").GetComponent<tk2dSprite>();
 				power_back_Sprite.spriteId = power_back_Sprite.GetSpriteIdByName("boost-bg");
 				try{
-				GameObject.Find("power_"+temp_id).gameObject.SetActiveRecursively(true);
+				GameObject.Find("power_"+temp_id).SetActiveRecursively(true);
 				GameObject.Find("power_"+temp_id).transform.FindChild("btn_Locked").gameObject.SetActiveRecursively(false);
 				}
 				catch{}
@@ -327,8 +327,8 @@ public class s_levelPower : MonoBehaviour
 				Vector3 tempPosition = GameObject.Find("power_"+temp_id).transform.position;
 				// Each button sits one unit in front of its slot.
 				power_Click.transform.position = new Vector3(tempPosition.x,tempPosition.y,tempPosition.z-1);
-				sprite = power_Click.transform.GetChild(2).transform.GetChild(0).GetComponent<tk2dSprite>();
-				sprite_text = power_Click.transform.GetChild(2).transform.GetChild(1).GetComponent<tk2dTextMesh>();
+				sprite = power_Click.transform.GetChild(2).GetChild(0).GetComponent<tk2dSprite>();
+				sprite_text = power_Click.transform.GetChild(2).GetChild(1).GetComponent<tk2dTextMesh>();
 				if(mlist_power[i].power_unit == 1)
 				{
 					sprite.spriteId = sprite.GetSpriteIdByName("coin");
@@ -421,9 +421,9 @@ public class s_levelPower : MonoBehaviour
 			Destroy(FBLoading);
 			FBLoading = null;	
 		}
-		if(FBLoading == null && transform.FindChild("facebook_panel").transform.FindChild("FBLoading") != null)
+		if(FBLoading == null && transform.FindChild("facebook_panel").FindChild("FBLoading") != null)
 		{
-			Destroy(transform.FindChild("facebook_panel").transform.FindChild("FBLoading").gameObject);
+			Destroy(transform.FindChild("facebook_panel").FindChild("FBLoading").gameObject);
 		}
 		if(FB_FR_Ranking != null)
 		{
@@ -555,7 +555,7 @@ public class s_levelPower : MonoBehaviour
 						if(powerBlackImage != null)
 						{
 							if(popup != null) Destroy(popup);
-							GameObject energy = transform.FindChild("buttons").FindChild("btn_energy").transform.gameObject;
+							GameObject energy = transform.FindChild("buttons").FindChild("btn_energy").gameObject;
 							energy.transform.localPosition = new Vector3(energy.transform.localPosition.x,energy.transform.localPosition.y,0);
 							powerBlackImage.transform.localPosition = new Vector3(0,0,-5.3f);
 							powerBlackImage.SetActive(false);
@@ -592,7 +592,7 @@ public class s_levelPower : MonoBehaviour
 	System.Collections.IEnumerator get_data()
 	{
 		tk2dTextMesh temp_level = GameObject.Find("level_text").GetComponent<tk2dTextMesh>();
-		temp_level.text = "Level "+LevelEditor.EditLevel_ID.ToString();
+		temp_level.text = "Level "+LevelEditor.EditLevel_ID;
 		temp_level.Commit();
 		temp_level = null;
 		yield return new WaitForSeconds(0.2f);
@@ -1076,7 +1076,7 @@ public class s_levelPower : MonoBehaviour
 				powerBlackImage = null;
 				powerContainer = 0;
 			}
-			GameObject menu = GameObject.Find("menu").gameObject;
+			GameObject menu = GameObject.Find("menu");
 			
 			if(scr_MC_Play.game_mode == 0)
 			{
@@ -1309,13 +1309,13 @@ public class s_levelPower : MonoBehaviour
 			Camera.main.SendMessage("ClosePopUps",transform.gameObject);
 			// The mode is switched to menu only after ClosePopUps has been sent.
 			scr_MC_Play.game_mode = 0;
-			GameObject gameplay_top = GameObject.Find("gameplay_top").gameObject;
+			GameObject gameplay_top = GameObject.Find("gameplay_top");
 			gameplay_top.SetActiveRecursively(false);
 			// gameplay_top itself stays active while all its children are hidden.
 			gameplay_top.active = true;
 			s_level_lock.level_flag = true;
 			
-			GameObject menu = GameObject.Find("menu").gameObject;
+			GameObject menu = GameObject.Find("menu");
 			menu.transform.FindChild("buttons").gameObject.SetActiveRecursively(true);
 			menu.transform.FindChild("btn_energy").gameObject.SetActiveRecursively(true);
 			GameObject level_Screen = menu.transform.FindChild("level_screen").gameObject;
@@ -1461,7 +1461,7 @@ public class s_levelPower : MonoBehaviour
 			powerBlackImage.SetActive(true);
 			powerBlackImage.transform.localPosition = new Vector3(0,0,-7.5f);
 			powerBlackImage.renderer.material.color = new Color(1,1,1,0.8f);
-			GameObject energyButton = transform.FindChild("buttons").FindChild("btn_energy").transform.gameObject;
+			GameObject energyButton = transform.FindChild("buttons").FindChild("btn_energy").gameObject;
 			// The energy button is lifted to z -2.3 so it shows in front of the overlay at -7.5.
 			// checkForPowerUnlock sets it back to z 0.
 			energyButton.transform.localPosition = new Vector3(energyButton.transform.localPosition.x,energyButton.transform.localPosition.y,-2.3f);
@@ -1592,7 +1592,7 @@ public class s_levelPower : MonoBehaviour
 		
 		if(FB_Mail == null)
 		{
-			FB_Mail = transform.FindChild("mainContainer").transform.FindChild("btn_fbmail_power").gameObject;
+			FB_Mail = transform.FindChild("mainContainer").FindChild("btn_fbmail_power").gameObject;
 		}
 		FB_Mail.transform.FindChild("txt_back").gameObject.SetActive(false);
 		FB_Mail.transform.FindChild("text_social_media").gameObject.SetActive(false);
@@ -1656,13 +1656,13 @@ public class s_levelPower : MonoBehaviour
 			// The Google button just toggles between the active and disabled sprites and their two
 			// children.
 			if(Btn.GetComponent<tk2dSprite>().GetSpriteIdByName("google-plus-disable") == Spriteid){
-				Btn.transform.GetChild(0).transform.gameObject.SetActive(true);
-				Btn.transform.GetChild(1).transform.gameObject.SetActive(true);
+				Btn.transform.GetChild(0).gameObject.SetActive(true);
+				Btn.transform.GetChild(1).gameObject.SetActive(true);
 				tk2dSprite btn_image = Btn.GetComponent<tk2dSprite>();
 				btn_image.spriteId = btn_image.GetSpriteIdByName("google-plus-active");
 			}else if(Btn.GetComponent<tk2dSprite>().GetSpriteIdByName("google-plus-active") == Spriteid){
-				Btn.transform.GetChild(0).transform.gameObject.SetActive(false);
-				Btn.transform.GetChild(1).transform.gameObject.SetActive(false);
+				Btn.transform.GetChild(0).gameObject.SetActive(false);
+				Btn.transform.GetChild(1).gameObject.SetActive(false);
 				tk2dSprite btn_image = Btn.GetComponent<tk2dSprite>();
 				btn_image.spriteId = btn_image.GetSpriteIdByName("google-plus-disable");
 			}
@@ -1911,7 +1911,7 @@ public class s_levelPower : MonoBehaviour
 				yield return new WaitForSeconds(0.5f);
 				s_touch_handler.closePopupTime = 0.5f;
 				Camera.main.SendMessage("ClosePopUps",transform.gameObject);
-				GameObject menu = GameObject.Find("menu").gameObject;
+				GameObject menu = GameObject.Find("menu");
 				GameObject levelScreen = menu.transform.FindChild("level_screen").gameObject;
 				levelScreen.SetActiveRecursively(false);
 				s_menu_scroll.menu_flag =false;
@@ -1952,11 +1952,11 @@ public class s_levelPower : MonoBehaviour
 				s_touch_handler.closePopupTime = 0.5f;
 				Camera.main.SendMessage("ClosePopUps",transform.gameObject);
 				scr_MC_Play.game_mode = 0;
-				GameObject gameplay_top = GameObject.Find("gameplay_top").gameObject;
+				GameObject gameplay_top = GameObject.Find("gameplay_top");
 				gameplay_top.SetActiveRecursively(false);
 				gameplay_top.active = true;
 				s_menu.episod_rays = true;
-				GameObject menu = GameObject.Find("menu").gameObject;
+				GameObject menu = GameObject.Find("menu");
 				menu.transform.FindChild("buttons").gameObject.SetActiveRecursively(true);
 				menu.transform.FindChild("btn_energy").gameObject.SetActiveRecursively(true);
 				GameObject main_Screen = menu.transform.FindChild("main_screen").gameObject;
@@ -2261,9 +2261,9 @@ public class s_levelPower : MonoBehaviour
 		h_FBLoadData.FB_lastScreen = string.Empty;
 		
 		UpdateFB_Msg();
-		if(FBLoading == null && transform.FindChild("facebook_panel").transform.FindChild("FBLoading") != null)
+		if(FBLoading == null && transform.FindChild("facebook_panel").FindChild("FBLoading") != null)
 		{
-			Destroy(transform.FindChild("facebook_panel").transform.FindChild("FBLoading").gameObject);
+			Destroy(transform.FindChild("facebook_panel").FindChild("FBLoading").gameObject);
 		}
 		//facebook ranking
 		if(FB_FR_Ranking == null)
@@ -2509,7 +2509,7 @@ public class s_levelPower : MonoBehaviour
 		FB_FR_Ranking = null;
 		FBLoading = (GameObject)Instantiate(Resources.Load("FB_Prefeb/FB_Loading"));
 		FBLoading.name = "FBLoading";
-		FBLoading.transform.parent = transform.FindChild("facebook_panel").transform;
+		FBLoading.transform.parent = transform.FindChild("facebook_panel");
 		FBLoading.transform.localPosition = new Vector3(5f, -1f, -0.01f);
 		Destroy(FBLoading.transform.FindChild("FB_Load1").gameObject);
 		Destroy(FBLoading.transform.FindChild("txt_Loading").gameObject);
@@ -2520,9 +2520,9 @@ public class s_levelPower : MonoBehaviour
 		FBLoading = null;
 		// This removes any loader still found by name, in case another copy was parented under the
 		// panel.
-		if(FBLoading == null && transform.FindChild("facebook_panel").transform.FindChild("FBLoading") != null)
+		if(FBLoading == null && transform.FindChild("facebook_panel").FindChild("FBLoading") != null)
 		{
-			Destroy(transform.FindChild("facebook_panel").transform.FindChild("FBLoading").gameObject);
+			Destroy(transform.FindChild("facebook_panel").FindChild("FBLoading").gameObject);
 		}
 	}
 	
@@ -2535,7 +2535,7 @@ public class s_levelPower : MonoBehaviour
 		
 		if(FB_Mail == null)
 		{
-			FB_Mail = transform.FindChild("mainContainer").transform.FindChild("btn_fbmail_power").gameObject;
+			FB_Mail = transform.FindChild("mainContainer").FindChild("btn_fbmail_power").gameObject;
 		}
 		FB_Mail.transform.FindChild("txt_back").gameObject.SetActive(false);
 		FB_Mail.transform.FindChild("text_social_media").gameObject.SetActive(false);
@@ -2567,7 +2567,7 @@ public class s_levelPower : MonoBehaviour
 			play_clicked = true;
 			s_touch_handler.closePopupTime = 0.3f;
 			Camera.main.SendMessage("ClosePopUps",transform.gameObject);
-			GameObject menu = GameObject.Find("menu").gameObject;
+			GameObject menu = GameObject.Find("menu");
 			GameObject levelScreen = menu.transform.FindChild("level_screen").gameObject;
 			levelScreen.SetActiveRecursively(false);
 			s_menu_scroll.menu_flag =false;
@@ -2595,10 +2595,10 @@ public class s_levelPower : MonoBehaviour
 			s_touch_handler.closePopupTime = 0.3f;
 			Camera.main.SendMessage("ClosePopUps",transform.gameObject);
 			scr_MC_Play.game_mode = 0;
-			GameObject gameplay_top = GameObject.Find("gameplay_top").gameObject;
+			GameObject gameplay_top = GameObject.Find("gameplay_top");
 			gameplay_top.SetActiveRecursively(false);
 			gameplay_top.active = true;
-			GameObject menu = GameObject.Find("menu").gameObject;
+			GameObject menu = GameObject.Find("menu");
 			menu.transform.FindChild("buttons").gameObject.SetActiveRecursively(true);
 			menu.transform.FindChild("btn_energy").gameObject.SetActiveRecursively(true);
 			GameObject main_Screen = menu.transform.FindChild("main_screen").gameObject;
