@@ -226,9 +226,9 @@ public class s_levelPower : MonoBehaviour
 		totalCoins = totalGems = 0;
 		magnetPower = stickyPower = trajectoryPower = ghostPower = ttbPower = ttrPower = false;
 		levelPower_Active = true;
-		Transform temp = transform.FindChild("buttons");
-		temp.localPosition = new Vector3(0,temp.localPosition.y,-0.3f);
-		temp = null;
+		Transform buttons = transform.FindChild("buttons");
+		buttons.localPosition = new Vector3(0,buttons.localPosition.y,-0.3f);
+		buttons = null;
 		current_level = int.Parse(LevelEditor.EditLevel_ID);
 		level_power_flag = true;
 		allow_click = true;
@@ -268,18 +268,18 @@ public class s_levelPower : MonoBehaviour
 			setFBScreen();
 		}
 		// Help shows as updated when any of power_0 to power_5 is in state 1.
-		int flag = 0;
+		int anyUnlocked = 0;
 		for(int i = 0;i <= 5;i++)
 		{
 			if(PlayerPrefs.GetInt("power_"+i+"_unlocked",0) == 1)
 			{
-				flag = 1;
+				anyUnlocked = 1;
 				break;
 			}
 		}
 		
 		tk2dSprite btn_help_Sprite = transform.FindChild("mainContainer").FindChild("btn_help" ).GetComponent<tk2dSprite>();
-		if(flag == 0)
+		if(anyUnlocked == 0)
 		{
 			btn_help_Sprite.spriteId = btn_help_Sprite.GetSpriteIdByName("help-disable");
 			btn_help_Sprite = null;
@@ -304,14 +304,14 @@ public class s_levelPower : MonoBehaviour
 		GameObject power_Click;
 		tk2dSprite sprite;
 		tk2dTextMesh sprite_text;
-		int temp_id = 0;
+		int slotNumber = 0;
 		for(int i=0;i <= mlist_power.Count-1;i++)
 		{
-			// Ids 6 and 7 get no button slot. temp_id counts only the shown rows, so it numbers
+			// Ids 6 and 7 get no button slot. slotNumber counts only the shown rows, so it numbers
 			// the "power_N" slots 1, 2, 3 and so on with no gaps.
 			if(mlist_power[i].power_id != 7 && mlist_power[i].power_id != 6)// remove gem removeal power
 			{
-				temp_id++;
+				slotNumber++;
 				// The power array is indexed by power_id - 1, so power_id 1 uses power[0]. An id
 				// above 6 here would fall outside the array.
 				power_Click = power[mlist_power[i].power_id-1];
@@ -319,12 +319,12 @@ public class s_levelPower : MonoBehaviour
 				tk2dSprite power_back_Sprite = power_Click.transform.FindChild("power_bg").GetComponent<tk2dSprite>();
 				power_back_Sprite.spriteId = power_back_Sprite.GetSpriteIdByName("boost-bg");
 				try{
-				GameObject.Find("power_"+temp_id).SetActiveRecursively(true);
-				GameObject.Find("power_"+temp_id).transform.FindChild("btn_Locked").gameObject.SetActiveRecursively(false);
+				GameObject.Find("power_"+slotNumber).SetActiveRecursively(true);
+				GameObject.Find("power_"+slotNumber).transform.FindChild("btn_Locked").gameObject.SetActiveRecursively(false);
 				}
 				catch{}
-				power_Click.transform.parent = GameObject.Find("power_"+temp_id).transform;
-				Vector3 tempPosition = GameObject.Find("power_"+temp_id).transform.position;
+				power_Click.transform.parent = GameObject.Find("power_"+slotNumber).transform;
+				Vector3 tempPosition = GameObject.Find("power_"+slotNumber).transform.position;
 				// Each button sits one unit in front of its slot.
 				power_Click.transform.position = new Vector3(tempPosition.x,tempPosition.y,tempPosition.z-1);
 				sprite = power_Click.transform.GetChild(2).GetChild(0).GetComponent<tk2dSprite>();
@@ -343,7 +343,7 @@ public class s_levelPower : MonoBehaviour
 					//set free powerup text for intropower
 					sprite_text.text = "Free";
 					Vector3 tempScrPos  = power_Click.transform.parent.localPosition;
-					powerContainer = temp_id;
+					powerContainer = slotNumber;
 					powerBlackImage = GameObject.Find("otherScreen").transform.FindChild("FB_Black").gameObject;
 					powerBlackImage.SetActive(true);
 					powerBlackImage.transform.localPosition = new Vector3(0,0,-7.34f);
@@ -440,7 +440,7 @@ public class s_levelPower : MonoBehaviour
 				{
 					if(mlist_power[i].power_id != 7 && mlist_power[i].power_id != 6)
 					{
-						// This uses i+1 for the slot name. It matches the temp_id numbering in
+						// This uses i+1 for the slot name. It matches the slotNumber numbering in
 						// power_init only while every id 6 and 7 row sorts after the shown ones.
 						gameContainer = GameObject.Find("power_"+(i+1));
 						if(gameContainer != null)
@@ -2069,17 +2069,17 @@ public class s_levelPower : MonoBehaviour
 				Destroy(popup);
 				yield return new WaitForSeconds(0.2f);
 			}
-			int temp = 0;
+			int anyUnlocked = 0;
 			// Help is available only if some power is in state 1, unlocked but not yet used.
 			for(int i = 0;i <= 5;i++)
 			{
 				if(PlayerPrefs.GetInt("power_"+i+"_unlocked",0) == 1)
 				{
-					temp = 1;
+					anyUnlocked = 1;
 					break;
 				}
 			}
-			if(temp == 1)
+			if(anyUnlocked == 1)
 			{
 				iTween.MoveTo(transform.gameObject,iTween.Hash("x",-20,"easeType","easeInBack","time",0.3f));
 				yield return new WaitForSeconds(0.3f);
