@@ -79,9 +79,9 @@ public class s_levelPower : MonoBehaviour
 			Destroy(FBLoading);
 			FBLoading = null;
 		}
-		if(FBLoading == null && transform.FindChild("facebook_panel").transform.FindChild("FBLoading") != null)
+		if(FBLoading == null && transform.FindChild("facebook_panel").FindChild("FBLoading") != null)
 		{
-			Destroy(transform.FindChild("facebook_panel").transform.FindChild("FBLoading").gameObject);
+			Destroy(transform.FindChild("facebook_panel").FindChild("FBLoading").gameObject);
 		}
 		// fb_opend defaults to 1, so the friends panel starts open until the player closes it.
 		if(PlayerPrefs.GetInt("fb_opend", 1) == 0)
@@ -120,9 +120,9 @@ public class s_levelPower : MonoBehaviour
 		
 		// The energy button may have been left lifted forward by the level 9 popup, so its z is
 		// reset to 0.
-		if(transform.FindChild ("buttons").FindChild("btn_energy").transform.localPosition.z > 0.0f)
+		if(transform.FindChild ("buttons").FindChild("btn_energy").localPosition.z > 0.0f)
 		{
-			transform.FindChild ("buttons").FindChild("btn_energy").transform.localPosition = new Vector3(transform.FindChild ("buttons").FindChild("btn_energy").transform.localPosition.x,transform.FindChild ("buttons").FindChild("btn_energy").transform.localPosition.y,0);
+			transform.FindChild ("buttons").FindChild("btn_energy").localPosition = new Vector3(transform.FindChild ("buttons").FindChild("btn_energy").localPosition.x,transform.FindChild ("buttons").FindChild("btn_energy").localPosition.y,0);
 		}
 		
 		if(scr_MC_Play.game_mode == 0)	
@@ -226,9 +226,9 @@ public class s_levelPower : MonoBehaviour
 		totalCoins = totalGems = 0;
 		magnetPower = stickyPower = trajectoryPower = ghostPower = ttbPower = ttrPower = false;
 		levelPower_Active = true;
-		Transform temp = transform.FindChild("buttons");
-		temp.localPosition = new Vector3(0,temp.localPosition.y,-0.3f);
-		temp = null;
+		Transform buttons = transform.FindChild("buttons");
+		buttons.localPosition = new Vector3(0,buttons.localPosition.y,-0.3f);
+		buttons = null;
 		current_level = int.Parse(LevelEditor.EditLevel_ID);
 		level_power_flag = true;
 		allow_click = true;
@@ -257,9 +257,9 @@ public class s_levelPower : MonoBehaviour
 			Destroy(FBLoading);
 			FBLoading = null;	
 		}
-		if(FBLoading == null && transform.FindChild("facebook_panel").transform.FindChild("FBLoading") != null)
+		if(FBLoading == null && transform.FindChild("facebook_panel").FindChild("FBLoading") != null)
 		{
-			Destroy(transform.FindChild("facebook_panel").transform.FindChild("FBLoading").gameObject);
+			Destroy(transform.FindChild("facebook_panel").FindChild("FBLoading").gameObject);
 		}
 		// The ranking panel is built only if none exists yet. resetAllValue destroys it so the
 		// next visit rebuilds it.
@@ -268,18 +268,18 @@ public class s_levelPower : MonoBehaviour
 			setFBScreen();
 		}
 		// Help shows as updated when any of power_0 to power_5 is in state 1.
-		int flag = 0;
+		int anyUnlocked = 0;
 		for(int i = 0;i <= 5;i++)
 		{
 			if(PlayerPrefs.GetInt("power_"+i+"_unlocked",0) == 1)
 			{
-				flag = 1;
+				anyUnlocked = 1;
 				break;
 			}
 		}
 		
-		tk2dSprite btn_help_Sprite = transform.FindChild("mainContainer").transform.FindChild("btn_help" ).GetComponent<tk2dSprite>();
-		if(flag == 0)
+		tk2dSprite btn_help_Sprite = transform.FindChild("mainContainer").FindChild("btn_help" ).GetComponent<tk2dSprite>();
+		if(anyUnlocked == 0)
 		{
 			btn_help_Sprite.spriteId = btn_help_Sprite.GetSpriteIdByName("help-disable");
 			btn_help_Sprite = null;
@@ -304,31 +304,31 @@ public class s_levelPower : MonoBehaviour
 		GameObject power_Click;
 		tk2dSprite sprite;
 		tk2dTextMesh sprite_text;
-		int temp_id = 0;
+		int slotNumber = 0;
 		for(int i=0;i <= mlist_power.Count-1;i++)
 		{
-			// Ids 6 and 7 get no button slot. temp_id counts only the shown rows, so it numbers
+			// Ids 6 and 7 get no button slot. slotNumber counts only the shown rows, so it numbers
 			// the "power_N" slots 1, 2, 3 and so on with no gaps.
 			if(mlist_power[i].power_id != 7 && mlist_power[i].power_id != 6)// remove gem removeal power
 			{
-				temp_id++;
+				slotNumber++;
 				// The power array is indexed by power_id - 1, so power_id 1 uses power[0]. An id
 				// above 6 here would fall outside the array.
-				power_Click = power[mlist_power[i].power_id-1].gameObject;
+				power_Click = power[mlist_power[i].power_id-1];
 				power_Click.SetActiveRecursively(true);
 				tk2dSprite power_back_Sprite = power_Click.transform.FindChild("power_bg").GetComponent<tk2dSprite>();
 				power_back_Sprite.spriteId = power_back_Sprite.GetSpriteIdByName("boost-bg");
 				try{
-				GameObject.Find("power_"+temp_id).gameObject.SetActiveRecursively(true);
-				GameObject.Find("power_"+temp_id).transform.FindChild("btn_Locked").gameObject.SetActiveRecursively(false);
+				GameObject.Find("power_"+slotNumber).SetActiveRecursively(true);
+				GameObject.Find("power_"+slotNumber).transform.FindChild("btn_Locked").gameObject.SetActiveRecursively(false);
 				}
 				catch{}
-				power_Click.transform.parent = GameObject.Find("power_"+temp_id).transform;
-				Vector3 tempPosition = GameObject.Find("power_"+temp_id).transform.position;
+				power_Click.transform.parent = GameObject.Find("power_"+slotNumber).transform;
+				Vector3 tempPosition = GameObject.Find("power_"+slotNumber).transform.position;
 				// Each button sits one unit in front of its slot.
 				power_Click.transform.position = new Vector3(tempPosition.x,tempPosition.y,tempPosition.z-1);
-				sprite = power_Click.transform.GetChild(2).transform.GetChild(0).GetComponent<tk2dSprite>();
-				sprite_text = power_Click.transform.GetChild(2).transform.GetChild(1).GetComponent<tk2dTextMesh>();
+				sprite = power_Click.transform.GetChild(2).GetChild(0).GetComponent<tk2dSprite>();
+				sprite_text = power_Click.transform.GetChild(2).GetChild(1).GetComponent<tk2dTextMesh>();
 				if(mlist_power[i].power_unit == 1)
 				{
 					sprite.spriteId = sprite.GetSpriteIdByName("coin");
@@ -343,7 +343,7 @@ public class s_levelPower : MonoBehaviour
 					//set free powerup text for intropower
 					sprite_text.text = "Free";
 					Vector3 tempScrPos  = power_Click.transform.parent.localPosition;
-					powerContainer = temp_id;
+					powerContainer = slotNumber;
 					powerBlackImage = GameObject.Find("otherScreen").transform.FindChild("FB_Black").gameObject;
 					powerBlackImage.SetActive(true);
 					powerBlackImage.transform.localPosition = new Vector3(0,0,-7.34f);
@@ -421,9 +421,9 @@ public class s_levelPower : MonoBehaviour
 			Destroy(FBLoading);
 			FBLoading = null;	
 		}
-		if(FBLoading == null && transform.FindChild("facebook_panel").transform.FindChild("FBLoading") != null)
+		if(FBLoading == null && transform.FindChild("facebook_panel").FindChild("FBLoading") != null)
 		{
-			Destroy(transform.FindChild("facebook_panel").transform.FindChild("FBLoading").gameObject);
+			Destroy(transform.FindChild("facebook_panel").FindChild("FBLoading").gameObject);
 		}
 		if(FB_FR_Ranking != null)
 		{
@@ -440,7 +440,7 @@ public class s_levelPower : MonoBehaviour
 				{
 					if(mlist_power[i].power_id != 7 && mlist_power[i].power_id != 6)
 					{
-						// This uses i+1 for the slot name. It matches the temp_id numbering in
+						// This uses i+1 for the slot name. It matches the slotNumber numbering in
 						// power_init only while every id 6 and 7 row sorts after the shown ones.
 						gameContainer = GameObject.Find("power_"+(i+1));
 						if(gameContainer != null)
@@ -555,7 +555,7 @@ public class s_levelPower : MonoBehaviour
 						if(powerBlackImage != null)
 						{
 							if(popup != null) Destroy(popup);
-							GameObject energy = transform.FindChild("buttons").FindChild("btn_energy").transform.gameObject;
+							GameObject energy = transform.FindChild("buttons").FindChild("btn_energy").gameObject;
 							energy.transform.localPosition = new Vector3(energy.transform.localPosition.x,energy.transform.localPosition.y,0);
 							powerBlackImage.transform.localPosition = new Vector3(0,0,-5.3f);
 							powerBlackImage.SetActive(false);
@@ -592,7 +592,7 @@ public class s_levelPower : MonoBehaviour
 	System.Collections.IEnumerator get_data()
 	{
 		tk2dTextMesh temp_level = GameObject.Find("level_text").GetComponent<tk2dTextMesh>();
-		temp_level.text = "Level "+LevelEditor.EditLevel_ID.ToString();
+		temp_level.text = "Level "+LevelEditor.EditLevel_ID;
 		temp_level.Commit();
 		temp_level = null;
 		yield return new WaitForSeconds(0.2f);
@@ -1076,7 +1076,7 @@ public class s_levelPower : MonoBehaviour
 				powerBlackImage = null;
 				powerContainer = 0;
 			}
-			GameObject menu = GameObject.Find("menu").gameObject;
+			GameObject menu = GameObject.Find("menu");
 			
 			if(scr_MC_Play.game_mode == 0)
 			{
@@ -1309,13 +1309,13 @@ public class s_levelPower : MonoBehaviour
 			Camera.main.SendMessage("ClosePopUps",transform.gameObject);
 			// The mode is switched to menu only after ClosePopUps has been sent.
 			scr_MC_Play.game_mode = 0;
-			GameObject gameplay_top = GameObject.Find("gameplay_top").gameObject;
+			GameObject gameplay_top = GameObject.Find("gameplay_top");
 			gameplay_top.SetActiveRecursively(false);
 			// gameplay_top itself stays active while all its children are hidden.
 			gameplay_top.active = true;
 			s_level_lock.level_flag = true;
 			
-			GameObject menu = GameObject.Find("menu").gameObject;
+			GameObject menu = GameObject.Find("menu");
 			menu.transform.FindChild("buttons").gameObject.SetActiveRecursively(true);
 			menu.transform.FindChild("btn_energy").gameObject.SetActiveRecursively(true);
 			GameObject level_Screen = menu.transform.FindChild("level_screen").gameObject;
@@ -1461,7 +1461,7 @@ public class s_levelPower : MonoBehaviour
 			powerBlackImage.SetActive(true);
 			powerBlackImage.transform.localPosition = new Vector3(0,0,-7.5f);
 			powerBlackImage.renderer.material.color = new Color(1,1,1,0.8f);
-			GameObject energyButton = transform.FindChild("buttons").FindChild("btn_energy").transform.gameObject;
+			GameObject energyButton = transform.FindChild("buttons").FindChild("btn_energy").gameObject;
 			// The energy button is lifted to z -2.3 so it shows in front of the overlay at -7.5.
 			// checkForPowerUnlock sets it back to z 0.
 			energyButton.transform.localPosition = new Vector3(energyButton.transform.localPosition.x,energyButton.transform.localPosition.y,-2.3f);
@@ -1592,7 +1592,7 @@ public class s_levelPower : MonoBehaviour
 		
 		if(FB_Mail == null)
 		{
-			FB_Mail = transform.FindChild("mainContainer").transform.FindChild("btn_fbmail_power").gameObject;
+			FB_Mail = transform.FindChild("mainContainer").FindChild("btn_fbmail_power").gameObject;
 		}
 		FB_Mail.transform.FindChild("txt_back").gameObject.SetActive(false);
 		FB_Mail.transform.FindChild("text_social_media").gameObject.SetActive(false);
@@ -1656,13 +1656,13 @@ public class s_levelPower : MonoBehaviour
 			// The Google button just toggles between the active and disabled sprites and their two
 			// children.
 			if(Btn.GetComponent<tk2dSprite>().GetSpriteIdByName("google-plus-disable") == Spriteid){
-				Btn.transform.GetChild(0).transform.gameObject.SetActive(true);
-				Btn.transform.GetChild(1).transform.gameObject.SetActive(true);
+				Btn.transform.GetChild(0).gameObject.SetActive(true);
+				Btn.transform.GetChild(1).gameObject.SetActive(true);
 				tk2dSprite btn_image = Btn.GetComponent<tk2dSprite>();
 				btn_image.spriteId = btn_image.GetSpriteIdByName("google-plus-active");
 			}else if(Btn.GetComponent<tk2dSprite>().GetSpriteIdByName("google-plus-active") == Spriteid){
-				Btn.transform.GetChild(0).transform.gameObject.SetActive(false);
-				Btn.transform.GetChild(1).transform.gameObject.SetActive(false);
+				Btn.transform.GetChild(0).gameObject.SetActive(false);
+				Btn.transform.GetChild(1).gameObject.SetActive(false);
 				tk2dSprite btn_image = Btn.GetComponent<tk2dSprite>();
 				btn_image.spriteId = btn_image.GetSpriteIdByName("google-plus-disable");
 			}
@@ -1911,7 +1911,7 @@ public class s_levelPower : MonoBehaviour
 				yield return new WaitForSeconds(0.5f);
 				s_touch_handler.closePopupTime = 0.5f;
 				Camera.main.SendMessage("ClosePopUps",transform.gameObject);
-				GameObject menu = GameObject.Find("menu").gameObject;
+				GameObject menu = GameObject.Find("menu");
 				GameObject levelScreen = menu.transform.FindChild("level_screen").gameObject;
 				levelScreen.SetActiveRecursively(false);
 				s_menu_scroll.menu_flag =false;
@@ -1952,11 +1952,11 @@ public class s_levelPower : MonoBehaviour
 				s_touch_handler.closePopupTime = 0.5f;
 				Camera.main.SendMessage("ClosePopUps",transform.gameObject);
 				scr_MC_Play.game_mode = 0;
-				GameObject gameplay_top = GameObject.Find("gameplay_top").gameObject;
+				GameObject gameplay_top = GameObject.Find("gameplay_top");
 				gameplay_top.SetActiveRecursively(false);
 				gameplay_top.active = true;
 				s_menu.episod_rays = true;
-				GameObject menu = GameObject.Find("menu").gameObject;
+				GameObject menu = GameObject.Find("menu");
 				menu.transform.FindChild("buttons").gameObject.SetActiveRecursively(true);
 				menu.transform.FindChild("btn_energy").gameObject.SetActiveRecursively(true);
 				GameObject main_Screen = menu.transform.FindChild("main_screen").gameObject;
@@ -2069,17 +2069,17 @@ public class s_levelPower : MonoBehaviour
 				Destroy(popup);
 				yield return new WaitForSeconds(0.2f);
 			}
-			int temp = 0;
+			int anyUnlocked = 0;
 			// Help is available only if some power is in state 1, unlocked but not yet used.
 			for(int i = 0;i <= 5;i++)
 			{
 				if(PlayerPrefs.GetInt("power_"+i+"_unlocked",0) == 1)
 				{
-					temp = 1;
+					anyUnlocked = 1;
 					break;
 				}
 			}
-			if(temp == 1)
+			if(anyUnlocked == 1)
 			{
 				iTween.MoveTo(transform.gameObject,iTween.Hash("x",-20,"easeType","easeInBack","time",0.3f));
 				yield return new WaitForSeconds(0.3f);
@@ -2261,9 +2261,9 @@ public class s_levelPower : MonoBehaviour
 		h_FBLoadData.FB_lastScreen = string.Empty;
 		
 		UpdateFB_Msg();
-		if(FBLoading == null && transform.FindChild("facebook_panel").transform.FindChild("FBLoading") != null)
+		if(FBLoading == null && transform.FindChild("facebook_panel").FindChild("FBLoading") != null)
 		{
-			Destroy(transform.FindChild("facebook_panel").transform.FindChild("FBLoading").gameObject);
+			Destroy(transform.FindChild("facebook_panel").FindChild("FBLoading").gameObject);
 		}
 		//facebook ranking
 		if(FB_FR_Ranking == null)
@@ -2509,7 +2509,7 @@ public class s_levelPower : MonoBehaviour
 		FB_FR_Ranking = null;
 		FBLoading = (GameObject)Instantiate(Resources.Load("FB_Prefeb/FB_Loading"));
 		FBLoading.name = "FBLoading";
-		FBLoading.transform.parent = transform.FindChild("facebook_panel").transform;
+		FBLoading.transform.parent = transform.FindChild("facebook_panel");
 		FBLoading.transform.localPosition = new Vector3(5f, -1f, -0.01f);
 		Destroy(FBLoading.transform.FindChild("FB_Load1").gameObject);
 		Destroy(FBLoading.transform.FindChild("txt_Loading").gameObject);
@@ -2520,9 +2520,9 @@ public class s_levelPower : MonoBehaviour
 		FBLoading = null;
 		// This removes any loader still found by name, in case another copy was parented under the
 		// panel.
-		if(FBLoading == null && transform.FindChild("facebook_panel").transform.FindChild("FBLoading") != null)
+		if(FBLoading == null && transform.FindChild("facebook_panel").FindChild("FBLoading") != null)
 		{
-			Destroy(transform.FindChild("facebook_panel").transform.FindChild("FBLoading").gameObject);
+			Destroy(transform.FindChild("facebook_panel").FindChild("FBLoading").gameObject);
 		}
 	}
 	
@@ -2535,7 +2535,7 @@ public class s_levelPower : MonoBehaviour
 		
 		if(FB_Mail == null)
 		{
-			FB_Mail = transform.FindChild("mainContainer").transform.FindChild("btn_fbmail_power").gameObject;
+			FB_Mail = transform.FindChild("mainContainer").FindChild("btn_fbmail_power").gameObject;
 		}
 		FB_Mail.transform.FindChild("txt_back").gameObject.SetActive(false);
 		FB_Mail.transform.FindChild("text_social_media").gameObject.SetActive(false);
@@ -2567,7 +2567,7 @@ public class s_levelPower : MonoBehaviour
 			play_clicked = true;
 			s_touch_handler.closePopupTime = 0.3f;
 			Camera.main.SendMessage("ClosePopUps",transform.gameObject);
-			GameObject menu = GameObject.Find("menu").gameObject;
+			GameObject menu = GameObject.Find("menu");
 			GameObject levelScreen = menu.transform.FindChild("level_screen").gameObject;
 			levelScreen.SetActiveRecursively(false);
 			s_menu_scroll.menu_flag =false;
@@ -2595,10 +2595,10 @@ public class s_levelPower : MonoBehaviour
 			s_touch_handler.closePopupTime = 0.3f;
 			Camera.main.SendMessage("ClosePopUps",transform.gameObject);
 			scr_MC_Play.game_mode = 0;
-			GameObject gameplay_top = GameObject.Find("gameplay_top").gameObject;
+			GameObject gameplay_top = GameObject.Find("gameplay_top");
 			gameplay_top.SetActiveRecursively(false);
 			gameplay_top.active = true;
-			GameObject menu = GameObject.Find("menu").gameObject;
+			GameObject menu = GameObject.Find("menu");
 			menu.transform.FindChild("buttons").gameObject.SetActiveRecursively(true);
 			menu.transform.FindChild("btn_energy").gameObject.SetActiveRecursively(true);
 			GameObject main_Screen = menu.transform.FindChild("main_screen").gameObject;
