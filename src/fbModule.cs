@@ -61,10 +61,10 @@ public class fbModule : MonoBehaviour
 		public static bool currentUserInfo = true;
 	
 		/// <summary>
-		/// Cooldown length in seconds despite the name: 86400 is one day. Both the one-day cooldown
-		/// on requests and the cleanup of old rows compare against it.
+		/// Cooldown length in seconds: 86400 is one day. Both the one-day cooldown on requests and
+		/// the cleanup of old rows compare against it.
 		/// </summary>
-		private static double hours=86400f;
+		private static double requestCooldown=86400f;
 
 		public static double currentFbTimestamp;
 
@@ -960,7 +960,7 @@ public class fbModule : MonoBehaviour
 						command.Parameters.Add(new SqliteParameter("@meId", me));
 						// Cutoff is the server time minus 86400. For example, at a server time of
 						// 200000, rows stamped before 113600 go.
-						command.Parameters.Add(new SqliteParameter("@minTimeStamp", date-hours));
+						command.Parameters.Add(new SqliteParameter("@minTimeStamp", date-requestCooldown));
 				
 						SqliteDataReader reader= command.ExecuteReader();
 
@@ -1665,7 +1665,7 @@ public class fbModule : MonoBehaviour
 							// A request sent at stamp T unlocks only when the server time is
 							// strictly past T+86400. For example, T=1000 unlocks at 87401. When
 							// several rows match, the last row read wins.
-							if(((currentFbTimestamp-(timeStamp+hours))>0))
+							if(((currentFbTimestamp-(timeStamp+requestCooldown))>0))
 							{
 								canSendLife=true;
 							}
@@ -1689,7 +1689,7 @@ public class fbModule : MonoBehaviour
 							{
 								timeStamp = reader.GetDouble(0);
 							}
-							if(((currentFbTimestamp-(timeStamp+hours))>0))
+							if(((currentFbTimestamp-(timeStamp+requestCooldown))>0))
 							{
 								canAskForLife=true;
 							}
@@ -1862,7 +1862,7 @@ public class fbModule : MonoBehaviour
 						// With no invite row the stamp stays 0, so inviting is allowed once
 						// currentFbTimestamp exceeds 86400. If the server time was never fetched,
 						// the value is 0 and canInviteFriend stays false.
-						if (currentFbTimestamp - (inviteFriendTimeStamp + hours) > 0)
+						if (currentFbTimestamp - (inviteFriendTimeStamp + requestCooldown) > 0)
 						{
 								canInviteFriend = true;
 						}
