@@ -22,7 +22,7 @@ public class fbModule : MonoBehaviour
 
 		private List<string> listTicketAccept=new List<string>();
 
-		private int counter = 0;
+		private int requestLab = 0;
 	
 		private static Dictionary<string, Texture2D> oldTexture;
 
@@ -306,14 +306,14 @@ public class fbModule : MonoBehaviour
 					
 										// Request data travels as "type|lab", as built in
 										// appRequests. For example, "life|3" gives Data "life" and
-										// counter 3. A non-numeric second part makes int.Parse
+										// requestLab 3. A non-numeric second part makes int.Parse
 										// throw.
 										string[] split = string_data.Split(new Char []{'|'});
 					
 										if(split.Count()>1)
 										{
 											Data=split[0];
-											counter = int.Parse(split[1]);
+											requestLab = int.Parse(split[1]);
 
 										}
 										else
@@ -321,7 +321,7 @@ public class fbModule : MonoBehaviour
 											// Data with no separator is used whole and the lab is
 											// taken as 0.
 											Data=string_data;	
-											counter=0;
+											requestLab=0;
 										}
 					
 
@@ -331,19 +331,19 @@ public class fbModule : MonoBehaviour
 										// the null request_id check below then skips them.
 										if(Data.Equals("ask_life"))
 										{
-												tempLife.set(requestId,senderId,Data, senderName, msg, createdTime, "request_received",counter);
+												tempLife.set(requestId,senderId,Data, senderName, msg, createdTime, "request_received",requestLab);
 										}
 										else if(Data.Equals("life"))
 										{
-												tempLife.set(requestId,senderId,Data, senderName, msg, createdTime, "life_received",counter); 
+												tempLife.set(requestId,senderId,Data, senderName, msg, createdTime, "life_received",requestLab); 
 										}
 										else if(Data.Equals("ticket_requested"))
 										{
-												tempLife.set(requestId,senderId,Data, senderName, msg, createdTime, "ticket_request_received",counter); 
+												tempLife.set(requestId,senderId,Data, senderName, msg, createdTime, "ticket_request_received",requestLab); 
 										}
 										else if(Data.Equals("ticket_accepted"))
 										{
-												tempLife.set(requestId,senderId,Data, senderName, msg, createdTime, "ticket_request_accepted",counter); 
+												tempLife.set(requestId,senderId,Data, senderName, msg, createdTime, "ticket_request_accepted",requestLab); 
 										}
 					
 
@@ -1749,7 +1749,7 @@ public class fbModule : MonoBehaviour
 				public Life()
 				{}
 
-				public void set(string reqId, string sUid, string Data, string senderName, string msg, string time, string type,int level)
+				public void set(string reqId, string sUid, string Data, string senderName, string msg, string time, string type,int lab)
 				{
 						request_id = reqId;
 
@@ -1765,7 +1765,7 @@ public class fbModule : MonoBehaviour
 
 						requestType = type;
 
-						Lab = level;
+						Lab = lab;
 				}
 
 				public void acceptRequest()
