@@ -391,9 +391,9 @@ public class fbModule : MonoBehaviour
 												// after the first removal.
 												for(int i=0;i<count;i++)
 												{
-														Life var_Query1 = appRequestsData.Where(p=>p.data.Equals("ticket_accepted") && listTicketAccept.Contains(p.sender_uid)).First();
-														showLog(" Result id is ::: "+var_Query1.request_id);
-														int index=appRequestsData.FindIndex(delegate(Life f) { return f.request_id==var_Query1.request_id;});
+														Life acceptedTicket = appRequestsData.Where(p=>p.data.Equals("ticket_accepted") && listTicketAccept.Contains(p.sender_uid)).First();
+														showLog(" Result id is ::: "+acceptedTicket.request_id);
+														int index=appRequestsData.FindIndex(delegate(Life f) { return f.request_id==acceptedTicket.request_id;});
 														appRequestsData[index].deleteRequest();
 														appRequestsData.RemoveAt(index);
 												}
