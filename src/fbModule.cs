@@ -736,13 +736,13 @@ public class fbModule : MonoBehaviour
 						// The dialog URL is split on '&': the first part carries the request id
 						// and every later part is "to[n]=<friend id>". For example,
 						// "...?request=9&to[0]=11&to[1]=22" gives 2 recipients, 11 and 22.
-						string[] arrtemp = unescapedString.Split (new Char[]{ '&' });
+						string[] urlParts = unescapedString.Split (new Char[]{ '&' });
 					
 					sentRequestCount=0;
 					// The recipient count is the number of parts minus one. A URL with no '&'
 					// gives 0 and reports a cancel.
-					sentRequestCount = arrtemp.Length - 1;
-						for (int i = 1; i < arrtemp.Length; i++)
+					sentRequestCount = urlParts.Length - 1;
+						for (int i = 1; i < urlParts.Length; i++)
 						{
 								// Ticket requests are not recorded in the cooldown table. Only
 								// life, ask_life and invite rows are.
@@ -755,7 +755,7 @@ public class fbModule : MonoBehaviour
 										IDbCommand command = dbcon.CreateCommand ();
 										command.CommandText = query;
 										command.Parameters.Add(new SqliteParameter("@meId", me));
-										command.Parameters.Add(new SqliteParameter("@fbId", arrtemp [i].Split(new Char []{'='})[1]));
+										command.Parameters.Add(new SqliteParameter("@fbId", urlParts [i].Split(new Char []{'='})[1]));
 										command.Parameters.Add(new SqliteParameter("@data", fbDialogRequestType));
 										SqliteDataReader reader = (SqliteDataReader)command.ExecuteReader ();
 										if(reader.HasRows){}
@@ -764,7 +764,7 @@ public class fbModule : MonoBehaviour
 										command = dbcon.CreateCommand ();
 										command.CommandText = query;
 										command.Parameters.Add(new SqliteParameter("@meId", me));
-										command.Parameters.Add(new SqliteParameter("@fbId", arrtemp [i].Split(new Char []{'='})[1]));
+										command.Parameters.Add(new SqliteParameter("@fbId", urlParts [i].Split(new Char []{'='})[1]));
 										command.Parameters.Add(new SqliteParameter("@data", fbDialogRequestType));
 										command.Parameters.Add(new SqliteParameter("@reqTimeStamp", currentFbTimestamp));
 										reader = (SqliteDataReader)command.ExecuteReader ();
@@ -776,29 +776,29 @@ public class fbModule : MonoBehaviour
 										switch(fbDialogRequestType)
 										{
 										case "life":
-												var result = data.Where (p => p.id == (arrtemp [i].Split (new Char []{ '=' })[1]));
+												var result = data.Where (p => p.id == (urlParts [i].Split (new Char []{ '=' })[1]));
 
 												if (result.Count() > 0)
 												{
-														FacebookFriendsData resultLocal = data.Where (p => p.id == (arrtemp [i].Split (new Char []{ '=' })[1])).First ();
+														FacebookFriendsData resultLocal = data.Where (p => p.id == (urlParts [i].Split (new Char []{ '=' })[1])).First ();
 														resultLocal.canSendLife = false;
 												}
 												break;
 										case "ask_life":
-												result = data.Where (p => p.id == (arrtemp [i].Split (new Char []{'='})[1]));
+												result = data.Where (p => p.id == (urlParts [i].Split (new Char []{'='})[1]));
 												if (result.Count() > 0)
 												{
-														FacebookFriendsData resultLocal = data.Where (p => p.id == (arrtemp [i].Split (new Char []{'='})[1])).First ();
+														FacebookFriendsData resultLocal = data.Where (p => p.id == (urlParts [i].Split (new Char []{'='})[1])).First ();
 														resultLocal.canAskForLife = false;
 												}
 												break;
 										case "invite":
 												if (listInviteData.Count > 0)
 												{
-														var resultInvite = listInviteData.Where (p => p.friendUid == (arrtemp [i].Split (new Char []{'='})[1]));
+														var resultInvite = listInviteData.Where (p => p.friendUid == (urlParts [i].Split (new Char []{'='})[1]));
 														if (resultInvite.Count() > 0)
 														{
-																FriendsData resultLocal = listInviteData.Where (p => p.friendUid == (arrtemp [i].Split (new Char []{'='})[1])).First ();
+																FriendsData resultLocal = listInviteData.Where (p => p.friendUid == (urlParts [i].Split (new Char []{'='})[1])).First ();
 																resultLocal.canInviteFriend = false;
 														}
 												}
