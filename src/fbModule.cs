@@ -1105,9 +1105,9 @@ public class fbModule : MonoBehaviour
 				}
 		}
 
-		private void parsingJsonFriends(string temp, string keyScore, string keyUser)
+		private void parsingJsonFriends(string jsonString, string keyScore, string keyUser)
 		{
-    				JSONObject baseObject = JSONObject.Parse(temp);// decoding the response received.
+    				JSONObject baseObject = JSONObject.Parse(jsonString);// decoding the response received.
         if (baseObject == null)
         {
             return;
