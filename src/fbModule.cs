@@ -79,7 +79,7 @@ public class fbModule : MonoBehaviour
 		private static bool downloadComplete=true;
 
 		//Internet Checking
-		private static bool isInternetAvailable=false;
+		private static bool internetCheckAnswered=false;
 
 		//Broadcasting Events
 		public static event Action<bool,string> loginEvent;
@@ -983,9 +983,9 @@ public class fbModule : MonoBehaviour
 
     private void CloseInterNetCheck()
     {
-        if (!isInternetAvailable)
+        if (!internetCheckAnswered)
         {
-            isInternetAvailable = true;
+            internetCheckAnswered = true;
             checkInternetEvent.fire(false);
         }
         // A manual close reports offline only if no answer came yet, then cancels the pending
@@ -995,19 +995,19 @@ public class fbModule : MonoBehaviour
 
     /// <summary>
     /// The coroutine waits 1 second, sends a probe, then waits up to 10 seconds.
-    /// isInternetAvailable doubles as an "already answered" flag, so only one of the reply or the
-    /// timeout fires checkInternetEvent.
+    /// internetCheckAnswered is set by whichever of the reply, the timeout or CloseInterNetCheck
+    /// comes first, so only that one fires checkInternetEvent.
     /// </summary>
     IEnumerator Check_Internet_Avaiable()
     {
-        isInternetAvailable = false;
+        internetCheckAnswered = false;
         yield return new WaitForSeconds(1f);
         string query = "SELECT now() FROM link_stat WHERE url = '1.2'";
         Facebook.instance.offlineGraphRequest("fql?q=" + WWW.EscapeURL(query), HTTPVerb.GET, Internet_Avaiable_1);
         yield return new WaitForSeconds(10);
-        if (!isInternetAvailable)
+        if (!internetCheckAnswered)
         {
-            isInternetAvailable = true;
+            internetCheckAnswered = true;
             checkInternetEvent.fire(false);
         }
 
@@ -1020,9 +1020,9 @@ public class fbModule : MonoBehaviour
         // A reply arriving before the timeout stops the coroutine so it does not report a second
         // time.
         StopCoroutine("Check_Internet_Avaiable");
-        if (!isInternetAvailable)
+        if (!internetCheckAnswered)
         {
-            isInternetAvailable = true;
+            internetCheckAnswered = true;
             if (error == null)
             {
                 checkInternetEvent.fire(true);
