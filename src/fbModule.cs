@@ -235,8 +235,7 @@ public class fbModule : MonoBehaviour
 
     private static bool HaveAccessToken()
     {
-        string tempString = FacebookAndroid.getAccessToken().ToString();
-        if (tempString.Length > 0)
+        if (FacebookAndroid.getAccessToken().ToString().Length > 0)
         {
             return true;
         }
@@ -946,13 +945,11 @@ public class fbModule : MonoBehaviour
 						foreach (JSONValue val in jarray)
 						{
 								JSONObject tempObj = val.Obj;
-								var time1 = tempObj.GetValue ("anon").ToString ();
 								// With several rows, the last "anon" value wins. The value is the
 								// server's current time in seconds.
-								currentFbTimestamp = double.Parse (time1);
+								currentFbTimestamp = double.Parse (tempObj.GetValue ("anon").ToString ());
 						}
 				
-						double date = currentFbTimestamp;
 						// This removes non-ticket rows older than one day for this user. Ticket
 						// rows survive until deleteRequest clears them.
 						string query="DELETE FROM facebookReqData WHERE data not like 'ticket_%' AND meId = @meId AND reqTimeStamp < @minTimeStamp";
@@ -960,7 +957,7 @@ public class fbModule : MonoBehaviour
 						command.Parameters.Add(new SqliteParameter("@meId", me));
 						// Cutoff is the server time minus 86400. For example, at a server time of
 						// 200000, rows stamped before 113600 go.
-						command.Parameters.Add(new SqliteParameter("@minTimeStamp", date-requestCooldown));
+						command.Parameters.Add(new SqliteParameter("@minTimeStamp", currentFbTimestamp-requestCooldown));
 				
 						SqliteDataReader reader= command.ExecuteReader();
 
@@ -1305,9 +1302,8 @@ public class fbModule : MonoBehaviour
 						foreach(JSONValue j in jsonArray)
 						{
 								JSONObject jObj = j.Obj;
-								string meScoreTemp = jObj["score"].ToString();
 								// With several score rows, the last one wins.
-								meScore=meScoreTemp;//fetching users score
+								meScore=jObj["score"].ToString();//fetching users score
 								showLog("meScore: "+meScore);
 						}
 		
@@ -1854,8 +1850,7 @@ public class fbModule : MonoBehaviour
 						{
 								while(reader.Read())
 								{
-										double tempinviteFriendTimeStamp = reader.GetDouble (0);
-										inviteFriendTimeStamp=tempinviteFriendTimeStamp;
+										inviteFriendTimeStamp=reader.GetDouble (0);
 								}
 						}
 						
