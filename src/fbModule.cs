@@ -235,7 +235,7 @@ public class fbModule : MonoBehaviour
 
     private static bool HaveAccessToken()
     {
-        if (FacebookAndroid.getAccessToken().ToString().Length > 0)
+        if (FacebookAndroid.getAccessToken().Length > 0)
         {
             return true;
         }
@@ -1641,7 +1641,7 @@ public class fbModule : MonoBehaviour
 						// The score must be a whole number. A non-numeric value throws before any
 						// flag is set.
 						level = int.Parse (scr);
-						showLog(scr.ToString());
+						showLog(scr);
 						id = id1;
 						name = name1;
 

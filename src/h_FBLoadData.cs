@@ -395,8 +395,8 @@ public class h_FBLoadData : MonoBehaviour
 		GameObject fBConnectionError = (GameObject)Instantiate(Resources.Load("prefab/FBConnectionError"));
 		if(FBDetails != null)
 		{
-			ShowFBLog(FBDetails.name.ToString()+ "   FBDetails.name in callConnectioinError");
-			fBConnectionError.GetComponent<s_FBconnectionPopup>().FB_Name = FBDetails.name.ToString();
+			ShowFBLog(FBDetails.name+ "   FBDetails.name in callConnectioinError");
+			fBConnectionError.GetComponent<s_FBconnectionPopup>().FB_Name = FBDetails.name;
 		}
 		iTween.MoveTo(fBConnectionError, iTween.Hash("x",0,"easeType","linear","ignoretimescale",true,"time",0.3f));
 		fBConnectionError=null;
@@ -410,7 +410,7 @@ public class h_FBLoadData : MonoBehaviour
 		{
 			return;
 		}
-		FBDetails.name = GameObject.Find("FBConnectionError(Clone)").GetComponent<s_FBconnectionPopup>().FB_Name.ToString();
+		FBDetails.name = GameObject.Find("FBConnectionError(Clone)").GetComponent<s_FBconnectionPopup>().FB_Name;
 		if(FBDetails != null && FBDetails.name.Contains("FB_LoginPage"))
 		{
 			isCloseTap = true;
