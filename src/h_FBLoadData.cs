@@ -811,15 +811,15 @@ public class h_FBLoadData : MonoBehaviour
 			// index. That index matches FriendsData.Index, because rows and list entries are built
 			// with the same counter.
 			int index = int.Parse(hit.transform.name.Split('_')[2]);
-			// Only Id 1 rows, the ones still able to receive energy, respond to the tap.
-			if(listFriendData[index].Id == 1)
+			// Only EnergyState 1 rows, the ones still able to receive energy, respond to the tap.
+			if(listFriendData[index].EnergyState == 1)
 			{
 				isCloseTap = true;
 				iTween.PunchScale (hit.transform.gameObject,iTween.Hash("x",0.5f,"y",-0.5f,"easeType","linear","time",0.5f));
 				if(s_SettingScreen.sound_status == 1)
 				    Camera.main.audio.PlayOneShot (tapSound);
 				Facebook_SendEnergy(index);
-			}//.Id == 1
+			}//.EnergyState == 1
 		}
 	}
 	
@@ -1518,16 +1518,16 @@ public class h_FBLoadData : MonoBehaviour
 			{
 				if(!isSendLife)
 				{
-					// Picks the Id-1 friends to receive energy. An index of -1 means all of them;
+					// Picks the EnergyState 1 friends to receive energy. An index of -1 means all of them;
 					// any other index picks just that row.
-					IEnumerable<FriendsData> data = from p in listFriendData where p.Id == 1  select	 p;
+					IEnumerable<FriendsData> data = from p in listFriendData where p.EnergyState == 1  select	 p;
 					if(index == -1)
 					{
-						data = from p in listFriendData where p.Id == 1 select p;
+						data = from p in listFriendData where p.EnergyState == 1 select p;
 					}
 					else 
 					{
-						data = from p in listFriendData where p.Id == 1 && p.Index == index select p;
+						data = from p in listFriendData where p.EnergyState == 1 && p.Index == index select p;
 					}//index != -1
 					
 					
@@ -1577,8 +1577,8 @@ public class h_FBLoadData : MonoBehaviour
 				SocialHandler.FLURRYHALPER("Open Graph FB","Open_FB_Con_6_Send_Energy","Post");
 			}//(fbModule.getLocalTimeStamp() >= double.Parse(PlayerPrefs.GetString("lastGraphStoryPosted","0")))
 		}
-		// Marks every friend who was sent energy as Id 3 and removes their collider, so the same
-		// row cannot be tapped twice in this session.
+		// Marks every friend who was sent energy as EnergyState 3 and removes their collider, so
+		// the same row cannot be tapped twice in this session.
 		IEnumerable<FriendsData> data = from p in listFriendData where friends_id.Contains(p.friendUid) select p;
 		CountSendLife++;
 		
@@ -1586,7 +1586,7 @@ public class h_FBLoadData : MonoBehaviour
 		{
 			// Indexes by fd.Index. This assumes listFriendData is in container order with Index
 			// equal to its position, which holds because both lists are built in one loop.
-			listFriendData[fd.Index].Id = 3;
+			listFriendData[fd.Index].EnergyState = 3;
 			Destroy (FBMoveContainer.transform.FindChild("FB_SendContainer_"+fd.Index).GetComponent("BoxCollider"));
 			FBMoveContainer.transform.FindChild("FB_SendContainer_"+fd.Index).transform.FindChild("FB_Btn_Energy").GetComponent<tk2dSprite>().spriteId
 			= FBMoveContainer.transform.FindChild("FB_SendContainer_"+fd.Index).transform.FindChild("FB_Btn_Energy").GetComponent<tk2dSprite>().GetSpriteIdByName("energy-sent");
@@ -2858,9 +2858,9 @@ public class h_FBLoadData : MonoBehaviour
 				}//result.isImageLoaded
 				
 				int SendEnergy 				= 3;
-				// Id 1 marks a friend who can be sent energy, and Id 3 one who cannot or has
-				// already been sent it. The player's own row is always Id 3, and its energy button
-				// is hidden.
+				// EnergyState 1 marks a friend who can be sent energy, and 3 one who cannot or has
+				// already been sent it. The player's own row is always 3, and its energy button is
+				// hidden.
 				if(result.canSendLife && result.id != fbModule.me )
 				{
 					SendEnergy 				= 1;
@@ -2925,20 +2925,20 @@ public class h_FBLoadData : MonoBehaviour
 	}//Display_FBContainer
 	
 	/// <summary>
-	/// One row in a friends list. Index is the row's container number. Id is a state code: 1 means
-	/// energy can be sent, 3 means it cannot or has been sent, and the brag list uses 0.
+	/// One row in a friends list. Index is the row's container number. EnergyState is a state code:
+	/// 1 means energy can be sent, 3 means it cannot or has been sent, and the brag list uses 0.
 	/// </summary>
 	public class FriendsData
 	{
-		public int Id;
+		public int EnergyState;
 		public int Index;
 		public string friendUid;
 		public string friendName;
 		public bool isAppinstalled;
-		public FriendsData(int index,int id, string uid,string fname)
+		public FriendsData(int index,int energyState, string uid,string fname)
 		{
 			Index 			= index;
-			Id 				= id;
+			EnergyState 	= energyState;
 			friendUid 		= uid;
 			friendName 		= fname;
 		}//FriendsData()
