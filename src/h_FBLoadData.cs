@@ -1545,10 +1545,10 @@ public class h_FBLoadData : MonoBehaviour
 							friends_id.Add (fd1.friendUid);
 						}//foreach listFriendData
 						isSendLife = true;
-						var data1 = new List<string>(); 
-						fbModule.appRequests(friends_id,"send", Facebook_LabNumber(),data1);		
-						data1.Clear();
-						data1 	= null; 					
+						var excludeIds = new List<string>(); 
+						fbModule.appRequests(friends_id,"send", Facebook_LabNumber(),excludeIds);		
+						excludeIds.Clear();
+						excludeIds 	= null; 					
 					}//count >0
 				}//isSendLife 
 			}//fbModule.userLoggedIn()
@@ -1651,15 +1651,15 @@ public class h_FBLoadData : MonoBehaviour
 				fbModule.inviteFriendsMessage 	= "I Need To Unlock Lab "+Facebook_LabNumber()+"! Can You Please Help Me Out?";
 				isTicketReq 					= true;
 				var data 						= from p in fbModule.data where p.canSendTicket == false select p;
-				var data10 						= new List<string>();
+				var excludeIds 						= new List<string>();
 				foreach(fbModule.FacebookFriendsData f1 in data)
 				{					
-					data10.Add(f1.id);
+					excludeIds.Add(f1.id);
 				}//fbModule.FacebookFriendsData
-				fbModule.appRequests(friends_id,"ticket_requested", Facebook_LabNumber(),data10);
+				fbModule.appRequests(friends_id,"ticket_requested", Facebook_LabNumber(),excludeIds);
 				isInClose 		= false;
-				data10.Clear();
-				data10 			= null;
+				excludeIds.Clear();
+				excludeIds 			= null;
 			}//fbModule.userLoggedIn()
 		}
 	}//Facebook_SendTicketReq
@@ -1752,15 +1752,15 @@ public class h_FBLoadData : MonoBehaviour
 				isSendAsklife 		= true;
 				// Friends with canAskForLife false go in the last argument of appRequests.
 				var data 									= from p in fbModule.data where p.canAskForLife == false select p;
-				var data10 = new List<string>(); 
+				var excludeIds = new List<string>(); 
 				foreach(fbModule.FacebookFriendsData f1 in data)
 				{
-					data10.Add(f1.id);
+					excludeIds.Add(f1.id);
 				}//fbModule.FacebookFriendsData
-				fbModule.appRequests(friends_id,"ask", Facebook_LabNumber(),data10);
+				fbModule.appRequests(friends_id,"ask", Facebook_LabNumber(),excludeIds);
 				isInClose	 = false;
-				data10.Clear();
-				data10 		 = null;	
+				excludeIds.Clear();
+				excludeIds 		 = null;	
 				isInClose	 = false;		
 			}//fbModule.userLoggedIn()
 		}
