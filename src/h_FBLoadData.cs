@@ -1925,7 +1925,7 @@ public class h_FBLoadData : MonoBehaviour
 			FBDetails.transform.FindChild("FB_FR").transform.FindChild("FB_FR_Img").gameObject.SetActive (false);
 			// "$" means more than one friend matched, so the story has no single friend named.
 			// With exactly one friend, that friend's name is sent instead.
-			string SendMessage = "$";
+			string storyFriendName = "$";
 			foreach (fbModule.FacebookFriendsData result in data)
 			{	
 				listFriendData.Add(new FriendsData(0,IsGetData,result.name,result.name));
@@ -1941,7 +1941,7 @@ public class h_FBLoadData : MonoBehaviour
 					}
 					else
 					{
-						SendMessage = result.name;
+						storyFriendName = result.name;
 					}
 					FBDetails.transform.FindChild("txtFB_Main").GetComponent<tk2dTextMesh>().text = Fr_Name+ExtraNm;
 					FBDetails.transform.FindChild("txtFB_Main").GetComponent<tk2dTextMesh>().Commit();
@@ -1963,16 +1963,16 @@ public class h_FBLoadData : MonoBehaviour
 			}//fbModule.FacebookFriendsData
 			if(s_mainCamera.isInternetAvailable() && fbModule.userLoggedIn() )
 			{
-				if(SendMessage.Equals("$"))
+				if(storyFriendName.Equals("$"))
 				{
 					fbModule.postingPassAFriendStory(" ","http://garteria.com/fb/brag-to-friends-2.png",
 					                                   "I have reached level "+LevelEditor.EditLevel_ID+".  Beat that!");
 				}
 				else
 				{
-					fbModule.postingPassAFriendStory(SendMessage,"http://garteria.com/fb/brag-to-friends-2.png",
+					fbModule.postingPassAFriendStory(storyFriendName,"http://garteria.com/fb/brag-to-friends-2.png",
 					                                   "I have reached level "+LevelEditor.EditLevel_ID+".  Beat that!");
-				}//SendMessage.Equals("$")
+				}//storyFriendName.Equals("$")
 				SocialHandler.FLURRYHALPER("Open Graph FB","Open_FB_Con_7_Pass_Friend","Count");
 				if(fbModule.getLocalTimeStamp() 
 				   >= double.Parse(PlayerPrefs.GetString("lastGraphStoryPosted","0")))
