@@ -1896,7 +1896,7 @@ public class h_FBLoadData : MonoBehaviour
 			isAhead_Friend 		= true;
 			isCloseTap 			= false;
 			SocialHandler.FLURRYHALPER("Facebook Brag Friends","Brag_Friends_By","Level Beat");
-			int IsGetData 		= 0;
+			int shownFriends 		= 0;
 			var data	= from p in fbModule.data 
 				where p.id != fbModule.me && p.level == int.Parse(LevelEditor.EditLevel_ID) 
 					select p;
@@ -1928,9 +1928,9 @@ public class h_FBLoadData : MonoBehaviour
 			string storyFriendName = "$";
 			foreach (fbModule.FacebookFriendsData result in data)
 			{	
-				listFriendData.Add(new FriendsData(0,IsGetData,result.name,result.name));
+				listFriendData.Add(new FriendsData(0,shownFriends,result.name,result.name));
 				
-				if(IsGetData == 0)
+				if(shownFriends == 0)
 				{
 					string Fr_Name = "\" "+result.name+" \"";
 					
@@ -1954,8 +1954,8 @@ public class h_FBLoadData : MonoBehaviour
 						FBDetails.transform.FindChild("FB_FR").transform.FindChild("FB_FR_Img").renderer.material.mainTexture 
 						= result.photoTexture;
 					}//result.isImageLoaded
-					IsGetData++;
-				}//IsGetData == 0
+					shownFriends++;
+				}//shownFriends == 0
 				else
 				{
 					break;
