@@ -2005,7 +2005,6 @@ public class h_FBLoadData : MonoBehaviour
 			var data			= from p in listFriendData
 								  							select p;
 			int count				= 0;
-			int IsNameExz			= 1;
 			string friendName = string.Empty;
 			foreach(FriendsData fb in data)
 			{			
