@@ -666,9 +666,9 @@ public class h_FBLoadData : MonoBehaviour
 			{
 				FB_InLoading = (GameObject)Instantiate(Resources.Load ("FB_Prefeb/FB_Loading_Black"));
 				FB_InLoading.transform.localPosition = new Vector3(0f,0f,-9.3f);
-				GameObject tempobj = (GameObject)Instantiate(Resources.Load ("FB_Prefeb/FB_Connecting"));
-				tempobj.name = "FB_Connectiong";
-				tempobj.transform.parent = FB_InLoading.transform;
+				GameObject connecting = (GameObject)Instantiate(Resources.Load ("FB_Prefeb/FB_Connecting"));
+				connecting.name = "FB_Connectiong";
+				connecting.transform.parent = FB_InLoading.transform;
 				StartCoroutine("FB_InCloseDisplay");
 				StartCoroutine("FB_CompletedDisplay");
 				// These flags tie the coming checkInternetEvent to this overlay. isInClose=false
@@ -1475,10 +1475,10 @@ public class h_FBLoadData : MonoBehaviour
 		StartCoroutine("Facebook_PostHighLoading_Close");
 		ShowFBLog("Facebook Post Sucessfully....  ");
 		FB_DisplayMsg = "Successfully Posted On Facebook.";
-		GameObject tempgame = (GameObject)Instantiate(Resources.Load("prefab/goal_notIntroduced"));
-		tempgame.AddComponent<s_notintroducedGoal>();
-		tempgame.SendMessage("showFBPost");
-		tempgame = null;
+		GameObject postedNote = (GameObject)Instantiate(Resources.Load("prefab/goal_notIntroduced"));
+		postedNote.AddComponent<s_notintroducedGoal>();
+		postedNote.SendMessage("showFBPost");
+		postedNote = null;
 		if(transform.FindChild("level_completed") != null)
 		{
 			transform.FindChild("level_completed").SendMessage("changeHighScoreImage",1);
@@ -2872,9 +2872,9 @@ public class h_FBLoadData : MonoBehaviour
 					= FBData.transform.FindChild("FB_Btn_Energy").GetComponent<tk2dSprite>().GetSpriteIdByName("energy-sent");
 					if(result.id.Equals(fbModule.me))
 					{
-						GameObject game 	= FBData.transform.FindChild("FB_Btn_Energy").gameObject;
-						game.renderer.enabled  = false;
-						game				= null;
+						GameObject energyButton 	= FBData.transform.FindChild("FB_Btn_Energy").gameObject;
+						energyButton.renderer.enabled  = false;
+						energyButton		= null;
 					}
 				}//else
 				listFriendData.Add(new FriendsData(Container,SendEnergy,result.id,result.name));	
