@@ -514,12 +514,12 @@ public class h_FBLoadData : MonoBehaviour
 								if(PlayerPrefs.GetInt("bragEnabledFB",1) == 0)
 								{										
 									PlayerPrefs.SetInt("bragEnabledFB",1);
-									FBDetails.transform.FindChild("FB_Btn_DontShow").transform.FindChild("FB_Accept_Done").gameObject.SetActive (false);
+									FBDetails.transform.FindChild("FB_Btn_DontShow").FindChild("FB_Accept_Done").gameObject.SetActive (false);
 								}
 								else 
 								{								
 									PlayerPrefs.SetInt("bragEnabledFB",0);		
-									FBDetails.transform.FindChild("FB_Btn_DontShow").transform.FindChild("FB_Accept_Done").gameObject.SetActive (true);
+									FBDetails.transform.FindChild("FB_Btn_DontShow").FindChild("FB_Accept_Done").gameObject.SetActive (true);
 								}
 							}//!isBragFriendPost
 						}
@@ -722,7 +722,7 @@ public class h_FBLoadData : MonoBehaviour
 		yield return new WaitForSeconds(2f);
 		if(FB_InLoading != null)
 		{
-			FB_InLoading.transform.FindChild("FB_Connectiong").transform.FindChild("btnFB_Con_Close").gameObject.SetActive(true);		
+			FB_InLoading.transform.FindChild("FB_Connectiong").FindChild("btnFB_Con_Close").gameObject.SetActive(true);		
 		}
 		if(transform.FindChild("level_completed").gameObject.activeSelf)
 		{
@@ -848,7 +848,7 @@ public class h_FBLoadData : MonoBehaviour
 		ShowFBLog ("LoaginSuccess_NotReautho");
 		if(FB_InLoading!= null)
 		{
-			FB_InLoading.transform.FindChild("FB_Connectiong").transform.FindChild("btnFB_Con_Close").gameObject.SetActive(false);
+			FB_InLoading.transform.FindChild("FB_Connectiong").FindChild("btnFB_Con_Close").gameObject.SetActive(false);
 		}
 		yield return new WaitForSeconds(4f);
 		FB_InLoadingClose();
@@ -1588,8 +1588,8 @@ public class h_FBLoadData : MonoBehaviour
 			// equal to its position, which holds because both lists are built in one loop.
 			listFriendData[fd.Index].EnergyState = 3;
 			Destroy (FBMoveContainer.transform.FindChild("FB_SendContainer_"+fd.Index).GetComponent("BoxCollider"));
-			FBMoveContainer.transform.FindChild("FB_SendContainer_"+fd.Index).transform.FindChild("FB_Btn_Energy").GetComponent<tk2dSprite>().spriteId
-			= FBMoveContainer.transform.FindChild("FB_SendContainer_"+fd.Index).transform.FindChild("FB_Btn_Energy").GetComponent<tk2dSprite>().GetSpriteIdByName("energy-sent");
+			FBMoveContainer.transform.FindChild("FB_SendContainer_"+fd.Index).FindChild("FB_Btn_Energy").GetComponent<tk2dSprite>().spriteId
+			= FBMoveContainer.transform.FindChild("FB_SendContainer_"+fd.Index).FindChild("FB_Btn_Energy").GetComponent<tk2dSprite>().GetSpriteIdByName("energy-sent");
 		}//foreach listFriendData
 		friends_id = null;
 		isCloseTap = false;
@@ -1815,7 +1815,7 @@ public class h_FBLoadData : MonoBehaviour
 			GameObject tempStar;
 			for( int i = 0; i < 5; i++ )
 			{
-				tempStar = FBDetails.transform.FindChild("FB_ME").transform.FindChild("FB_Star_"+i).gameObject;
+				tempStar = FBDetails.transform.FindChild("FB_ME").FindChild("FB_Star_"+i).gameObject;
 				if(i%2== 0)
 				{
 					iTween.RotateTo(tempStar,iTween.Hash("z",-720f,"EaseType","linear","time",2f,"looptype","loop"));
@@ -1836,7 +1836,7 @@ public class h_FBLoadData : MonoBehaviour
 			{
 				Destroy(FBDetails.transform.FindChild("FB_Btn_DontShow").gameObject);
 			}//bragCount > 1
-			FBDetails.transform.FindChild("FB_ME").transform.FindChild("FB_ME_Img").gameObject.SetActive (false);
+			FBDetails.transform.FindChild("FB_ME").FindChild("FB_ME_Img").gameObject.SetActive (false);
 			var data	= from p in fbModule.data 
 				where p.id == fbModule.me
 					select p;			
@@ -1846,8 +1846,8 @@ public class h_FBLoadData : MonoBehaviour
 			{
 				if(fr.isImageLoaded)
 				{
-					FBDetails.transform.FindChild("FB_ME").transform.FindChild("FB_ME_Img").gameObject.SetActive(true);
-					FBDetails.transform.FindChild("FB_ME").transform.FindChild("FB_ME_Img").renderer.material.mainTexture = fr.photoTexture;
+					FBDetails.transform.FindChild("FB_ME").FindChild("FB_ME_Img").gameObject.SetActive(true);
+					FBDetails.transform.FindChild("FB_ME").FindChild("FB_ME_Img").renderer.material.mainTexture = fr.photoTexture;
 				}//fr.isImageLoaded
 			}//foreach	
 			
@@ -1922,7 +1922,7 @@ public class h_FBLoadData : MonoBehaviour
 			
 			listFriendData 		= new List<FriendsData>();
 			listFriendData.Clear();
-			FBDetails.transform.FindChild("FB_FR").transform.FindChild("FB_FR_Img").gameObject.SetActive (false);
+			FBDetails.transform.FindChild("FB_FR").FindChild("FB_FR_Img").gameObject.SetActive (false);
 			// "$" means more than one friend matched, so the story has no single friend named.
 			// With exactly one friend, that friend's name is sent instead.
 			string storyFriendName = "$";
@@ -1950,8 +1950,8 @@ public class h_FBLoadData : MonoBehaviour
 					
 					if(result.isImageLoaded)
 					{
-						FBDetails.transform.FindChild("FB_FR").transform.FindChild("FB_FR_Img").gameObject.SetActive(true);
-						FBDetails.transform.FindChild("FB_FR").transform.FindChild("FB_FR_Img").renderer.material.mainTexture 
+						FBDetails.transform.FindChild("FB_FR").FindChild("FB_FR_Img").gameObject.SetActive(true);
+						FBDetails.transform.FindChild("FB_FR").FindChild("FB_FR_Img").renderer.material.mainTexture 
 						= result.photoTexture;
 					}//result.isImageLoaded
 					shownFriends++;
@@ -1981,7 +1981,7 @@ public class h_FBLoadData : MonoBehaviour
 				}//(fbModule.getLocalTimeStamp() >= double.Parse(PlayerPrefs.GetString("lastGraphStoryPosted","0")))
 			}
 			
-			FBDetails.transform.FindChild("FB_ME").transform.FindChild("FB_ME_Img").gameObject.SetActive (false);
+			FBDetails.transform.FindChild("FB_ME").FindChild("FB_ME_Img").gameObject.SetActive (false);
 			var data1	= from p in fbModule.data 
 					where p.id == fbModule.me
 						select p;
@@ -1990,8 +1990,8 @@ public class h_FBLoadData : MonoBehaviour
 						{
 							if(fr.isImageLoaded)
 							{
-								FBDetails.transform.FindChild("FB_ME").transform.FindChild("FB_ME_Img").gameObject.SetActive(true);
-								FBDetails.transform.FindChild("FB_ME").transform.FindChild("FB_ME_Img").renderer.material.mainTexture = fr.photoTexture;
+								FBDetails.transform.FindChild("FB_ME").FindChild("FB_ME_Img").gameObject.SetActive(true);
+								FBDetails.transform.FindChild("FB_ME").FindChild("FB_ME_Img").renderer.material.mainTexture = fr.photoTexture;
 							}//fr.isImageLoaded
 						}//foreach				
 			
@@ -2364,7 +2364,7 @@ public class h_FBLoadData : MonoBehaviour
 				
 				FBDetails 			= (GameObject)Instantiate(Resources.Load("FB_Prefeb/FB_Episode"));
 				FBDetails.name		= "FB_LevelList";
-				txt_temp = FBDetails.transform.FindChild("FB_Banner").transform.FindChild("txtFB_Title").GetComponent<tk2dTextMesh>();
+				txt_temp = FBDetails.transform.FindChild("FB_Banner").FindChild("txtFB_Title").GetComponent<tk2dTextMesh>();
 				txt_temp.text 		= "Friends At Level "+LevelNo;
 				txt_temp.Commit();
 				txt_temp			= null;
@@ -2649,7 +2649,7 @@ public class h_FBLoadData : MonoBehaviour
 			txtFBMoveContainer 				= "LabMoveContainer";
 		}
 		FBDetails.name						= FBDetailsName;
-		txt_temp 				= FBDetails.transform.FindChild("FB_Banner").transform.FindChild("txtFB_Title").GetComponent<tk2dTextMesh>();
+		txt_temp 				= FBDetails.transform.FindChild("FB_Banner").FindChild("txtFB_Title").GetComponent<tk2dTextMesh>();
 		txt_temp.text 			= txtFBTitle;
 		txt_temp.Commit();
 		txt_temp 				= null;		
