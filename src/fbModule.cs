@@ -1000,7 +1000,7 @@ public class fbModule : MonoBehaviour
         internetCheckAnswered = false;
         yield return new WaitForSeconds(1f);
         string query = "SELECT now() FROM link_stat WHERE url = '1.2'";
-        Facebook.instance.offlineGraphRequest("fql?q=" + WWW.EscapeURL(query), HTTPVerb.GET, Internet_Avaiable_1);
+        Facebook.instance.offlineGraphRequest("fql?q=" + WWW.EscapeURL(query), HTTPVerb.GET, internetCheckHandler);
         yield return new WaitForSeconds(10);
         if (!internetCheckAnswered)
         {
@@ -1012,7 +1012,7 @@ public class fbModule : MonoBehaviour
 
     #endregion
 
-    private void Internet_Avaiable_1(string error, object result)
+    private void internetCheckHandler(string error, object result)
     {
         // A reply arriving before the timeout stops the coroutine so it does not report a second
         // time.
