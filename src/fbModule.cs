@@ -22,7 +22,7 @@ public class fbModule : MonoBehaviour
 
 		private List<string> listTicketAccept=new List<string>();
 
-		private int counter = 0;
+		private int requestLab = 0;
 	
 		private static Dictionary<string, Texture2D> oldTexture;
 
@@ -61,10 +61,10 @@ public class fbModule : MonoBehaviour
 		public static bool currentUserInfo = true;
 	
 		/// <summary>
-		/// Cooldown length in seconds despite the name: 86400 is one day. Both the one-day cooldown
-		/// on requests and the cleanup of old rows compare against it.
+		/// Cooldown length in seconds: 86400 is one day. Both the one-day cooldown on requests and
+		/// the cleanup of old rows compare against it.
 		/// </summary>
-		private static double hours=86400f;
+		private static double requestCooldown=86400f;
 
 		public static double currentFbTimestamp;
 
@@ -79,7 +79,7 @@ public class fbModule : MonoBehaviour
 		private static bool downloadComplete=true;
 
 		//Internet Checking
-		private static bool isInternetAvailable=false;
+		private static bool internetCheckAnswered=false;
 
 		//Broadcasting Events
 		public static event Action<bool,string> loginEvent;
@@ -235,8 +235,7 @@ public class fbModule : MonoBehaviour
 
     private static bool HaveAccessToken()
     {
-        string tempString = FacebookAndroid.getAccessToken().ToString();
-        if (tempString.Length > 0)
+        if (FacebookAndroid.getAccessToken().Length > 0)
         {
             return true;
         }
@@ -306,14 +305,14 @@ public class fbModule : MonoBehaviour
 					
 										// Request data travels as "type|lab", as built in
 										// appRequests. For example, "life|3" gives Data "life" and
-										// counter 3. A non-numeric second part makes int.Parse
+										// requestLab 3. A non-numeric second part makes int.Parse
 										// throw.
 										string[] split = string_data.Split(new Char []{'|'});
 					
 										if(split.Count()>1)
 										{
 											Data=split[0];
-											counter = int.Parse(split[1]);
+											requestLab = int.Parse(split[1]);
 
 										}
 										else
@@ -321,7 +320,7 @@ public class fbModule : MonoBehaviour
 											// Data with no separator is used whole and the lab is
 											// taken as 0.
 											Data=string_data;	
-											counter=0;
+											requestLab=0;
 										}
 					
 
@@ -331,19 +330,19 @@ public class fbModule : MonoBehaviour
 										// the null request_id check below then skips them.
 										if(Data.Equals("ask_life"))
 										{
-												tempLife.set(requestId,senderId,Data, senderName, msg, createdTime, "request_received",counter);
+												tempLife.set(requestId,senderId,Data, senderName, msg, createdTime, "request_received",requestLab);
 										}
 										else if(Data.Equals("life"))
 										{
-												tempLife.set(requestId,senderId,Data, senderName, msg, createdTime, "life_received",counter); 
+												tempLife.set(requestId,senderId,Data, senderName, msg, createdTime, "life_received",requestLab); 
 										}
 										else if(Data.Equals("ticket_requested"))
 										{
-												tempLife.set(requestId,senderId,Data, senderName, msg, createdTime, "ticket_request_received",counter); 
+												tempLife.set(requestId,senderId,Data, senderName, msg, createdTime, "ticket_request_received",requestLab); 
 										}
 										else if(Data.Equals("ticket_accepted"))
 										{
-												tempLife.set(requestId,senderId,Data, senderName, msg, createdTime, "ticket_request_accepted",counter); 
+												tempLife.set(requestId,senderId,Data, senderName, msg, createdTime, "ticket_request_accepted",requestLab); 
 										}
 					
 
@@ -391,9 +390,9 @@ public class fbModule : MonoBehaviour
 												// after the first removal.
 												for(int i=0;i<count;i++)
 												{
-														Life var_Query1 = appRequestsData.Where(p=>p.data.Equals("ticket_accepted") && listTicketAccept.Contains(p.sender_uid)).First();
-														showLog(" Result id is ::: "+var_Query1.request_id);
-														int index=appRequestsData.FindIndex(delegate(Life f) { return f.request_id==var_Query1.request_id;});
+														Life acceptedTicket = appRequestsData.Where(p=>p.data.Equals("ticket_accepted") && listTicketAccept.Contains(p.sender_uid)).First();
+														showLog(" Result id is ::: "+acceptedTicket.request_id);
+														int index=appRequestsData.FindIndex(delegate(Life f) { return f.request_id==acceptedTicket.request_id;});
 														appRequestsData[index].deleteRequest();
 														appRequestsData.RemoveAt(index);
 												}
@@ -736,13 +735,13 @@ public class fbModule : MonoBehaviour
 						// The dialog URL is split on '&': the first part carries the request id
 						// and every later part is "to[n]=<friend id>". For example,
 						// "...?request=9&to[0]=11&to[1]=22" gives 2 recipients, 11 and 22.
-						string[] arrtemp = unescapedString.Split (new Char[]{ '&' });
+						string[] urlParts = unescapedString.Split (new Char[]{ '&' });
 					
 					sentRequestCount=0;
 					// The recipient count is the number of parts minus one. A URL with no '&'
 					// gives 0 and reports a cancel.
-					sentRequestCount = arrtemp.Length - 1;
-						for (int i = 1; i < arrtemp.Length; i++)
+					sentRequestCount = urlParts.Length - 1;
+						for (int i = 1; i < urlParts.Length; i++)
 						{
 								// Ticket requests are not recorded in the cooldown table. Only
 								// life, ask_life and invite rows are.
@@ -755,7 +754,7 @@ public class fbModule : MonoBehaviour
 										IDbCommand command = dbcon.CreateCommand ();
 										command.CommandText = query;
 										command.Parameters.Add(new SqliteParameter("@meId", me));
-										command.Parameters.Add(new SqliteParameter("@fbId", arrtemp [i].Split(new Char []{'='})[1]));
+										command.Parameters.Add(new SqliteParameter("@fbId", urlParts [i].Split(new Char []{'='})[1]));
 										command.Parameters.Add(new SqliteParameter("@data", fbDialogRequestType));
 										SqliteDataReader reader = (SqliteDataReader)command.ExecuteReader ();
 										if(reader.HasRows){}
@@ -764,7 +763,7 @@ public class fbModule : MonoBehaviour
 										command = dbcon.CreateCommand ();
 										command.CommandText = query;
 										command.Parameters.Add(new SqliteParameter("@meId", me));
-										command.Parameters.Add(new SqliteParameter("@fbId", arrtemp [i].Split(new Char []{'='})[1]));
+										command.Parameters.Add(new SqliteParameter("@fbId", urlParts [i].Split(new Char []{'='})[1]));
 										command.Parameters.Add(new SqliteParameter("@data", fbDialogRequestType));
 										command.Parameters.Add(new SqliteParameter("@reqTimeStamp", currentFbTimestamp));
 										reader = (SqliteDataReader)command.ExecuteReader ();
@@ -776,29 +775,29 @@ public class fbModule : MonoBehaviour
 										switch(fbDialogRequestType)
 										{
 										case "life":
-												var result = data.Where (p => p.id == (arrtemp [i].Split (new Char []{ '=' })[1]));
+												var result = data.Where (p => p.id == (urlParts [i].Split (new Char []{ '=' })[1]));
 
 												if (result.Count() > 0)
 												{
-														FacebookFriendsData resultLocal = data.Where (p => p.id == (arrtemp [i].Split (new Char []{ '=' })[1])).First ();
+														FacebookFriendsData resultLocal = data.Where (p => p.id == (urlParts [i].Split (new Char []{ '=' })[1])).First ();
 														resultLocal.canSendLife = false;
 												}
 												break;
 										case "ask_life":
-												result = data.Where (p => p.id == (arrtemp [i].Split (new Char []{'='})[1]));
+												result = data.Where (p => p.id == (urlParts [i].Split (new Char []{'='})[1]));
 												if (result.Count() > 0)
 												{
-														FacebookFriendsData resultLocal = data.Where (p => p.id == (arrtemp [i].Split (new Char []{'='})[1])).First ();
+														FacebookFriendsData resultLocal = data.Where (p => p.id == (urlParts [i].Split (new Char []{'='})[1])).First ();
 														resultLocal.canAskForLife = false;
 												}
 												break;
 										case "invite":
 												if (listInviteData.Count > 0)
 												{
-														var resultInvite = listInviteData.Where (p => p.friendUid == (arrtemp [i].Split (new Char []{'='})[1]));
+														var resultInvite = listInviteData.Where (p => p.friendUid == (urlParts [i].Split (new Char []{'='})[1]));
 														if (resultInvite.Count() > 0)
 														{
-																FriendsData resultLocal = listInviteData.Where (p => p.friendUid == (arrtemp [i].Split (new Char []{'='})[1])).First ();
+																FriendsData resultLocal = listInviteData.Where (p => p.friendUid == (urlParts [i].Split (new Char []{'='})[1])).First ();
 																resultLocal.canInviteFriend = false;
 														}
 												}
@@ -946,13 +945,11 @@ public class fbModule : MonoBehaviour
 						foreach (JSONValue val in jarray)
 						{
 								JSONObject tempObj = val.Obj;
-								var time1 = tempObj.GetValue ("anon").ToString ();
 								// With several rows, the last "anon" value wins. The value is the
 								// server's current time in seconds.
-								currentFbTimestamp = double.Parse (time1);
+								currentFbTimestamp = double.Parse (tempObj.GetValue ("anon").ToString ());
 						}
 				
-						double date = currentFbTimestamp;
 						// This removes non-ticket rows older than one day for this user. Ticket
 						// rows survive until deleteRequest clears them.
 						string query="DELETE FROM facebookReqData WHERE data not like 'ticket_%' AND meId = @meId AND reqTimeStamp < @minTimeStamp";
@@ -960,7 +957,7 @@ public class fbModule : MonoBehaviour
 						command.Parameters.Add(new SqliteParameter("@meId", me));
 						// Cutoff is the server time minus 86400. For example, at a server time of
 						// 200000, rows stamped before 113600 go.
-						command.Parameters.Add(new SqliteParameter("@minTimeStamp", date-hours));
+						command.Parameters.Add(new SqliteParameter("@minTimeStamp", currentFbTimestamp-requestCooldown));
 				
 						SqliteDataReader reader= command.ExecuteReader();
 
@@ -983,9 +980,9 @@ public class fbModule : MonoBehaviour
 
     private void CloseInterNetCheck()
     {
-        if (!isInternetAvailable)
+        if (!internetCheckAnswered)
         {
-            isInternetAvailable = true;
+            internetCheckAnswered = true;
             checkInternetEvent.fire(false);
         }
         // A manual close reports offline only if no answer came yet, then cancels the pending
@@ -995,19 +992,19 @@ public class fbModule : MonoBehaviour
 
     /// <summary>
     /// The coroutine waits 1 second, sends a probe, then waits up to 10 seconds.
-    /// isInternetAvailable doubles as an "already answered" flag, so only one of the reply or the
-    /// timeout fires checkInternetEvent.
+    /// internetCheckAnswered is set by whichever of the reply, the timeout or CloseInterNetCheck
+    /// comes first, so only that one fires checkInternetEvent.
     /// </summary>
     IEnumerator Check_Internet_Avaiable()
     {
-        isInternetAvailable = false;
+        internetCheckAnswered = false;
         yield return new WaitForSeconds(1f);
         string query = "SELECT now() FROM link_stat WHERE url = '1.2'";
-        Facebook.instance.offlineGraphRequest("fql?q=" + WWW.EscapeURL(query), HTTPVerb.GET, Internet_Avaiable_1);
+        Facebook.instance.offlineGraphRequest("fql?q=" + WWW.EscapeURL(query), HTTPVerb.GET, internetCheckHandler);
         yield return new WaitForSeconds(10);
-        if (!isInternetAvailable)
+        if (!internetCheckAnswered)
         {
-            isInternetAvailable = true;
+            internetCheckAnswered = true;
             checkInternetEvent.fire(false);
         }
 
@@ -1015,14 +1012,14 @@ public class fbModule : MonoBehaviour
 
     #endregion
 
-    private void Internet_Avaiable_1(string error, object result)
+    private void internetCheckHandler(string error, object result)
     {
         // A reply arriving before the timeout stops the coroutine so it does not report a second
         // time.
         StopCoroutine("Check_Internet_Avaiable");
-        if (!isInternetAvailable)
+        if (!internetCheckAnswered)
         {
-            isInternetAvailable = true;
+            internetCheckAnswered = true;
             if (error == null)
             {
                 checkInternetEvent.fire(true);
@@ -1105,9 +1102,9 @@ public class fbModule : MonoBehaviour
 				}
 		}
 
-		private void parsingJsonFriends(string temp, string keyScore, string keyUser)
+		private void parsingJsonFriends(string jsonString, string keyScore, string keyUser)
 		{
-    				JSONObject baseObject = JSONObject.Parse(temp);// decoding the response received.
+    				JSONObject baseObject = JSONObject.Parse(jsonString);// decoding the response received.
         if (baseObject == null)
         {
             return;
@@ -1305,9 +1302,8 @@ public class fbModule : MonoBehaviour
 						foreach(JSONValue j in jsonArray)
 						{
 								JSONObject jObj = j.Obj;
-								string meScoreTemp = jObj["score"].ToString();
 								// With several score rows, the last one wins.
-								meScore=meScoreTemp;//fetching users score
+								meScore=jObj["score"].ToString();//fetching users score
 								showLog("meScore: "+meScore);
 						}
 		
@@ -1645,7 +1641,7 @@ public class fbModule : MonoBehaviour
 						// The score must be a whole number. A non-numeric value throws before any
 						// flag is set.
 						level = int.Parse (scr);
-						showLog(scr.ToString());
+						showLog(scr);
 						id = id1;
 						name = name1;
 
@@ -1665,7 +1661,7 @@ public class fbModule : MonoBehaviour
 							// A request sent at stamp T unlocks only when the server time is
 							// strictly past T+86400. For example, T=1000 unlocks at 87401. When
 							// several rows match, the last row read wins.
-							if(((currentFbTimestamp-(timeStamp+hours))>0))
+							if(((currentFbTimestamp-(timeStamp+requestCooldown))>0))
 							{
 								canSendLife=true;
 							}
@@ -1689,7 +1685,7 @@ public class fbModule : MonoBehaviour
 							{
 								timeStamp = reader.GetDouble(0);
 							}
-							if(((currentFbTimestamp-(timeStamp+hours))>0))
+							if(((currentFbTimestamp-(timeStamp+requestCooldown))>0))
 							{
 								canAskForLife=true;
 							}
@@ -1749,7 +1745,7 @@ public class fbModule : MonoBehaviour
 				public Life()
 				{}
 
-				public void set(string reqId, string sUid, string Data, string senderName, string msg, string time, string type,int level)
+				public void set(string reqId, string sUid, string Data, string senderName, string msg, string time, string type,int lab)
 				{
 						request_id = reqId;
 
@@ -1765,7 +1761,7 @@ public class fbModule : MonoBehaviour
 
 						requestType = type;
 
-						Lab = level;
+						Lab = lab;
 				}
 
 				public void acceptRequest()
@@ -1854,15 +1850,14 @@ public class fbModule : MonoBehaviour
 						{
 								while(reader.Read())
 								{
-										double tempinviteFriendTimeStamp = reader.GetDouble (0);
-										inviteFriendTimeStamp=tempinviteFriendTimeStamp;
+										inviteFriendTimeStamp=reader.GetDouble (0);
 								}
 						}
 						
 						// With no invite row the stamp stays 0, so inviting is allowed once
 						// currentFbTimestamp exceeds 86400. If the server time was never fetched,
 						// the value is 0 and canInviteFriend stays false.
-						if (currentFbTimestamp - (inviteFriendTimeStamp + hours) > 0)
+						if (currentFbTimestamp - (inviteFriendTimeStamp + requestCooldown) > 0)
 						{
 								canInviteFriend = true;
 						}

@@ -395,8 +395,8 @@ public class h_FBLoadData : MonoBehaviour
 		GameObject fBConnectionError = (GameObject)Instantiate(Resources.Load("prefab/FBConnectionError"));
 		if(FBDetails != null)
 		{
-			ShowFBLog(FBDetails.name.ToString()+ "   FBDetails.name in callConnectioinError");
-			fBConnectionError.GetComponent<s_FBconnectionPopup>().FB_Name = FBDetails.name.ToString();
+			ShowFBLog(FBDetails.name+ "   FBDetails.name in callConnectioinError");
+			fBConnectionError.GetComponent<s_FBconnectionPopup>().FB_Name = FBDetails.name;
 		}
 		iTween.MoveTo(fBConnectionError, iTween.Hash("x",0,"easeType","linear","ignoretimescale",true,"time",0.3f));
 		fBConnectionError=null;
@@ -410,7 +410,7 @@ public class h_FBLoadData : MonoBehaviour
 		{
 			return;
 		}
-		FBDetails.name = GameObject.Find("FBConnectionError(Clone)").GetComponent<s_FBconnectionPopup>().FB_Name.ToString();
+		FBDetails.name = GameObject.Find("FBConnectionError(Clone)").GetComponent<s_FBconnectionPopup>().FB_Name;
 		if(FBDetails != null && FBDetails.name.Contains("FB_LoginPage"))
 		{
 			isCloseTap = true;
@@ -514,12 +514,12 @@ public class h_FBLoadData : MonoBehaviour
 								if(PlayerPrefs.GetInt("bragEnabledFB",1) == 0)
 								{										
 									PlayerPrefs.SetInt("bragEnabledFB",1);
-									FBDetails.transform.FindChild("FB_Btn_DontShow").transform.FindChild("FB_Accept_Done").gameObject.SetActive (false);
+									FBDetails.transform.FindChild("FB_Btn_DontShow").FindChild("FB_Accept_Done").gameObject.SetActive (false);
 								}
 								else 
 								{								
 									PlayerPrefs.SetInt("bragEnabledFB",0);		
-									FBDetails.transform.FindChild("FB_Btn_DontShow").transform.FindChild("FB_Accept_Done").gameObject.SetActive (true);
+									FBDetails.transform.FindChild("FB_Btn_DontShow").FindChild("FB_Accept_Done").gameObject.SetActive (true);
 								}
 							}//!isBragFriendPost
 						}
@@ -666,9 +666,9 @@ public class h_FBLoadData : MonoBehaviour
 			{
 				FB_InLoading = (GameObject)Instantiate(Resources.Load ("FB_Prefeb/FB_Loading_Black"));
 				FB_InLoading.transform.localPosition = new Vector3(0f,0f,-9.3f);
-				GameObject tempobj = (GameObject)Instantiate(Resources.Load ("FB_Prefeb/FB_Connecting"));
-				tempobj.name = "FB_Connectiong";
-				tempobj.transform.parent = FB_InLoading.transform;
+				GameObject connecting = (GameObject)Instantiate(Resources.Load ("FB_Prefeb/FB_Connecting"));
+				connecting.name = "FB_Connectiong";
+				connecting.transform.parent = FB_InLoading.transform;
 				StartCoroutine("FB_InCloseDisplay");
 				StartCoroutine("FB_CompletedDisplay");
 				// These flags tie the coming checkInternetEvent to this overlay. isInClose=false
@@ -722,7 +722,7 @@ public class h_FBLoadData : MonoBehaviour
 		yield return new WaitForSeconds(2f);
 		if(FB_InLoading != null)
 		{
-			FB_InLoading.transform.FindChild("FB_Connectiong").transform.FindChild("btnFB_Con_Close").gameObject.SetActive(true);		
+			FB_InLoading.transform.FindChild("FB_Connectiong").FindChild("btnFB_Con_Close").gameObject.SetActive(true);		
 		}
 		if(transform.FindChild("level_completed").gameObject.activeSelf)
 		{
@@ -811,15 +811,15 @@ public class h_FBLoadData : MonoBehaviour
 			// index. That index matches FriendsData.Index, because rows and list entries are built
 			// with the same counter.
 			int index = int.Parse(hit.transform.name.Split('_')[2]);
-			// Only Id 1 rows, the ones still able to receive energy, respond to the tap.
-			if(listFriendData[index].Id == 1)
+			// Only EnergyState 1 rows, the ones still able to receive energy, respond to the tap.
+			if(listFriendData[index].EnergyState == 1)
 			{
 				isCloseTap = true;
 				iTween.PunchScale (hit.transform.gameObject,iTween.Hash("x",0.5f,"y",-0.5f,"easeType","linear","time",0.5f));
 				if(s_SettingScreen.sound_status == 1)
 				    Camera.main.audio.PlayOneShot (tapSound);
 				Facebook_SendEnergy(index);
-			}//.Id == 1
+			}//.EnergyState == 1
 		}
 	}
 	
@@ -848,7 +848,7 @@ public class h_FBLoadData : MonoBehaviour
 		ShowFBLog ("LoaginSuccess_NotReautho");
 		if(FB_InLoading!= null)
 		{
-			FB_InLoading.transform.FindChild("FB_Connectiong").transform.FindChild("btnFB_Con_Close").gameObject.SetActive(false);
+			FB_InLoading.transform.FindChild("FB_Connectiong").FindChild("btnFB_Con_Close").gameObject.SetActive(false);
 		}
 		yield return new WaitForSeconds(4f);
 		FB_InLoadingClose();
@@ -1475,10 +1475,10 @@ public class h_FBLoadData : MonoBehaviour
 		StartCoroutine("Facebook_PostHighLoading_Close");
 		ShowFBLog("Facebook Post Sucessfully....  ");
 		FB_DisplayMsg = "Successfully Posted On Facebook.";
-		GameObject tempgame = (GameObject)Instantiate(Resources.Load("prefab/goal_notIntroduced"));
-		tempgame.AddComponent<s_notintroducedGoal>();
-		tempgame.SendMessage("showFBPost");
-		tempgame = null;
+		GameObject postedNote = (GameObject)Instantiate(Resources.Load("prefab/goal_notIntroduced"));
+		postedNote.AddComponent<s_notintroducedGoal>();
+		postedNote.SendMessage("showFBPost");
+		postedNote = null;
 		if(transform.FindChild("level_completed") != null)
 		{
 			transform.FindChild("level_completed").SendMessage("changeHighScoreImage",1);
@@ -1518,16 +1518,16 @@ public class h_FBLoadData : MonoBehaviour
 			{
 				if(!isSendLife)
 				{
-					// Picks the Id-1 friends to receive energy. An index of -1 means all of them;
+					// Picks the EnergyState 1 friends to receive energy. An index of -1 means all of them;
 					// any other index picks just that row.
-					IEnumerable<FriendsData> data = from p in listFriendData where p.Id == 1  select	 p;
+					IEnumerable<FriendsData> data = from p in listFriendData where p.EnergyState == 1  select	 p;
 					if(index == -1)
 					{
-						data = from p in listFriendData where p.Id == 1 select p;
+						data = from p in listFriendData where p.EnergyState == 1 select p;
 					}
 					else 
 					{
-						data = from p in listFriendData where p.Id == 1 && p.Index == index select p;
+						data = from p in listFriendData where p.EnergyState == 1 && p.Index == index select p;
 					}//index != -1
 					
 					
@@ -1545,10 +1545,10 @@ public class h_FBLoadData : MonoBehaviour
 							friends_id.Add (fd1.friendUid);
 						}//foreach listFriendData
 						isSendLife = true;
-						var data1 = new List<string>(); 
-						fbModule.appRequests(friends_id,"send", Facebook_LabNumber(),data1);		
-						data1.Clear();
-						data1 	= null; 					
+						var excludeIds = new List<string>(); 
+						fbModule.appRequests(friends_id,"send", Facebook_LabNumber(),excludeIds);		
+						excludeIds.Clear();
+						excludeIds 	= null; 					
 					}//count >0
 				}//isSendLife 
 			}//fbModule.userLoggedIn()
@@ -1577,8 +1577,8 @@ public class h_FBLoadData : MonoBehaviour
 				SocialHandler.FLURRYHALPER("Open Graph FB","Open_FB_Con_6_Send_Energy","Post");
 			}//(fbModule.getLocalTimeStamp() >= double.Parse(PlayerPrefs.GetString("lastGraphStoryPosted","0")))
 		}
-		// Marks every friend who was sent energy as Id 3 and removes their collider, so the same
-		// row cannot be tapped twice in this session.
+		// Marks every friend who was sent energy as EnergyState 3 and removes their collider, so
+		// the same row cannot be tapped twice in this session.
 		IEnumerable<FriendsData> data = from p in listFriendData where friends_id.Contains(p.friendUid) select p;
 		CountSendLife++;
 		
@@ -1586,10 +1586,10 @@ public class h_FBLoadData : MonoBehaviour
 		{
 			// Indexes by fd.Index. This assumes listFriendData is in container order with Index
 			// equal to its position, which holds because both lists are built in one loop.
-			listFriendData[fd.Index].Id = 3;
+			listFriendData[fd.Index].EnergyState = 3;
 			Destroy (FBMoveContainer.transform.FindChild("FB_SendContainer_"+fd.Index).GetComponent("BoxCollider"));
-			FBMoveContainer.transform.FindChild("FB_SendContainer_"+fd.Index).transform.FindChild("FB_Btn_Energy").GetComponent<tk2dSprite>().spriteId
-			= FBMoveContainer.transform.FindChild("FB_SendContainer_"+fd.Index).transform.FindChild("FB_Btn_Energy").GetComponent<tk2dSprite>().GetSpriteIdByName("energy-sent");
+			FBMoveContainer.transform.FindChild("FB_SendContainer_"+fd.Index).FindChild("FB_Btn_Energy").GetComponent<tk2dSprite>().spriteId
+			= FBMoveContainer.transform.FindChild("FB_SendContainer_"+fd.Index).FindChild("FB_Btn_Energy").GetComponent<tk2dSprite>().GetSpriteIdByName("energy-sent");
 		}//foreach listFriendData
 		friends_id = null;
 		isCloseTap = false;
@@ -1651,15 +1651,15 @@ public class h_FBLoadData : MonoBehaviour
 				fbModule.inviteFriendsMessage 	= "I Need To Unlock Lab "+Facebook_LabNumber()+"! Can You Please Help Me Out?";
 				isTicketReq 					= true;
 				var data 						= from p in fbModule.data where p.canSendTicket == false select p;
-				var data10 						= new List<string>();
+				var excludeIds 						= new List<string>();
 				foreach(fbModule.FacebookFriendsData f1 in data)
 				{					
-					data10.Add(f1.id);
+					excludeIds.Add(f1.id);
 				}//fbModule.FacebookFriendsData
-				fbModule.appRequests(friends_id,"ticket_requested", Facebook_LabNumber(),data10);
+				fbModule.appRequests(friends_id,"ticket_requested", Facebook_LabNumber(),excludeIds);
 				isInClose 		= false;
-				data10.Clear();
-				data10 			= null;
+				excludeIds.Clear();
+				excludeIds 			= null;
 			}//fbModule.userLoggedIn()
 		}
 	}//Facebook_SendTicketReq
@@ -1752,15 +1752,15 @@ public class h_FBLoadData : MonoBehaviour
 				isSendAsklife 		= true;
 				// Friends with canAskForLife false go in the last argument of appRequests.
 				var data 									= from p in fbModule.data where p.canAskForLife == false select p;
-				var data10 = new List<string>(); 
+				var excludeIds = new List<string>(); 
 				foreach(fbModule.FacebookFriendsData f1 in data)
 				{
-					data10.Add(f1.id);
+					excludeIds.Add(f1.id);
 				}//fbModule.FacebookFriendsData
-				fbModule.appRequests(friends_id,"ask", Facebook_LabNumber(),data10);
+				fbModule.appRequests(friends_id,"ask", Facebook_LabNumber(),excludeIds);
 				isInClose	 = false;
-				data10.Clear();
-				data10 		 = null;	
+				excludeIds.Clear();
+				excludeIds 		 = null;	
 				isInClose	 = false;		
 			}//fbModule.userLoggedIn()
 		}
@@ -1815,7 +1815,7 @@ public class h_FBLoadData : MonoBehaviour
 			GameObject tempStar;
 			for( int i = 0; i < 5; i++ )
 			{
-				tempStar = FBDetails.transform.FindChild("FB_ME").transform.FindChild("FB_Star_"+i).gameObject;
+				tempStar = FBDetails.transform.FindChild("FB_ME").FindChild("FB_Star_"+i).gameObject;
 				if(i%2== 0)
 				{
 					iTween.RotateTo(tempStar,iTween.Hash("z",-720f,"EaseType","linear","time",2f,"looptype","loop"));
@@ -1836,7 +1836,7 @@ public class h_FBLoadData : MonoBehaviour
 			{
 				Destroy(FBDetails.transform.FindChild("FB_Btn_DontShow").gameObject);
 			}//bragCount > 1
-			FBDetails.transform.FindChild("FB_ME").transform.FindChild("FB_ME_Img").gameObject.SetActive (false);
+			FBDetails.transform.FindChild("FB_ME").FindChild("FB_ME_Img").gameObject.SetActive (false);
 			var data	= from p in fbModule.data 
 				where p.id == fbModule.me
 					select p;			
@@ -1846,8 +1846,8 @@ public class h_FBLoadData : MonoBehaviour
 			{
 				if(fr.isImageLoaded)
 				{
-					FBDetails.transform.FindChild("FB_ME").transform.FindChild("FB_ME_Img").gameObject.SetActive(true);
-					FBDetails.transform.FindChild("FB_ME").transform.FindChild("FB_ME_Img").renderer.material.mainTexture = fr.photoTexture;
+					FBDetails.transform.FindChild("FB_ME").FindChild("FB_ME_Img").gameObject.SetActive(true);
+					FBDetails.transform.FindChild("FB_ME").FindChild("FB_ME_Img").renderer.material.mainTexture = fr.photoTexture;
 				}//fr.isImageLoaded
 			}//foreach	
 			
@@ -1896,7 +1896,7 @@ public class h_FBLoadData : MonoBehaviour
 			isAhead_Friend 		= true;
 			isCloseTap 			= false;
 			SocialHandler.FLURRYHALPER("Facebook Brag Friends","Brag_Friends_By","Level Beat");
-			int IsGetData 		= 0;
+			int shownFriends 		= 0;
 			var data	= from p in fbModule.data 
 				where p.id != fbModule.me && p.level == int.Parse(LevelEditor.EditLevel_ID) 
 					select p;
@@ -1922,15 +1922,15 @@ public class h_FBLoadData : MonoBehaviour
 			
 			listFriendData 		= new List<FriendsData>();
 			listFriendData.Clear();
-			FBDetails.transform.FindChild("FB_FR").transform.FindChild("FB_FR_Img").gameObject.SetActive (false);
+			FBDetails.transform.FindChild("FB_FR").FindChild("FB_FR_Img").gameObject.SetActive (false);
 			// "$" means more than one friend matched, so the story has no single friend named.
 			// With exactly one friend, that friend's name is sent instead.
-			string SendMessage = "$";
+			string storyFriendName = "$";
 			foreach (fbModule.FacebookFriendsData result in data)
 			{	
-				listFriendData.Add(new FriendsData(0,IsGetData,result.name,result.name));
+				listFriendData.Add(new FriendsData(0,shownFriends,result.name,result.name));
 				
-				if(IsGetData == 0)
+				if(shownFriends == 0)
 				{
 					string Fr_Name = "\" "+result.name+" \"";
 					
@@ -1941,7 +1941,7 @@ public class h_FBLoadData : MonoBehaviour
 					}
 					else
 					{
-						SendMessage = result.name;
+						storyFriendName = result.name;
 					}
 					FBDetails.transform.FindChild("txtFB_Main").GetComponent<tk2dTextMesh>().text = Fr_Name+ExtraNm;
 					FBDetails.transform.FindChild("txtFB_Main").GetComponent<tk2dTextMesh>().Commit();
@@ -1950,12 +1950,12 @@ public class h_FBLoadData : MonoBehaviour
 					
 					if(result.isImageLoaded)
 					{
-						FBDetails.transform.FindChild("FB_FR").transform.FindChild("FB_FR_Img").gameObject.SetActive(true);
-						FBDetails.transform.FindChild("FB_FR").transform.FindChild("FB_FR_Img").renderer.material.mainTexture 
+						FBDetails.transform.FindChild("FB_FR").FindChild("FB_FR_Img").gameObject.SetActive(true);
+						FBDetails.transform.FindChild("FB_FR").FindChild("FB_FR_Img").renderer.material.mainTexture 
 						= result.photoTexture;
 					}//result.isImageLoaded
-					IsGetData++;
-				}//IsGetData == 0
+					shownFriends++;
+				}//shownFriends == 0
 				else
 				{
 					break;
@@ -1963,16 +1963,16 @@ public class h_FBLoadData : MonoBehaviour
 			}//fbModule.FacebookFriendsData
 			if(s_mainCamera.isInternetAvailable() && fbModule.userLoggedIn() )
 			{
-				if(SendMessage.Equals("$"))
+				if(storyFriendName.Equals("$"))
 				{
 					fbModule.postingPassAFriendStory(" ","http://garteria.com/fb/brag-to-friends-2.png",
 					                                   "I have reached level "+LevelEditor.EditLevel_ID+".  Beat that!");
 				}
 				else
 				{
-					fbModule.postingPassAFriendStory(SendMessage,"http://garteria.com/fb/brag-to-friends-2.png",
+					fbModule.postingPassAFriendStory(storyFriendName,"http://garteria.com/fb/brag-to-friends-2.png",
 					                                   "I have reached level "+LevelEditor.EditLevel_ID+".  Beat that!");
-				}//SendMessage.Equals("$")
+				}//storyFriendName.Equals("$")
 				SocialHandler.FLURRYHALPER("Open Graph FB","Open_FB_Con_7_Pass_Friend","Count");
 				if(fbModule.getLocalTimeStamp() 
 				   >= double.Parse(PlayerPrefs.GetString("lastGraphStoryPosted","0")))
@@ -1981,7 +1981,7 @@ public class h_FBLoadData : MonoBehaviour
 				}//(fbModule.getLocalTimeStamp() >= double.Parse(PlayerPrefs.GetString("lastGraphStoryPosted","0")))
 			}
 			
-			FBDetails.transform.FindChild("FB_ME").transform.FindChild("FB_ME_Img").gameObject.SetActive (false);
+			FBDetails.transform.FindChild("FB_ME").FindChild("FB_ME_Img").gameObject.SetActive (false);
 			var data1	= from p in fbModule.data 
 					where p.id == fbModule.me
 						select p;
@@ -1990,8 +1990,8 @@ public class h_FBLoadData : MonoBehaviour
 						{
 							if(fr.isImageLoaded)
 							{
-								FBDetails.transform.FindChild("FB_ME").transform.FindChild("FB_ME_Img").gameObject.SetActive(true);
-								FBDetails.transform.FindChild("FB_ME").transform.FindChild("FB_ME_Img").renderer.material.mainTexture = fr.photoTexture;
+								FBDetails.transform.FindChild("FB_ME").FindChild("FB_ME_Img").gameObject.SetActive(true);
+								FBDetails.transform.FindChild("FB_ME").FindChild("FB_ME_Img").renderer.material.mainTexture = fr.photoTexture;
 							}//fr.isImageLoaded
 						}//foreach				
 			
@@ -2005,7 +2005,6 @@ public class h_FBLoadData : MonoBehaviour
 			var data			= from p in listFriendData
 								  							select p;
 			int count				= 0;
-			int IsNameExz			= 1;
 			string friendName = string.Empty;
 			foreach(FriendsData fb in data)
 			{			
@@ -2365,7 +2364,7 @@ public class h_FBLoadData : MonoBehaviour
 				
 				FBDetails 			= (GameObject)Instantiate(Resources.Load("FB_Prefeb/FB_Episode"));
 				FBDetails.name		= "FB_LevelList";
-				txt_temp = FBDetails.transform.FindChild("FB_Banner").transform.FindChild("txtFB_Title").GetComponent<tk2dTextMesh>();
+				txt_temp = FBDetails.transform.FindChild("FB_Banner").FindChild("txtFB_Title").GetComponent<tk2dTextMesh>();
 				txt_temp.text 		= "Friends At Level "+LevelNo;
 				txt_temp.Commit();
 				txt_temp			= null;
@@ -2650,7 +2649,7 @@ public class h_FBLoadData : MonoBehaviour
 			txtFBMoveContainer 				= "LabMoveContainer";
 		}
 		FBDetails.name						= FBDetailsName;
-		txt_temp 				= FBDetails.transform.FindChild("FB_Banner").transform.FindChild("txtFB_Title").GetComponent<tk2dTextMesh>();
+		txt_temp 				= FBDetails.transform.FindChild("FB_Banner").FindChild("txtFB_Title").GetComponent<tk2dTextMesh>();
 		txt_temp.text 			= txtFBTitle;
 		txt_temp.Commit();
 		txt_temp 				= null;		
@@ -2858,9 +2857,9 @@ public class h_FBLoadData : MonoBehaviour
 				}//result.isImageLoaded
 				
 				int SendEnergy 				= 3;
-				// Id 1 marks a friend who can be sent energy, and Id 3 one who cannot or has
-				// already been sent it. The player's own row is always Id 3, and its energy button
-				// is hidden.
+				// EnergyState 1 marks a friend who can be sent energy, and 3 one who cannot or has
+				// already been sent it. The player's own row is always 3, and its energy button is
+				// hidden.
 				if(result.canSendLife && result.id != fbModule.me )
 				{
 					SendEnergy 				= 1;
@@ -2873,9 +2872,9 @@ public class h_FBLoadData : MonoBehaviour
 					= FBData.transform.FindChild("FB_Btn_Energy").GetComponent<tk2dSprite>().GetSpriteIdByName("energy-sent");
 					if(result.id.Equals(fbModule.me))
 					{
-						GameObject game 	= FBData.transform.FindChild("FB_Btn_Energy").gameObject;
-						game.renderer.enabled  = false;
-						game				= null;
+						GameObject energyButton 	= FBData.transform.FindChild("FB_Btn_Energy").gameObject;
+						energyButton.renderer.enabled  = false;
+						energyButton		= null;
 					}
 				}//else
 				listFriendData.Add(new FriendsData(Container,SendEnergy,result.id,result.name));	
@@ -2925,20 +2924,20 @@ public class h_FBLoadData : MonoBehaviour
 	}//Display_FBContainer
 	
 	/// <summary>
-	/// One row in a friends list. Index is the row's container number. Id is a state code: 1 means
-	/// energy can be sent, 3 means it cannot or has been sent, and the brag list uses 0.
+	/// One row in a friends list. Index is the row's container number. EnergyState is a state code:
+	/// 1 means energy can be sent, 3 means it cannot or has been sent, and the brag list uses 0.
 	/// </summary>
 	public class FriendsData
 	{
-		public int Id;
+		public int EnergyState;
 		public int Index;
 		public string friendUid;
 		public string friendName;
 		public bool isAppinstalled;
-		public FriendsData(int index,int id, string uid,string fname)
+		public FriendsData(int index,int energyState, string uid,string fname)
 		{
 			Index 			= index;
-			Id 				= id;
+			EnergyState 	= energyState;
 			friendUid 		= uid;
 			friendName 		= fname;
 		}//FriendsData()
