@@ -141,7 +141,7 @@ public class ReadFullLevel : MonoBehaviour
                 if (lstInst[i]._objectDis != string.Empty)
                 {
                     GameObject goInst = PoolManager.Spawn("0_energy_popup");
-                    goInst.transform.GetChild(0).transform.localPosition = goInst.transform.GetChild(0).transform.localPosition + new Vector3(0, 0, 2);
+                    goInst.transform.GetChild(0).localPosition = goInst.transform.GetChild(0).localPosition + new Vector3(0, 0, 2);
                     goInst.AddComponent<scr_Instructions>();
                     goInst.AddComponent<GamePlayObject>(); //To Override Editor Methods
                     goInst.SendMessage("getDataList", lstInst[i]);

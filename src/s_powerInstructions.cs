@@ -14,7 +14,7 @@ public class s_powerInstructions : MonoBehaviour {
 	// Use this for initialization
 	IEnumerator Start () {
         // Pulls the second child 2 units toward the camera so it draws in front of its sibling.
-        transform.GetChild(1).transform.localPosition += new Vector3(0f, 0f, -2f);
+        transform.GetChild(1).localPosition += new Vector3(0f, 0f, -2f);
 
         scr_MC_Play.Pause_active = 1;
 		goBlack = GameObject.Find("otherScreen").transform.FindChild("balck_back").gameObject;
@@ -28,7 +28,7 @@ public class s_powerInstructions : MonoBehaviour {
 		GameObject redArrow = transform.GetChild(0).FindChild("redArrow").gameObject;
 
 		level_no = int.Parse(LevelEditor.EditLevel_ID);
-		tk2dSprite sprite = transform.GetChild(0).GetComponent<tk2dSprite>();;
+		tk2dSprite sprite = transform.GetChild(0).GetComponent<tk2dSprite>();
 		sprite.spriteId = sprite.GetSpriteIdByName("instructions");
         sprite = null;
 		// The level 9 energy notice shows only once, because the flag is set to 1 before the text
@@ -52,7 +52,7 @@ public class s_powerInstructions : MonoBehaviour {
 					message_text.scale = new Vector3(0.5f,0.5f,1);
 					message_text.Commit();
 					redArrow.transform.localPosition = new Vector3(-3.84f , -2.3f ,0);
-					transform.FindChild("taptoconti").transform.gameObject.SetActive(false);
+					transform.FindChild("taptoconti").gameObject.SetActive(false);
 					allowClick=false;
 			}
 			else if(PlayerPrefs.GetInt("power_1_unlocked",0)==2){
@@ -65,7 +65,7 @@ public class s_powerInstructions : MonoBehaviour {
 				
 				redArrow.transform.rotation = new Quaternion(0,0,0,0);
 				redArrow.transform.localPosition = new Vector3(3.6f , 1.5f ,0);
-				GameObject goPower = GameObject.Find("btnPowTRJ").gameObject;
+				GameObject goPower = GameObject.Find("btnPowTRJ");
 				// Moves the power button to z -3 so it sits in front of the dim backdrop and can
 				// be hit by the raycast.
 				goPower.transform.localPosition = new Vector3(goPower.transform.localPosition.x, goPower.transform.localPosition.y,-3);
@@ -79,7 +79,7 @@ public class s_powerInstructions : MonoBehaviour {
                     message_text.LineSpacing = -0.25f;
 					message_text.Commit();
 					redArrow.transform.localPosition = new Vector3(-1.5f , -2.3f ,0);
-					transform.FindChild("taptoconti").transform.gameObject.SetActive(false);
+					transform.FindChild("taptoconti").gameObject.SetActive(false);
 					allowClick=false;
 			}
 			else if(PlayerPrefs.GetInt("power_2_unlocked",0)==2){
@@ -92,7 +92,7 @@ public class s_powerInstructions : MonoBehaviour {
 				
 				redArrow.transform.localPosition = new Vector3(3.47f , 1.5f ,0);
 				redArrow.transform.rotation = new Quaternion(0,0,0,0);
-				GameObject goPower = GameObject.Find("btnPowMgt").gameObject;
+				GameObject goPower = GameObject.Find("btnPowMgt");
 				goPower.transform.localPosition = new Vector3(goPower.transform.localPosition.x, goPower.transform.localPosition.y,-3);
 				goPower = null;
 			}
@@ -111,7 +111,7 @@ public class s_powerInstructions : MonoBehaviour {
 				scr_CannonMove.allowTouch=0;
 				scr_CannonMove.allowCannonMove=0;
 
-				GameObject goPower = GameObject.Find("btnPowSKIP").gameObject;
+				GameObject goPower = GameObject.Find("btnPowSKIP");
 				// The short delay lets the skip button settle before it is moved forward.
 				yield return new WaitForSeconds(0.3f);
 				goPower.transform.localPosition = new Vector3(goPower.transform.localPosition.x, goPower.transform.localPosition.y,-3);
@@ -124,7 +124,7 @@ public class s_powerInstructions : MonoBehaviour {
 					message_text.scale = new Vector3(0.5f,0.5f,1);
 					message_text.Commit();
 					redArrow.transform.localPosition = new Vector3(0.82f , -2.3f ,0);
-					transform.FindChild("taptoconti").transform.gameObject.SetActive(false);
+					transform.FindChild("taptoconti").gameObject.SetActive(false);
 					allowClick=false;
 			}
 			else if(PlayerPrefs.GetInt("power_4_unlocked",0)==2){
@@ -137,7 +137,7 @@ public class s_powerInstructions : MonoBehaviour {
 				
 				redArrow.transform.localPosition = new Vector3(3.5f , 1.5f ,0);
 				redArrow.transform.rotation = new Quaternion(0,0,0,0);
-				GameObject goPower = GameObject.Find("btnPowGZ").gameObject;
+				GameObject goPower = GameObject.Find("btnPowGZ");
 				goPower.transform.localPosition = new Vector3(goPower.transform.localPosition.x, goPower.transform.localPosition.y,-3);
 				goPower = null;
 			}
@@ -149,7 +149,7 @@ public class s_powerInstructions : MonoBehaviour {
 					message_text.Commit();
 					redArrow.transform.localPosition = new Vector3(3.16f , -2.3f ,0);
 				PlayerPrefs.GetInt("power_5_unlocked",2);
-					transform.FindChild("taptoconti").transform.gameObject.SetActive(false);
+					transform.FindChild("taptoconti").gameObject.SetActive(false);
 					allowClick=false;
 			}
 			else if(PlayerPrefs.GetInt("power_5_unlocked",0)==2){
@@ -162,7 +162,7 @@ public class s_powerInstructions : MonoBehaviour {
 				
 				redArrow.transform.localPosition = new Vector3(4f , 1.5f ,0);
 				redArrow.transform.rotation = new Quaternion(0,0,0,0);
-				GameObject goPower = GameObject.Find("btnPowTTR").gameObject;
+				GameObject goPower = GameObject.Find("btnPowTTR");
 				goPower.transform.localPosition = new Vector3(goPower.transform.localPosition.x, goPower.transform.localPosition.y,-3);
 				goPower = null;
 			}

@@ -15,7 +15,7 @@ public class scr_Fan : MonoBehaviour {
 	/// of 9 along that rotation.
 	/// </summary>
 	void OnTriggerEnter(Collider c){
-		if (c.transform.transform.tag == "Zombie") {
+		if (c.transform.tag == "Zombie") {
 			if (allowSound == 1) {
 				StartCoroutine(playSound());
 			}

@@ -24,7 +24,7 @@ public class scr_GPPowerInst : MonoBehaviour
 		levelNo = int.Parse(LevelEditor.EditLevel_ID);
 		// Cannon movement stays off until destroyStuff turns it back on.
 		scr_CannonMove.allowCannonMove = 0;
-		aim = GameObject.Find("main").transform.FindChild("gameplay_top").transform.FindChild("p_aim").gameObject;
+		aim = GameObject.Find("main").transform.FindChild("gameplay_top").FindChild("p_aim").gameObject;
 		aim.GetComponent<tk2dSprite>().spriteId = aim.GetComponent<tk2dSprite>().GetSpriteIdByName("target");
 		hand = transform.FindChild("hand").gameObject;
 		GameObject instruction = transform.FindChild("instruction").gameObject;
@@ -32,7 +32,7 @@ public class scr_GPPowerInst : MonoBehaviour
 		// The aim always starts at this fixed point, which is where the hand starts on levels 8,
 		// 14 and 40.
 		aim.transform.position = new Vector3(-6.2f,-4,-3.5f);
-		tk2dTextMesh txtInst = transform.FindChild("instruction").transform.FindChild("instText").gameObject.GetComponent<tk2dTextMesh>();
+		tk2dTextMesh txtInst = transform.FindChild("instruction").FindChild("instText").GetComponent<tk2dTextMesh>();
 		Vector3  Positions = Vector3.zero;
 		// Positions holds the screen corner the zombie and instruction panel slide in from: the
 		// right edge here, the left edge for mirrored levels.
@@ -179,7 +179,7 @@ public class scr_GPPowerInst : MonoBehaviour
 					{
 						allow = 3;
 						StartCoroutine(destroyStuff());
-						GameObject go=(GameObject)Instantiate(Resources.Load("Powers/p_TTRInst")) as GameObject;
+						GameObject go=(GameObject)Instantiate(Resources.Load("Powers/p_TTRInst"));
 						iTween.MoveTo(go,iTween.Hash("y",4.7f,"time",1.7f));
 					}
 				}
@@ -196,7 +196,7 @@ public class scr_GPPowerInst : MonoBehaviour
 			scr_CannonMove.allowTouch=0;
 			s_pause.InstructionsOnScreen=1;
 			
-			GameObject go = (GameObject)Instantiate(Resources.Load("prefab/pause")) as GameObject;
+			GameObject go = (GameObject)Instantiate(Resources.Load("prefab/pause"));
 			if(s_SettingScreen.sound_status==1)
 			{
 				go.audio.Play();

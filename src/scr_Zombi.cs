@@ -51,7 +51,7 @@ public class scr_Zombi : MonoBehaviour {
 				Object.Destroy(t.gameObject);	
 			}
 			zombieActive = 1;
-			goBlastAnim = PoolManager.Spawn ("ZR_ZombieDestroy") as GameObject;
+			goBlastAnim = PoolManager.Spawn ("ZR_ZombieDestroy");
 			goBlastAnim.transform.parent = transform;
 			goBlastAnim.transform.position = transform.position;
 			if (s_SettingScreen.sound_status == 1){

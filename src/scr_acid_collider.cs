@@ -18,7 +18,7 @@ public class scr_acid_collider : MonoBehaviour {
 		if ((c.tag == "Zombie") && (allow == 1))
 		{
 			allow =0;
-			goParticles = PoolManager.Spawn ("beaker-fog").gameObject;
+			goParticles = PoolManager.Spawn ("beaker-fog");
 			goParticles.transform.parent = transform;
 			goParticles.transform.localPosition = Vector3.zero;
 			yield return new WaitForSeconds (3);
