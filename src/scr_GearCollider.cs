@@ -239,11 +239,11 @@ public class scr_GearCollider : MonoBehaviour
 	private void checkingGoals2 (Collision part)
 	{
 		if (s_mainCamera.mlist_notCompletedGoals.Exists (G => G.shortName.Contains ("GP"))) {
-			int KColliderOn = 0;
-			int HSColliderOn = 0;
+			int killGoalCounted = 0;
+			int headshotGoalCounted = 0;
 			foreach (goals G in s_mainCamera.mlist_notCompletedGoals) {
-				if (KColliderOn == 0 && G.shortName.Contains ("GP_Kill")) {
-					KColliderOn = 1;
+				if (killGoalCounted == 0 && G.shortName.Contains ("GP_Kill")) {
+					killGoalCounted = 1;
 					G.currentValue++;
 					
 					print (string.Empty + G.name + " Count :" + G.currentValue);
@@ -254,8 +254,8 @@ public class scr_GearCollider : MonoBehaviour
 						Camera.main.SendMessage ("goal_Complete", s_mainCamera.mlist_notCompletedGoals.IndexOf (G));
 					}
 					
-				} else if (HSColliderOn == 0 && (part.transform.name == "Head") && G.shortName.Contains ("GP_HS")) {
-					HSColliderOn = 1;
+				} else if (headshotGoalCounted == 0 && (part.transform.name == "Head") && G.shortName.Contains ("GP_HS")) {
+					headshotGoalCounted = 1;
 					G.currentValue++;
 					
 					print (string.Empty + G.name + " Count :" + G.currentValue);
@@ -277,11 +277,11 @@ public class scr_GearCollider : MonoBehaviour
 				} else if (G.shortName.Contains ("GP_KT")) {
 					// Compares the digits in the zombie's parent name with the digits in the goal
 					// name; int.Parse throws when either has none.
-					int getPartName = int.Parse (System.Text.RegularExpressions.Regex.Replace (part.transform.parent.name, "[^0-9]+", string.Empty));
-					int getGoalName = int.Parse (System.Text.RegularExpressions.Regex.Replace (G.shortName, "[^0-9]+", string.Empty));
-					print ("partName::::::::::::::::::: " + getPartName);
-					print ("goalName::::::::::::::::::: " + getGoalName);
-					if (getPartName == getGoalName) {
+					int zombieType = int.Parse (System.Text.RegularExpressions.Regex.Replace (part.transform.parent.name, "[^0-9]+", string.Empty));
+					int goalType = int.Parse (System.Text.RegularExpressions.Regex.Replace (G.shortName, "[^0-9]+", string.Empty));
+					print ("partName::::::::::::::::::: " + zombieType);
+					print ("goalName::::::::::::::::::: " + goalType);
+					if (zombieType == goalType) {
 						G.currentValue++;
 						
 						print (string.Empty + G.name + " Count :" + G.currentValue);

@@ -280,13 +280,13 @@ public class scr_landmine : MonoBehaviour {
 	{
 		if (s_mainCamera.mlist_notCompletedGoals.Exists(g => g.shortName.Contains("GP")))
 		{
-			int it1 = 0;
-			int it2 = 0;
+			int killGoalCounted = 0;
+			int headshotGoalCounted = 0;
 			foreach (goals G in s_mainCamera.mlist_notCompletedGoals) 
 			{ 
-				if((it1 == 0) && G.shortName.Contains("GP_Kill"))
+				if((killGoalCounted == 0) && G.shortName.Contains("GP_Kill"))
 				{
-					it1 = 1;
+					killGoalCounted = 1;
 					G.currentValue++; print (string.Empty + G.name + " Count :" + G.currentValue); 
 					if (G.currentValue == G.limit) 
 					{ print ("s_mainCamera.mlist_notCompletedGoals.IndexOf (G)  " + s_mainCamera.mlist_notCompletedGoals.IndexOf (G)); 
@@ -294,9 +294,9 @@ public class scr_landmine : MonoBehaviour {
 						Camera.main.SendMessage("goal_Complete", s_mainCamera.mlist_notCompletedGoals.IndexOf (G)); 
 					} 
 				}
-				else if((it2 == 0) && (part.transform.name == "Head") && G.shortName.Contains("GP_HS"))
+				else if((headshotGoalCounted == 0) && (part.transform.name == "Head") && G.shortName.Contains("GP_HS"))
 				{
-					it2 =1;
+					headshotGoalCounted =1;
 					G.currentValue++; print (string.Empty + G.name + " Count :" + G.currentValue); 
 					if (G.currentValue == G.limit) 
 					{ print ("s_mainCamera.mlist_notCompletedGoals.IndexOf (G)  " + s_mainCamera.mlist_notCompletedGoals.IndexOf (G)); 
@@ -306,15 +306,15 @@ public class scr_landmine : MonoBehaviour {
 				}
 				else if(G.shortName.Contains("GP_KT"))
 				{
-					int partName = int.Parse(Regex.Replace(part.transform.parent.name, "[^0-9]+", string.Empty));
+					int zombieType = int.Parse(Regex.Replace(part.transform.parent.name, "[^0-9]+", string.Empty));
 					// The goal name's digits are the zombie type to match, for example "GP_KT3"
 					// needs type 3.
-					int goalName = int.Parse(Regex.Replace(G.shortName, "[^0-9]+", string.Empty));
+					int goalType = int.Parse(Regex.Replace(G.shortName, "[^0-9]+", string.Empty));
 					
-					print("partName::::::::::::::::::: "+partName);
-					print("goalName::::::::::::::::::: "+goalName);
+					print("partName::::::::::::::::::: "+zombieType);
+					print("goalName::::::::::::::::::: "+goalType);
 					
-					if(partName == goalName)
+					if(zombieType == goalType)
 					{
 
 						G.currentValue++; print (string.Empty + G.name + " Count :" + G.currentValue); 
