@@ -10,7 +10,7 @@ public class scr_GearCollider : MonoBehaviour
 	private int zombiCount;
 	private int nextScore;
 	private int bloodOpecity;
-	private Vector3 tempVector;
+	private Vector3 colliderPosition;
 	public AudioClip a_ZombieCrush;
 	private AudioClip a_ScreamCrush0, a_ScreamCrush1;
 
@@ -30,8 +30,8 @@ public class scr_GearCollider : MonoBehaviour
 			GameObject gearWheel_obj_tmp = GameObject.FindGameObjectWithTag("GearWheel");
 			// Places the collider halfway between this root and the tagged GearWheel, raised 0.15;
 			// e.g. wheel y 4 and root y 2 give local y 1.15.
-			tempVector = new Vector3(0,(gearWheel_obj_tmp.transform.position.y - transform.root.position.y)/2 + 0.15f,0);
-			transform.localPosition = new Vector3(transform.localPosition.x,tempVector.y,transform.localPosition.z);
+			colliderPosition = new Vector3(0,(gearWheel_obj_tmp.transform.position.y - transform.root.position.y)/2 + 0.15f,0);
+			transform.localPosition = new Vector3(transform.localPosition.x,colliderPosition.y,transform.localPosition.z);
 			gearWheel_obj_tmp = null;
 			
 			// Level 15 blinks every sibling sprite until the first kill stops it.

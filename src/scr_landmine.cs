@@ -14,7 +14,7 @@ public class scr_landmine : MonoBehaviour {
 	private int nextScore = 0;
 	private int bloodOpecity = 0;
 	
-	private Component[] zrCpnt;
+	private Component[] zombieComponents;
 	
 	
 	public AudioClip a_ScreamBurn;
@@ -55,9 +55,9 @@ public class scr_landmine : MonoBehaviour {
 			
 			// Strips every component but Transform and GamePlayObject from the zombie root so it
 			// stops acting as a zombie.
-			zrCpnt = c.transform.root.GetComponents<Component>();
+			zombieComponents = c.transform.root.GetComponents<Component>();
 			
-			foreach (Component cnt in zrCpnt)
+			foreach (Component cnt in zombieComponents)
 			{
 				if ((cnt.GetType().Name != "Transform") && (cnt.GetType().Name != "GamePlayObject"))
 				{
@@ -65,7 +65,7 @@ public class scr_landmine : MonoBehaviour {
 				}
 			}
 
-			zrCpnt =null;
+			zombieComponents =null;
 
 			foreach (Transform t in c.transform.root) 
 			{
@@ -265,10 +265,10 @@ public class scr_landmine : MonoBehaviour {
 		if (zombiCount == 0)
 		{
 			//animation
-			GameObject goae = PoolManager.Spawn ("MagnetParticle");
-			goae.transform.parent = transform;
-			goae.transform.localPosition = new Vector3(0,0.5f,0.5f);
-			goae =null;
+			GameObject magnet = PoolManager.Spawn ("MagnetParticle");
+			magnet.transform.parent = transform;
+			magnet.transform.localPosition = new Vector3(0,0.5f,0.5f);
+			magnet =null;
 			
 		}
 	}
