@@ -33,11 +33,11 @@ public class scr_GPPowerInst : MonoBehaviour
 		// 14 and 40.
 		aim.transform.position = new Vector3(-6.2f,-4,-3.5f);
 		tk2dTextMesh txtInst = transform.FindChild("instruction").FindChild("instText").GetComponent<tk2dTextMesh>();
-		Vector3  Positions = Vector3.zero;
-		// Positions holds the screen corner the zombie and instruction panel slide in from: the
+		Vector3  screenEdge = Vector3.zero;
+		// screenEdge is the screen corner the zombie and instruction panel slide in from: the
 		// right edge here, the left edge for mirrored levels.
 		if (levelNo == 8) {
-			Positions = Camera.main.ScreenToWorldPoint (new Vector3 (Screen.width, 0, 10f));
+			screenEdge = Camera.main.ScreenToWorldPoint (new Vector3 (Screen.width, 0, 10f));
 			hand.transform.position = new Vector3 (aim.transform.position.x, aim.transform.position.y, -7.5f);
 			StartCoroutine (textAnmation2 (txtInst, "Adjust Trajectory Towards\nWeapon To Kill Zombies\nEasily."));
 			handX = 1.1f;
@@ -49,7 +49,7 @@ public class scr_GPPowerInst : MonoBehaviour
 			transform.localEulerAngles = new Vector3 (0, 180, 0);
 			txtInst.transform.localPosition = new Vector3 (2.3f, 1.5f, 0.3f);
 			txtInst.transform.localEulerAngles = new Vector3 (0, 180, 0);
-			Positions = Camera.main.ScreenToWorldPoint (new Vector3 (0, 0, 10f));
+			screenEdge = Camera.main.ScreenToWorldPoint (new Vector3 (0, 0, 10f));
 			hand.transform.position = new Vector3 (aim.transform.position.x, aim.transform.position.y, -7.5f);
 			txtInst.transform.parent.FindChild ("TTC").localEulerAngles = new Vector3 (0, 180, 0);
 			StartCoroutine (textAnmation2 (txtInst, "Adjust Aim And Throw\nZombies Towards Magnetic\nArea."));
@@ -60,7 +60,7 @@ public class scr_GPPowerInst : MonoBehaviour
 			transform.localEulerAngles = new Vector3 (0, 180, 0);
 			txtInst.transform.localPosition = new Vector3 (2.3f, 1.5f, 0.3f);
 			txtInst.transform.localEulerAngles = new Vector3 (0, 180, 0);
-			Positions = Camera.main.ScreenToWorldPoint (new Vector3 (0, 0, 10f));
+			screenEdge = Camera.main.ScreenToWorldPoint (new Vector3 (0, 0, 10f));
 			hand.transform.position = new Vector3 (-3f, -3.7f, -7.5f);
 			 
 			txtInst.transform.parent.FindChild ("TTC").localEulerAngles = new Vector3 (0, 180, 0);
@@ -70,7 +70,7 @@ public class scr_GPPowerInst : MonoBehaviour
 			handY = -2;
 		} else if (levelNo == 40) {
 			transform.position = new Vector3 (transform.position.x, transform.position.y, -5.5f);
-			Positions = Camera.main.ScreenToWorldPoint (new Vector3 (Screen.width, 0, 10f));
+			screenEdge = Camera.main.ScreenToWorldPoint (new Vector3 (Screen.width, 0, 10f));
 			hand.transform.position = new Vector3 (aim.transform.position.x, aim.transform.position.y, -7.5f);
 			
 			
@@ -86,8 +86,8 @@ public class scr_GPPowerInst : MonoBehaviour
 		}
 		
 		// Only x is moved to the screen edge; y and z keep their prefab values.
-		zombie.transform.position = new Vector3 (Positions.x, zombie.transform.position.y, zombie.transform.position.z);
-		instruction.transform.position = new Vector3 (Positions.x, instruction.transform.position.y, instruction.transform.position.z);
+		zombie.transform.position = new Vector3 (screenEdge.x, zombie.transform.position.y, zombie.transform.position.z);
+		instruction.transform.position = new Vector3 (screenEdge.x, instruction.transform.position.y, instruction.transform.position.z);
 		
 		
 		// The moves take 0.7 seconds, which matches the delay before the text starts in
@@ -103,7 +103,7 @@ public class scr_GPPowerInst : MonoBehaviour
 	/// cannon to show the gesture. allow goes from 0 to 1 only when it ends, so taps before then
 	/// are ignored.
 	/// </summary>
-	private IEnumerator textAnmation2(tk2dTextMesh txtInst, string lstText)
+	private IEnumerator textAnmation2(tk2dTextMesh txtInst, string message)
 	{
 		if (allow == 0) {
 			yield return new WaitForSeconds (0.7f);
@@ -112,10 +112,10 @@ public class scr_GPPowerInst : MonoBehaviour
 		{
 			audio.Play();
 		}
-		for(int i=0;i<lstText.Length;i++)
+		for(int i=0;i<message.Length;i++)
 		{
 			// Appends to the existing text, so the text mesh must start empty.
-			txtInst.text=txtInst.text+string.Empty+lstText[i];
+			txtInst.text=txtInst.text+string.Empty+message[i];
 			txtInst.Commit();
 			yield return new WaitForSeconds(0.03f);
 		}
@@ -237,13 +237,13 @@ public class scr_GPPowerInst : MonoBehaviour
 		// guide.
 		if(levelNo != 32 && levelNo != 40)
 		{
-			GameObject goTemp = (GameObject)Instantiate(aim);
-			Destroy(goTemp.GetComponent<iTween>());
-			goTemp.GetComponent<tk2dSprite>().color = new Color(1,1,1,0.5f);
-			goTemp.transform.position = new Vector3(handX,handY,aim.transform.position.z);
-			goTemp.name = "GuideAim";
-			goTemp.AddComponent<GamePlayObject>();
-			goTemp = null;	
+			GameObject guideAim = (GameObject)Instantiate(aim);
+			Destroy(guideAim.GetComponent<iTween>());
+			guideAim.GetComponent<tk2dSprite>().color = new Color(1,1,1,0.5f);
+			guideAim.transform.position = new Vector3(handX,handY,aim.transform.position.z);
+			guideAim.name = "GuideAim";
+			guideAim.AddComponent<GamePlayObject>();
+			guideAim = null;	
 		}
 	}
 	void OnDestroy()
