@@ -13,24 +13,24 @@ public class scr_Grevity : MonoBehaviour
         scr_MC_Play.TOTALOBSTACLES++;
         // The tint depends on the level's block of 20; e.g. level 45 gives ceil(2.25) = 3. Values
         // outside 3 to 7 keep the default tint; float.Parse throws on a non-numeric ID.
-        int getColor = Mathf.CeilToInt(float.Parse (LevelEditor.EditLevel_ID) / 20);
-        if (getColor == 3)
+        int episode = Mathf.CeilToInt(float.Parse (LevelEditor.EditLevel_ID) / 20);
+        if (episode == 3)
         {
 			transform.parent.FindChild("Gravity-particle").renderer.material.SetColor ("_TintColor", new Color (1, 0.36f, 0, 0.58f));
         }
-        if (getColor == 4)
+        if (episode == 4)
         {
 			transform.parent.FindChild("Gravity-particle").renderer.material.SetColor ("_TintColor", new Color (0.9f, 0, 0, 0.91f));
         }
-        if (getColor == 5)
+        if (episode == 5)
         {
 			transform.parent.FindChild("Gravity-particle").renderer.material.SetColor ("_TintColor", new Color (0, 0.21f, 0.78f, 1));
         }
-        if (getColor == 6)
+        if (episode == 6)
         {
 			transform.parent.FindChild("Gravity-particle").renderer.material.SetColor ("_TintColor", new Color (0.78f, 0, 0.02f, 1));
         }
-        if (getColor == 7)
+        if (episode == 7)
         {
 			transform.parent.FindChild("Gravity-particle").renderer.material.SetColor ("_TintColor", new Color (0.7f, 0.55f, 0, 0.27f));
         }
