@@ -2,19 +2,19 @@ using UnityEngine;
 using System.Collections;
 
 public class scr_barrel_top_after : MonoBehaviour {
-	int check = 0;
+	int inContact = 0;
 	void Start () {
 	
 	}
 		IEnumerator OnTriggerStay(Collider c)
 	{
-		check =1;
+		inContact =1;
 		yield return new WaitForSeconds(2);
 		try
 		{
-			// check is cleared by OnTriggerExit, so failure needs contact still held after 2
+			// inContact is cleared by OnTriggerExit, so failure needs contact still held after 2
 			// seconds.
-			if ((check == 1) && (c.name != "p_mgtCollider") && (c.transform.root.FindChild("ttrGO")))
+			if ((inContact == 1) && (c.name != "p_mgtCollider") && (c.transform.root.FindChild("ttrGO")))
 			{
 				// Setting the target to -1 stops other hazards from failing or completing the
 				// level again.
@@ -27,6 +27,6 @@ public class scr_barrel_top_after : MonoBehaviour {
 	}
 	void OnTriggerExit(Collider c)
 	{
-		check =0;
+		inContact =0;
 	}
 }

@@ -7,13 +7,13 @@ using System.Collections;
 /// </summary>
 public class scr_barrel_top_collider : MonoBehaviour {
 
-	int check = 0;
+	int inContact = 0;
 
 	IEnumerator OnTriggerStay(Collider c)
 	{
 		if (!c.tag.Contains ("Zombie") && (c.name != "p_mgtCollider") && (c.name != "ttrGO") && (c.name != "p_PumpBox")) 
 		{
-			check =1;
+			inContact =1;
 
 			// Pauses only while instructions can still be shown and the level is in progress.
 			if( (PlayerPrefs.GetInt("BeakerFailInst",0 ) <3) && (scr_MC_Play.zombiTarget > 0))
@@ -25,7 +25,7 @@ public class scr_barrel_top_collider : MonoBehaviour {
 				scr_MC_Play.Pause_active =0;
 			
 			// skip_power -2 suppresses failure.
-			if ((check == 1) && (scr_MC_Play.zombiTarget > 0) && (scr_CannonMove.skip_power != -2))
+			if ((inContact == 1) && (scr_MC_Play.zombiTarget > 0) && (scr_CannonMove.skip_power != -2))
 			{
 				try
 				{
@@ -82,7 +82,7 @@ public class scr_barrel_top_collider : MonoBehaviour {
 	}
 	void OnTriggerExit(Collider c)
 	{
-		check =0;
+		inContact =0;
 	}
 
 	private void OnDestroy()
