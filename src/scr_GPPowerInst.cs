@@ -179,8 +179,8 @@ public class scr_GPPowerInst : MonoBehaviour
 					{
 						allow = 3;
 						StartCoroutine(destroyStuff());
-						GameObject go=(GameObject)Instantiate(Resources.Load("Powers/p_TTRInst"));
-						iTween.MoveTo(go,iTween.Hash("y",4.7f,"time",1.7f));
+						GameObject ttrInst=(GameObject)Instantiate(Resources.Load("Powers/p_TTRInst"));
+						iTween.MoveTo(ttrInst,iTween.Hash("y",4.7f,"time",1.7f));
 					}
 				}
 			}
@@ -196,15 +196,15 @@ public class scr_GPPowerInst : MonoBehaviour
 			scr_CannonMove.allowTouch=0;
 			s_pause.InstructionsOnScreen=1;
 			
-			GameObject go = (GameObject)Instantiate(Resources.Load("prefab/pause"));
+			GameObject pauseScreen = (GameObject)Instantiate(Resources.Load("prefab/pause"));
 			if(s_SettingScreen.sound_status==1)
 			{
-				go.audio.Play();
+				pauseScreen.audio.Play();
 			}
 			s_touch_handler.openPopupTime = 0.7f;
-			Camera.main.SendMessage("OpenPopUps",go);
+			Camera.main.SendMessage("OpenPopUps",pauseScreen);
 			PlayerPrefs.SetInt("TotalKilledZombie",scr_CannonMove.TOTALKILLEDZOMBIE);
-			go = null;
+			pauseScreen = null;
 		}	         
 	}
 	private void touchCode()
