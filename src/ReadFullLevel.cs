@@ -118,9 +118,9 @@ public class ReadFullLevel : MonoBehaviour
         //to off audio
         if (s_SettingScreen.sound_status == 0)
         {
-            foreach (AudioSource aGo in FindObjectsOfType(typeof(AudioSource)) as AudioSource[])
+            foreach (AudioSource source in FindObjectsOfType(typeof(AudioSource)) as AudioSource[])
             {
-                aGo.volume = 0;
+                source.volume = 0;
             }
         }
 
