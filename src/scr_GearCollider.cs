@@ -10,7 +10,7 @@ public class scr_GearCollider : MonoBehaviour
 	private int zombiCount;
 	private int nextScore;
 	private int bloodOpecity;
-	private Vector3 tempVector;
+	private Vector3 colliderPosition;
 	public AudioClip a_ZombieCrush;
 	private AudioClip a_ScreamCrush0, a_ScreamCrush1;
 
@@ -30,8 +30,8 @@ public class scr_GearCollider : MonoBehaviour
 			GameObject gearWheel_obj_tmp = GameObject.FindGameObjectWithTag("GearWheel");
 			// Places the collider halfway between this root and the tagged GearWheel, raised 0.15;
 			// e.g. wheel y 4 and root y 2 give local y 1.15.
-			tempVector = new Vector3(0,(gearWheel_obj_tmp.transform.position.y - transform.root.position.y)/2 + 0.15f,0);
-			transform.localPosition = new Vector3(transform.localPosition.x,tempVector.y,transform.localPosition.z);
+			colliderPosition = new Vector3(0,(gearWheel_obj_tmp.transform.position.y - transform.root.position.y)/2 + 0.15f,0);
+			transform.localPosition = new Vector3(transform.localPosition.x,colliderPosition.y,transform.localPosition.z);
 			gearWheel_obj_tmp = null;
 			
 			// Level 15 blinks every sibling sprite until the first kill stops it.
@@ -239,11 +239,11 @@ public class scr_GearCollider : MonoBehaviour
 	private void checkingGoals2 (Collision part)
 	{
 		if (s_mainCamera.mlist_notCompletedGoals.Exists (G => G.shortName.Contains ("GP"))) {
-			int KColliderOn = 0;
-			int HSColliderOn = 0;
+			int killGoalCounted = 0;
+			int headshotGoalCounted = 0;
 			foreach (goals G in s_mainCamera.mlist_notCompletedGoals) {
-				if (KColliderOn == 0 && G.shortName.Contains ("GP_Kill")) {
-					KColliderOn = 1;
+				if (killGoalCounted == 0 && G.shortName.Contains ("GP_Kill")) {
+					killGoalCounted = 1;
 					G.currentValue++;
 					
 					print (string.Empty + G.name + " Count :" + G.currentValue);
@@ -254,8 +254,8 @@ public class scr_GearCollider : MonoBehaviour
 						Camera.main.SendMessage ("goal_Complete", s_mainCamera.mlist_notCompletedGoals.IndexOf (G));
 					}
 					
-				} else if (HSColliderOn == 0 && (part.transform.name == "Head") && G.shortName.Contains ("GP_HS")) {
-					HSColliderOn = 1;
+				} else if (headshotGoalCounted == 0 && (part.transform.name == "Head") && G.shortName.Contains ("GP_HS")) {
+					headshotGoalCounted = 1;
 					G.currentValue++;
 					
 					print (string.Empty + G.name + " Count :" + G.currentValue);
@@ -277,11 +277,11 @@ public class scr_GearCollider : MonoBehaviour
 				} else if (G.shortName.Contains ("GP_KT")) {
 					// Compares the digits in the zombie's parent name with the digits in the goal
 					// name; int.Parse throws when either has none.
-					int getPartName = int.Parse (System.Text.RegularExpressions.Regex.Replace (part.transform.parent.name, "[^0-9]+", string.Empty));
-					int getGoalName = int.Parse (System.Text.RegularExpressions.Regex.Replace (G.shortName, "[^0-9]+", string.Empty));
-					print ("partName::::::::::::::::::: " + getPartName);
-					print ("goalName::::::::::::::::::: " + getGoalName);
-					if (getPartName == getGoalName) {
+					int zombieType = int.Parse (System.Text.RegularExpressions.Regex.Replace (part.transform.parent.name, "[^0-9]+", string.Empty));
+					int goalType = int.Parse (System.Text.RegularExpressions.Regex.Replace (G.shortName, "[^0-9]+", string.Empty));
+					print ("partName::::::::::::::::::: " + zombieType);
+					print ("goalName::::::::::::::::::: " + goalType);
+					if (zombieType == goalType) {
 						G.currentValue++;
 						
 						print (string.Empty + G.name + " Count :" + G.currentValue);
