@@ -48,7 +48,7 @@ public class ReadFullLevel : MonoBehaviour
             fillColorList();
             readInstructionData();
         }
-        scr_MC_Play.game_mode = 1;// mode of Gameplay is EDIT
+        scr_MC_Play.game_mode = 1;// mode is gameplay
         // Reset before any level object is created, so the count starts from zero for this level.
         scr_MC_Play.zombiTarget = 0;
 
