@@ -34,7 +34,7 @@ public class k_WantMoreEnergyScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Refreshes the count and timer once a second while energy is below 10; once energy reaches 10
+	/// Refreshes the count and timer once a second while energy is below FullEnergy; once it is full
 	/// it clears the timer, dims the refill button, tells the camera to refresh its data and stops.
 	/// </summary>
 	private System.Collections.IEnumerator start_timer ()
@@ -42,7 +42,7 @@ public class k_WantMoreEnergyScript : MonoBehaviour
 		TM_EnergyCount = gameObject.transform.FindChild("txtEnergyCount").GetComponent<tk2dTextMesh>();
 		TM_EnergyTime = gameObject.transform.FindChild("txtEnergyRefilltime").GetComponent<tk2dTextMesh>();
 		while (true) {
-			if (s_mainCamera.energy < 10) {
+			if (s_mainCamera.energy < s_mainCamera.FullEnergy) {
 				TM_EnergyCount.text = s_mainCamera.energy.ToString();
 				TM_EnergyCount.Commit();
 				yield return new WaitForSeconds(1f);
@@ -56,8 +56,8 @@ public class k_WantMoreEnergyScript : MonoBehaviour
 				TM_EnergyCount.Commit();
 				TM_EnergyTime.text = " ";
 				TM_EnergyTime.Commit();
-				// Half alpha only greys the button; the click is blocked by the energy < 10 check
-				// in touch_handler.
+				// Half alpha only greys the button; the click is blocked by the energy check in
+				// touch_handler.
 				transform.FindChild("btnReffil").GetComponent<tk2dSprite>().color = new Color(1, 1, 1, 0.5f);
 				// Game mode 0 is the menu, whose receiver is named update_Data; gameplay uses
 				// updateData.
@@ -100,7 +100,7 @@ public class k_WantMoreEnergyScript : MonoBehaviour
 	{
 		// allow_click is cleared before the first yield so repeated taps during the punch
 		// animation start no second purchase.
-		if (Btn.name == "btnReffil" && allow_click && s_mainCamera.energy < 10) {
+		if (Btn.name == "btnReffil" && allow_click && s_mainCamera.energy < s_mainCamera.FullEnergy) {
 			allow_click = false;
 			if (s_SettingScreen.sound_status == 1) {
 				audio.Play();
@@ -125,8 +125,7 @@ public class k_WantMoreEnergyScript : MonoBehaviour
 				} else {
 					Camera.main.SendMessage("updateData");
 				}
-				int gemsSpend = PlayerPrefs.GetInt("energyGems", 9);
-				Camera.main.SendMessage("spendGems", gemsSpend);
+				Camera.main.SendMessage("spendGems", PlayerPrefs.GetInt("energyGems", 9));
 				
 				yield return new WaitForSeconds(0.3f);
 				s_touch_handler.openPopupTime = 0.3f;
@@ -214,7 +213,7 @@ public class k_WantMoreEnergyScript : MonoBehaviour
 			} else {
 				// Leaving gameplay: hides everything under gameplay_top but keeps the root active,
 				// then restores and re-enables the menu.
-				GameObject gameplay_top = GameObject.Find("gameplay_top").gameObject;
+				GameObject gameplay_top = GameObject.Find("gameplay_top");
 				gameplay_top.SetActiveRecursively(false);
 				gameplay_top.active = true;
 				scr_MC_Play.game_mode = 0;
