@@ -282,8 +282,8 @@ public class DailySpinHandler : MonoBehaviour
         // tap-to-continue hidden.
         instruction = PoolManager.Spawn("0_energy_popup");
         instruction.AddComponent<s_0_spin_popup>();
-        GameObject taptoCoti = instruction.transform.FindChild("taptoconti").transform.gameObject;
-        taptoCoti.gameObject.SetActive(false);
+        GameObject taptoCoti = instruction.transform.FindChild("taptoconti").gameObject;
+        taptoCoti.SetActive(false);
         
         iTween.ScaleFrom(instruction, iTween.Hash("x", 0, "y", 0, "time", 0.3f, "easeType", "easeOutBounce"));
         allow_click = true;
@@ -512,7 +512,7 @@ public class DailySpinHandler : MonoBehaviour
                 SpinnigWheel.rigidbody.isKinematic = false;
                 arrow1.SetActive(false);
                 txtMesh.gameObject.transform.localScale = new Vector3(0f, 0f, 1f);
-                transform.FindChild("Other").transform.FindChild("Arrow_2").SendMessage("SetRandomNumber");
+                transform.FindChild("Other").FindChild("Arrow_2").SendMessage("SetRandomNumber");
                 isTouchMoved = false;
                 
                 setFlurryOnSpin(); //flurry event if spin used first/2nd/3rd time or used after 3rd time
@@ -679,7 +679,7 @@ public class DailySpinHandler : MonoBehaviour
     public IEnumerator ReadDailySpinData(string SpinData, bool DoConsiderNonProbabilityObjects)
     {
         ArrayList ProbabilityList = new ArrayList();
-        Transform CurrentPowerRoot = transform.FindChild("SpinWheel").transform.FindChild("Powers");
+        Transform CurrentPowerRoot = transform.FindChild("SpinWheel").FindChild("Powers");
         int TotalCounts = 0;
         int TotalProbability = 0;
         int TotalNonProbabiltyObjects = 0;
@@ -734,11 +734,11 @@ public class DailySpinHandler : MonoBehaviour
             }
             // Integer division. With 5 leftover tickets and 2 unassigned entries, each gets 2, and
             // the odd one goes to the first unassigned entry through ProbabilityErrorFactor.
-            ProbilityFactor = (int)TotalNonAssignedProbability / TotalNonProbabiltyObjects;
+            ProbilityFactor = TotalNonAssignedProbability / TotalNonProbabiltyObjects;
             if (TotalNonProbabiltyObjects > 1)
             {
                 // The tickets left over by the division all go to the first unassigned entry.
-                ProbabilityErrorFactor = (int)TotalNonAssignedProbability % TotalNonProbabiltyObjects;
+                ProbabilityErrorFactor = TotalNonAssignedProbability % TotalNonProbabiltyObjects;
             }
             bool doAddErrorToFirstObject = false;
             for (int i = 0; i < DailySpinPower_lst.Count; i++)
@@ -801,7 +801,7 @@ public class DailySpinHandler : MonoBehaviour
         CurrentPowerRoot = null;
         if (GameObject.Find("Power_Template"))
         {
-			GameObject.Find("Power_Template").gameObject.SetActive(false);
+			GameObject.Find("Power_Template").SetActive(false);
         }
         yield return new WaitForSeconds(0.0f);
     }
