@@ -188,11 +188,11 @@ public class DailySpinHandler : MonoBehaviour
         if (error != null)
             return;
         JSONObject jsonObject = JSONObject.Parse(Json.jsonEncode(result));
-        var jsonObj = jsonObject.GetArray("data");
+        var rows = jsonObject.GetArray("data");
         
-        foreach (var obj in jsonObj)
+        foreach (var row in rows)
         {
-            JSONObject values = obj.Obj;
+            JSONObject values = row.Obj;
             string checkStampTime = values.GetValue("anon").ToString();
             currentFbTimestamp = double.Parse(checkStampTime);          
         }
@@ -200,13 +200,13 @@ public class DailySpinHandler : MonoBehaviour
         if (PlayerPrefs.GetString("DailySpinTime") !=null && PlayerPrefs.GetString("DailySpinTime") != string.Empty)
         {
             print(PlayerPrefs.GetString("DailySpinTime") + " :::PlayerPrefs.GetString()");
-            var temp = double.Parse(PlayerPrefs.GetString("DailySpinTime"));
+            var lastSpinTime = double.Parse(PlayerPrefs.GetString("DailySpinTime"));
            
-            print((currentFbTimestamp - temp) + " :: currentFbTimestamp-temp");
+            print((currentFbTimestamp - lastSpinTime) + " :: currentFbTimestamp-temp");
             // 86400 is one day in seconds. A free spin is added only once a day has passed since
             // the stored spin time and the daily spin has been used. Clearing spinUsed then
             // restarts the cycle.
-            if ((currentFbTimestamp - temp) > 86400 && PlayerPrefs.GetInt("spinUsed", 0) == 1)
+            if ((currentFbTimestamp - lastSpinTime) > 86400 && PlayerPrefs.GetInt("spinUsed", 0) == 1)
             {
                 var totalSpin = PlayerPrefs.GetInt("totalSpin", 1);
                 totalSpin++;
@@ -218,8 +218,8 @@ public class DailySpinHandler : MonoBehaviour
             // While the day has not yet passed, the remaining wait is shown as a countdown.
             if (PlayerPrefs.GetInt("spinUsed",0) == 1)
             {
-                DateTime right_now = UnixTimeStampToDateTime(currentFbTimestamp - temp);
-                print("current datatetime " + right_now.Hour + "::::::::::::::::::::::::::::::::::::::::::::::::::::::::::::::::");
+                DateTime elapsed = UnixTimeStampToDateTime(currentFbTimestamp - lastSpinTime);
+                print("current datatetime " + elapsed.Hour + "::::::::::::::::::::::::::::::::::::::::::::::::::::::::::::::::");
                 checktimeStamp();
             }
         }
@@ -230,11 +230,11 @@ public class DailySpinHandler : MonoBehaviour
         StopCoroutine("startTime");
         // The next free spin is due one day after the stored spin time. Both times go through the
         // same local-time conversion, so the offset cancels in the difference.
-        DateTime server_New1 = UnixTimeStampToDateTime(double.Parse(PlayerPrefs.GetString("DailySpinTime")) + 86400);
-        DateTime server_New = UnixTimeStampToDateTime(currentFbTimestamp);
+        DateTime nextSpinTime = UnixTimeStampToDateTime(double.Parse(PlayerPrefs.GetString("DailySpinTime")) + 86400);
+        DateTime serverNow = UnixTimeStampToDateTime(currentFbTimestamp);
         
-        Totalseconds = (float)(server_New1.Subtract(server_New).TotalSeconds);
-                Debug.Log("Shree Ganeshay Namaha: "+ server_New1.Subtract(server_New)  + "  seconds "+ server_New1.Subtract(server_New).TotalSeconds);
+        Totalseconds = (float)(nextSpinTime.Subtract(serverNow).TotalSeconds);
+                Debug.Log("Shree Ganeshay Namaha: "+ nextSpinTime.Subtract(serverNow)  + "  seconds "+ nextSpinTime.Subtract(serverNow).TotalSeconds);
         StartCoroutine("startTime");
     }
 
@@ -654,20 +654,20 @@ public class DailySpinHandler : MonoBehaviour
 
 
     #region "DAILY SPIN PROBABILITY"
-    private void ShuffleGenericList<MyList>(List<MyList> list)
+    private void ShuffleGenericList<T>(List<T> list)
     {
         System.Random random = new System.Random();
         int n = list.Count;
-        MyList temp_List;
+        T swap;
         while (n >= 1)
         {
             n = n - 1;
             // k is drawn from [n, Count), so each position swaps with itself or a later one. The
             // loop stops after n reaches 0.
             int k = random.Next(n, list.Count);
-            temp_List = list[k];
+            swap = list[k];
             list[k] = list[n];
-            list[n] = temp_List;
+            list[n] = swap;
         }
     }
     /// <summary>
@@ -683,12 +683,12 @@ public class DailySpinHandler : MonoBehaviour
         int TotalCounts = 0;
         int TotalProbability = 0;
         int TotalNonProbabiltyObjects = 0;
-        string[] str = SpinData.Split('/');
-        for (int i = 0; i < str.Length; i++)
+        string[] entries = SpinData.Split('/');
+        for (int i = 0; i < entries.Length; i++)
         {
-            string[] str1 = str[i].Split('-');
+            string[] fields = entries[i].Split('-');
             //Index 0 = Power Index, Index 1 = PowerCount, Index 2 = PowerProbability
-            DailySpinPower_lst.Add(new DailySpinPower(int.Parse(str1[0]), int.Parse(str1[1]), int.Parse(str1[2])));
+            DailySpinPower_lst.Add(new DailySpinPower(int.Parse(fields[0]), int.Parse(fields[1]), int.Parse(fields[2])));
         }
         SpinnigWheel.rigidbody.isKinematic = true;
         GotObjectAtVelocityCheck = true;
@@ -783,13 +783,13 @@ public class DailySpinHandler : MonoBehaviour
         }
         for (int i = 0; i < CurrentSpinner_lst.Count; i++)
         {
-            GameObject G = (GameObject)Instantiate(TemplateObject);
-            G.SetActive(true);
-            G.transform.parent = CurrentPowerRoot;
-            G.transform.localPosition = Vector3.zero;
-            G.transform.localEulerAngles = new Vector3(0f, 0f, CurrentRotation);
+            GameObject slot = (GameObject)Instantiate(TemplateObject);
+            slot.SetActive(true);
+            slot.transform.parent = CurrentPowerRoot;
+            slot.transform.localPosition = Vector3.zero;
+            slot.transform.localEulerAngles = new Vector3(0f, 0f, CurrentRotation);
             CurrentRotation = CurrentRotation - RotationDegree;
-            tk2dSprite PowerSprite = G.transform.GetChild(0).GetComponent<tk2dSprite>();
+            tk2dSprite PowerSprite = slot.transform.GetChild(0).GetComponent<tk2dSprite>();
             PowerSprite.spriteId = PowerSprite.GetSpriteIdByName("power-" + CurrentSpinner_lst[i].GetCurrentPowerID().ToString());
             // The sprite object is renamed "Power_<id>". Update compares CurrentObject against
             // this same form, so the two naming schemes must stay identical.
