@@ -213,9 +213,9 @@ public class s_touch_handler : MonoBehaviour {
 		go_inApp.SendMessage ("LoadCoinData", inAppValue, SendMessageOptions.RequireReceiver);
 	}
 
-	IEnumerator ClosePopUps (GameObject t)
+	IEnumerator ClosePopUps (GameObject popup)
 	{
-		iTween.MoveTo (t, iTween.Hash ("x", -20, "easeType", "linear", "ignoretimescale", true, "time", (closePopupTime - .1F)));
+		iTween.MoveTo (popup, iTween.Hash ("x", -20, "easeType", "linear", "ignoretimescale", true, "time", (closePopupTime - .1F)));
 		
 		if (scr_MC_Play.game_mode == 0)
 			s_menu_scroll.pop_up_Flag = false;
@@ -243,54 +243,54 @@ public class s_touch_handler : MonoBehaviour {
 			}
 			
 			black_back.SetActive (false);
-			if(t.name != "power_screen")
+			if(popup.name != "power_screen")
 				Resources.UnloadUnusedAssets ();
 		} else {
 			yield return new WaitForSeconds(.5F);
 		}
 				
-		if (t != null && t.GetComponent<s_doNotDestroy>() != null) {
-			if (t.name == "power_screen")
-				t.transform.position = new Vector3 (20.0F, .15F, -5.0F);
+		if (popup != null && popup.GetComponent<s_doNotDestroy>() != null) {
+			if (popup.name == "power_screen")
+				popup.transform.position = new Vector3 (20.0F, .15F, -5.0F);
 			else
-				t.transform.position = new Vector3 (20.0F, 0.0F, -7.0F);
-			iTween.Stop (t);
-			t.SetActiveRecursively (false);
-		} else if (t != null) {
-			if (t.transform.parent)
+				popup.transform.position = new Vector3 (20.0F, 0.0F, -7.0F);
+			iTween.Stop (popup);
+			popup.SetActiveRecursively (false);
+		} else if (popup != null) {
+			if (popup.transform.parent)
 			{
-				if(t.transform.parent.name == "inapp")
+				if(popup.transform.parent.name == "inapp")
 				{
-					t.transform.parent.gameObject.SetActive(false);
+					popup.transform.parent.gameObject.SetActive(false);
 				}
 			}
 			try {
-				iTween.Stop (t);
+				iTween.Stop (popup);
 			} catch {
 			}
-			Destroy (t.gameObject);
+			Destroy (popup);
 		}
 		
 		if (scr_MC_Play.game_mode == 1 && closePopupTime == .5F && s_SettingScreen.sound_status == 1) {
 			AudioSource[] FindAllAudioSources = FindObjectsOfType(typeof(AudioSource)) as AudioSource[];
-			foreach (AudioSource aGo in FindAllAudioSources) {
-				if (aGo.name != "menu") {
-					aGo.volume = 1.0F;
+			foreach (AudioSource source in FindAllAudioSources) {
+				if (source.name != "menu") {
+					source.volume = 1.0F;
 				}
 			}
 		}
 		closePopupTime = .5F;
 	}
 	
-	IEnumerator OpenPopUps (GameObject t)
+	IEnumerator OpenPopUps (GameObject popup)
 	{
 		if (scr_MC_Play.game_mode == 0)
 			s_menu_scroll.pop_up_Flag = true;
 				
-		t.transform.position = new Vector3 (20.0F, 0.0F, t.transform.position.z);
-		iTween.MoveTo (t, iTween.Hash ("x", 0, "easeType", "linear", "ignoretimescale", true, "time", (openPopupTime - .25F)));
+		popup.transform.position = new Vector3 (20.0F, 0.0F, popup.transform.position.z);
+		iTween.MoveTo (popup, iTween.Hash ("x", 0, "easeType", "linear", "ignoretimescale", true, "time", (openPopupTime - .25F)));
 		
-		if (t.name == "power_screen")
+		if (popup.name == "power_screen")
 			s_levelPower.level_power_flag = true;
 		
 		if (s_SettingScreen.sound_status == 1) {
@@ -321,9 +321,9 @@ public class s_touch_handler : MonoBehaviour {
 		
 		if (scr_MC_Play.game_mode == 1 && s_SettingScreen.sound_status == 1) {
 			AudioSource[] FindAllAudioSources = FindObjectsOfType(typeof(AudioSource)) as AudioSource[];
-			foreach (AudioSource aGo in FindAllAudioSources) {
-				if (aGo.name != "menu" && aGo.tag != "popup" && aGo.tag != "MainCamera") {
-					aGo.volume = 0.0F;
+			foreach (AudioSource source in FindAllAudioSources) {
+				if (source.name != "menu" && source.tag != "popup" && source.tag != "MainCamera") {
+					source.volume = 0.0F;
 				}
 			}
 		}
@@ -332,20 +332,20 @@ public class s_touch_handler : MonoBehaviour {
 	}
 
 
-	void OpenFbPopUp (GameObject t)
+	void OpenFbPopUp (GameObject popup)
 	{
-		if (t.transform.FindChild ("FB_Black_bg") != null) {
-			iTween.FadeTo (t.transform.FindChild ("FB_Black_bg").gameObject, 0.0F, 0.0F);
+		if (popup.transform.FindChild ("FB_Black_bg") != null) {
+			iTween.FadeTo (popup.transform.FindChild ("FB_Black_bg").gameObject, 0.0F, 0.0F);
 		}
 				
-		t.transform.position = new Vector3 (20.0F, .15F, t.transform.position.z);
-		iTween.MoveTo (t, iTween.Hash ("x", 0, "easeType", "linear", "ignoretimescale", true, "time", (openPopupTime - .25F)));
+		popup.transform.position = new Vector3 (20.0F, .15F, popup.transform.position.z);
+		iTween.MoveTo (popup, iTween.Hash ("x", 0, "easeType", "linear", "ignoretimescale", true, "time", (openPopupTime - .25F)));
 		
 		allow_backPress = false;
 		s_mainCamera.increase_count = 0;
 		
 		FB_Black.transform.localPosition = new Vector3 (0.0F, 0.0F, -6.7F);
-		if (t.name == "FB_LoginPage") {
+		if (popup.name == "FB_LoginPage") {
 			FB_Black.transform.localPosition = new Vector3 (0.0F, 0.0F, -8.8F);
 		}
 		
@@ -371,17 +371,17 @@ public class s_touch_handler : MonoBehaviour {
 		
 		openPopupTime = .7F;
 		
-		if (t.transform.FindChild ("FB_Black_bg") != null) {
-			iTween.FadeTo (t.transform.FindChild ("FB_Black_bg").gameObject, 1.0F, .3F);
+		if (popup.transform.FindChild ("FB_Black_bg") != null) {
+			iTween.FadeTo (popup.transform.FindChild ("FB_Black_bg").gameObject, 1.0F, .3F);
 		}
 	}
 
-	IEnumerator CloseFbPopUp (GameObject t)
+	IEnumerator CloseFbPopUp (GameObject popup)
 	{
-		if (t.transform.FindChild ("FB_Black_bg") != null) {
-			iTween.FadeTo (t.transform.FindChild ("FB_Black_bg").gameObject, 0.0F, .3F);
+		if (popup.transform.FindChild ("FB_Black_bg") != null) {
+			iTween.FadeTo (popup.transform.FindChild ("FB_Black_bg").gameObject, 0.0F, .3F);
 		}
-		iTween.MoveTo (t, iTween.Hash ("x", -20, "easeType", "linear", "ignoretimescale", true, "time", (closePopupTime - .1F)));
+		iTween.MoveTo (popup, iTween.Hash ("x", -20, "easeType", "linear", "ignoretimescale", true, "time", (closePopupTime - .1F)));
 		
 		s_mainCamera.increase_count = 1;
 		
