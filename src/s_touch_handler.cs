@@ -414,16 +414,16 @@ public class s_touch_handler : MonoBehaviour {
 			s_mainCamera.energy = s_mainCamera.FullEnergy;
 		}
 		
-		GameObject logo = GameObject.Find ("menu").transform.FindChild ("buttons").gameObject;
+		GameObject buttons = GameObject.Find ("menu").transform.FindChild ("buttons").gameObject;
 		GameObject energy = GameObject.Find ("menu").transform.FindChild ("btn_energy").gameObject;
 		if (scr_MC_Play.game_mode == 0) {
-			logo.SetActiveRecursively (true);
+			buttons.SetActiveRecursively (true);
 			energy.SetActive (true);
 			for(int i =0; i <= energy.transform.GetChildCount() - 1;i++)
 				energy.transform.GetChild (i).gameObject.SetActive (true);
 		}
-		tk2dTextMesh txt_coins = logo.transform.FindChild ("btn_coins").FindChild ("text_coins").GetComponent<tk2dTextMesh> ();
-		tk2dTextMesh txt_gems = logo.transform.FindChild ("btn_gems").FindChild ("text_gems").GetComponent<tk2dTextMesh> ();
+		tk2dTextMesh txt_coins = buttons.transform.FindChild ("btn_coins").FindChild ("text_coins").GetComponent<tk2dTextMesh> ();
+		tk2dTextMesh txt_gems = buttons.transform.FindChild ("btn_gems").FindChild ("text_gems").GetComponent<tk2dTextMesh> ();
 		
 		tk2dTextMesh txt_energy = energy.transform.FindChild ("text_energy").GetComponent<tk2dTextMesh> ();
 		
@@ -462,7 +462,7 @@ public class s_touch_handler : MonoBehaviour {
 		bg_energy = null;
 		add_energy = null;
 		txt_energy_time = null;
-		logo = null;
+		buttons = null;
 	}
 	
 	IEnumerator Btn_Clicked (GameObject Btn)
@@ -556,10 +556,10 @@ public class s_touch_handler : MonoBehaviour {
 				audio.PlayOneShot (episod_select);
 			}
 			string number = Regex.Replace (Btn.name, "[^0-9]", string.Empty);
-			int temp = PlayerPrefs.GetInt ("episod_" + int.Parse (number) + "_status");
+			int episodStatus = PlayerPrefs.GetInt ("episod_" + int.Parse (number) + "_status");
 			
 			s_menu_scroll.pop_up_Flag = true;
-			if (temp == 1) {
+			if (episodStatus == 1) {
 				yield return new WaitForSeconds(.6F);
 				
 				GameObject mainScreen = menu.transform.FindChild ("main_screen").gameObject;
@@ -583,12 +583,12 @@ public class s_touch_handler : MonoBehaviour {
 				s_menu.newGoal = 0;
 				mainScreen = null;
 				levelScreen = null;
-			} else if (temp == 0) {
+			} else if (episodStatus == 0) {
 				yield return new WaitForSeconds(.6F);
 				int lastUnlockedLevel = PlayerPrefs.GetInt ("last_level_reached", 1);
-				int ClickedEpisodNo = (int)Mathf.CeilToInt (lastUnlockedLevel / 20) + 1;
-				if (int.Parse (number) == ClickedEpisodNo && ((ClickedEpisodNo * 20) - 20) == lastUnlockedLevel) {
-					if(ClickedEpisodNo != 2)
+				int nextEpisodNo = Mathf.CeilToInt (lastUnlockedLevel / 20) + 1;
+				if (int.Parse (number) == nextEpisodNo && ((nextEpisodNo * 20) - 20) == lastUnlockedLevel) {
+					if(nextEpisodNo != 2)
 					{
 						openPopupTime = 0.7F;
 						GameObject labPassPopUp = (GameObject)Instantiate (Resources.Load ("prefab/labPass_pop_up"));
