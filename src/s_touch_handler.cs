@@ -965,11 +965,11 @@ public class s_touch_handler : MonoBehaviour {
 					PlayerPrefs.SetInt ("GoogleSignInGP", 1);
 				}
 				
-				GameObject t = GameObject.Find ("SocialConnect(Clone)");
-				if (t != null) {
-					t.SendMessage ("onNoClick");
+				GameObject socialConnect = GameObject.Find ("SocialConnect(Clone)");
+				if (socialConnect != null) {
+					socialConnect.SendMessage ("onNoClick");
 				}
-				t = null;
+				socialConnect = null;
 			} else if(PlayerPrefs.GetInt("ActualGPGSSignIn",1) == 1){
 				GameObject load = (GameObject)GameObject.Instantiate (Resources.Load ("FB_Prefeb/FB_Loading"));
 				GameObject fb = GameObject.Find("otherScreen").transform.FindChild("FB_Black").gameObject;
@@ -993,7 +993,7 @@ public class s_touch_handler : MonoBehaviour {
 			}
 		} else {
 			try {
-				GameObject.Find ("menu").transform.FindChild ("main_screen").transform.FindChild ("btn_G+").gameObject.SetActive (true);
+				GameObject.Find ("menu").transform.FindChild ("main_screen").FindChild ("btn_G+").gameObject.SetActive (true);
 			} catch {
 			}
 
@@ -1006,11 +1006,11 @@ public class s_touch_handler : MonoBehaviour {
 			if (ShopDetails_Weapon.last_Screen == "GoogleSignInGP") {
 				ShopDetails_Weapon.last_Screen = string.Empty;
 				
-				GameObject t = GameObject.Find ("SocialConnect(Clone)");
-				if (t != null) {
-					t.SendMessage ("onNoClick");
+				GameObject socialConnect = GameObject.Find ("SocialConnect(Clone)");
+				if (socialConnect != null) {
+					socialConnect.SendMessage ("onNoClick");
 				}
-				t = null;
+				socialConnect = null;
 			} else {
 				
 				GameObject goAlert = (GameObject)Instantiate (Resources.Load ("prefab/alertPopup"));
