@@ -1337,16 +1337,16 @@ public class s_touch_handler : MonoBehaviour {
 				System.Data.IDbCommand dbcmd;
 				dbcmd = s_mainCamera.dbcon.CreateCommand ();
 				string SQL1 = string.Empty;
-				int priceMove = 300;
-				int unitMove = 3;
-				int priceGameP = 320;
-				int unitGameP = 4;
+				int price = 300;
+				int gamePrice = 3;
+				int laterPrice = 320;
+				int laterGamePrice = 4;
 				if (checkForEntries (4)) { 
 				for (int i = 1; i < 32; i++) {
 						if(i <= 25)
-					   SQL1 = "INSERT INTO levelPowers(leveId,powerId,qty,price,unit,gamePrice,gameUnit)VALUES(" + i + "," + unlockedPower + ",1,"+priceMove+",1,"+unitMove+",2);";
+					   SQL1 = "INSERT INTO levelPowers(leveId,powerId,qty,price,unit,gamePrice,gameUnit)VALUES(" + i + "," + unlockedPower + ",1,"+price+",1,"+gamePrice+",2);";
 						else
-					    SQL1 = "INSERT INTO levelPowers(leveId,powerId,qty,price,unit,gamePrice,gameUnit)VALUES(" + i + "," + unlockedPower + ",1,"+priceGameP+",1,"+unitGameP+",2);";
+					    SQL1 = "INSERT INTO levelPowers(leveId,powerId,qty,price,unit,gamePrice,gameUnit)VALUES(" + i + "," + unlockedPower + ",1,"+laterPrice+",1,"+laterGamePrice+",2);";
 						dbcmd.CommandText = SQL1;
 						dbcmd.ExecuteNonQuery ();
 				}
@@ -1359,16 +1359,16 @@ public class s_touch_handler : MonoBehaviour {
 				System.Data.IDbCommand dbcmd;
 				dbcmd = s_mainCamera.dbcon.CreateCommand ();
 				string SQL1 = string.Empty;
-				int priceMove = 350;
-				int unitMove = 4;
-				int priceGameP = 370;
-				int unitGameP = 5;
+				int price = 350;
+				int gamePrice = 4;
+				int laterPrice = 370;
+				int laterGamePrice = 5;
 				if (checkForEntries (5)) { 
 				for (int i = 1; i < 40; i++) {
 						if(i <= 25)
-					   SQL1 = "INSERT INTO levelPowers(leveId,powerId,qty,price,unit,gamePrice,gameUnit)VALUES(" + i + "," + unlockedPower + ",1,"+priceMove+",1,"+unitMove+",2);";
+					   SQL1 = "INSERT INTO levelPowers(leveId,powerId,qty,price,unit,gamePrice,gameUnit)VALUES(" + i + "," + unlockedPower + ",1,"+price+",1,"+gamePrice+",2);";
 						else
-					    SQL1 = "INSERT INTO levelPowers(leveId,powerId,qty,price,unit,gamePrice,gameUnit)VALUES(" + i + "," + unlockedPower + ",1,"+priceGameP+",1,"+unitGameP+",2);";
+					    SQL1 = "INSERT INTO levelPowers(leveId,powerId,qty,price,unit,gamePrice,gameUnit)VALUES(" + i + "," + unlockedPower + ",1,"+laterPrice+",1,"+laterGamePrice+",2);";
 						dbcmd.CommandText = SQL1;
 						dbcmd.ExecuteNonQuery ();
 				}
