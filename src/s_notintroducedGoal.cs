@@ -9,7 +9,7 @@ using System.Data;
 /// </summary>
 public class s_notintroducedGoal : MonoBehaviour {
 	
-	string name;
+	string goalName;
 	string shortName;
 	string AchievementId;
 	int rewardUnit;
@@ -39,7 +39,7 @@ public class s_notintroducedGoal : MonoBehaviour {
 		// Ids are taken as unique; if no row matches, the fields keep earlier values, and status
 		// stays 0 on a fresh component, so the goal would still count as newly completed.
 		while (reader.Read()){
-			name = reader.GetString (0);
+			goalName = reader.GetString (0);
 			rewardUnit = reader.GetInt32(1);
 			rewardQty = reader.GetInt32(2);
 			status = reader.GetInt32 (3);
@@ -123,7 +123,7 @@ public class s_notintroducedGoal : MonoBehaviour {
 			string lvlNo = string.Empty+PlayerPrefs.GetInt ("last_played_level", 1);
 			// The level is padded to two digits, so 7 is logged as "07" and 12 as "12".
 			if(PlayerPrefs.GetInt ("last_played_level", 1) < 10){lvlNo = "0"+PlayerPrefs.GetInt ("last_played_level", 1);}
-			SocialHandler.FLURRYHALPER("Achievements","Achievement Unlocked Level",string.Empty + name + "-" + lvlNo );
+			SocialHandler.FLURRYHALPER("Achievements","Achievement Unlocked Level",string.Empty + goalName + "-" + lvlNo );
 
 
 
@@ -140,7 +140,7 @@ public class s_notintroducedGoal : MonoBehaviour {
 		
 		(transform.FindChild ("black_box")).gameObject.SetActive(false);
 		(transform.FindChild ("text_box")).gameObject.SetActive(false);
-		(transform.FindChild ("goal_text")).transform.localPosition = new Vector3(0, 3.3f, (transform.FindChild ("text_box")).transform.localPosition.z);
+		(transform.FindChild ("goal_text")).localPosition = new Vector3(0, 3.3f, (transform.FindChild ("text_box")).localPosition.z);
 		(transform.FindChild ("goal_text")).GetComponent<tk2dTextMesh> ().text = h_FBLoadData.FB_DisplayMsg.ToString();
 		(transform.FindChild ("goal_text")).GetComponent<tk2dTextMesh> ().Commit ();
 		h_FBLoadData.FB_DisplayMsg = string.Empty; 
@@ -150,7 +150,7 @@ public class s_notintroducedGoal : MonoBehaviour {
 		StartCoroutine ("startAnimation" ,1.3f);
 	}
 	
-	IEnumerator startAnimation (float i) {
+	IEnumerator startAnimation (float dropY) {
 		
 		// Goal completion skips the whole animation, so the goalCompleted checks inside this block
 		// never match.
@@ -162,7 +162,7 @@ public class s_notintroducedGoal : MonoBehaviour {
 			star.transform.localScale = new Vector3(1, 1, 1);
 			
 			yield return new WaitForSeconds(1.5f);
-			iTween.MoveTo(this.gameObject, iTween.Hash("y", i, "easeType", "easeOutBounce", "time", 1f));
+			iTween.MoveTo(this.gameObject, iTween.Hash("y", dropY, "easeType", "easeOutBounce", "time", 1f));
 			yield return new WaitForSeconds(1f);
 			
 			if(calling_from == "goalCompleted")
