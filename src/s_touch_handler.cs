@@ -213,9 +213,9 @@ public class s_touch_handler : MonoBehaviour {
 		go_inApp.SendMessage ("LoadCoinData", inAppValue, SendMessageOptions.RequireReceiver);
 	}
 
-	IEnumerator ClosePopUps (GameObject t)
+	IEnumerator ClosePopUps (GameObject popup)
 	{
-		iTween.MoveTo (t, iTween.Hash ("x", -20, "easeType", "linear", "ignoretimescale", true, "time", (closePopupTime - .1F)));
+		iTween.MoveTo (popup, iTween.Hash ("x", -20, "easeType", "linear", "ignoretimescale", true, "time", (closePopupTime - .1F)));
 		
 		if (scr_MC_Play.game_mode == 0)
 			s_menu_scroll.pop_up_Flag = false;
@@ -243,54 +243,54 @@ public class s_touch_handler : MonoBehaviour {
 			}
 			
 			black_back.SetActive (false);
-			if(t.name != "power_screen")
+			if(popup.name != "power_screen")
 				Resources.UnloadUnusedAssets ();
 		} else {
 			yield return new WaitForSeconds(.5F);
 		}
 				
-		if (t != null && t.GetComponent<s_doNotDestroy>() != null) {
-			if (t.name == "power_screen")
-				t.transform.position = new Vector3 (20.0F, .15F, -5.0F);
+		if (popup != null && popup.GetComponent<s_doNotDestroy>() != null) {
+			if (popup.name == "power_screen")
+				popup.transform.position = new Vector3 (20.0F, .15F, -5.0F);
 			else
-				t.transform.position = new Vector3 (20.0F, 0.0F, -7.0F);
-			iTween.Stop (t);
-			t.SetActiveRecursively (false);
-		} else if (t != null) {
-			if (t.transform.parent)
+				popup.transform.position = new Vector3 (20.0F, 0.0F, -7.0F);
+			iTween.Stop (popup);
+			popup.SetActiveRecursively (false);
+		} else if (popup != null) {
+			if (popup.transform.parent)
 			{
-				if(t.transform.parent.name == "inapp")
+				if(popup.transform.parent.name == "inapp")
 				{
-					t.transform.parent.gameObject.SetActive(false);
+					popup.transform.parent.gameObject.SetActive(false);
 				}
 			}
 			try {
-				iTween.Stop (t);
+				iTween.Stop (popup);
 			} catch {
 			}
-			Destroy (t.gameObject);
+			Destroy (popup);
 		}
 		
 		if (scr_MC_Play.game_mode == 1 && closePopupTime == .5F && s_SettingScreen.sound_status == 1) {
 			AudioSource[] FindAllAudioSources = FindObjectsOfType(typeof(AudioSource)) as AudioSource[];
-			foreach (AudioSource aGo in FindAllAudioSources) {
-				if (aGo.name != "menu") {
-					aGo.volume = 1.0F;
+			foreach (AudioSource source in FindAllAudioSources) {
+				if (source.name != "menu") {
+					source.volume = 1.0F;
 				}
 			}
 		}
 		closePopupTime = .5F;
 	}
 	
-	IEnumerator OpenPopUps (GameObject t)
+	IEnumerator OpenPopUps (GameObject popup)
 	{
 		if (scr_MC_Play.game_mode == 0)
 			s_menu_scroll.pop_up_Flag = true;
 				
-		t.transform.position = new Vector3 (20.0F, 0.0F, t.transform.position.z);
-		iTween.MoveTo (t, iTween.Hash ("x", 0, "easeType", "linear", "ignoretimescale", true, "time", (openPopupTime - .25F)));
+		popup.transform.position = new Vector3 (20.0F, 0.0F, popup.transform.position.z);
+		iTween.MoveTo (popup, iTween.Hash ("x", 0, "easeType", "linear", "ignoretimescale", true, "time", (openPopupTime - .25F)));
 		
-		if (t.name == "power_screen")
+		if (popup.name == "power_screen")
 			s_levelPower.level_power_flag = true;
 		
 		if (s_SettingScreen.sound_status == 1) {
@@ -321,9 +321,9 @@ public class s_touch_handler : MonoBehaviour {
 		
 		if (scr_MC_Play.game_mode == 1 && s_SettingScreen.sound_status == 1) {
 			AudioSource[] FindAllAudioSources = FindObjectsOfType(typeof(AudioSource)) as AudioSource[];
-			foreach (AudioSource aGo in FindAllAudioSources) {
-				if (aGo.name != "menu" && aGo.tag != "popup" && aGo.tag != "MainCamera") {
-					aGo.volume = 0.0F;
+			foreach (AudioSource source in FindAllAudioSources) {
+				if (source.name != "menu" && source.tag != "popup" && source.tag != "MainCamera") {
+					source.volume = 0.0F;
 				}
 			}
 		}
@@ -332,20 +332,20 @@ public class s_touch_handler : MonoBehaviour {
 	}
 
 
-	void OpenFbPopUp (GameObject t)
+	void OpenFbPopUp (GameObject popup)
 	{
-		if (t.transform.FindChild ("FB_Black_bg") != null) {
-			iTween.FadeTo (t.transform.FindChild ("FB_Black_bg").gameObject, 0.0F, 0.0F);
+		if (popup.transform.FindChild ("FB_Black_bg") != null) {
+			iTween.FadeTo (popup.transform.FindChild ("FB_Black_bg").gameObject, 0.0F, 0.0F);
 		}
 				
-		t.transform.position = new Vector3 (20.0F, .15F, t.transform.position.z);
-		iTween.MoveTo (t, iTween.Hash ("x", 0, "easeType", "linear", "ignoretimescale", true, "time", (openPopupTime - .25F)));
+		popup.transform.position = new Vector3 (20.0F, .15F, popup.transform.position.z);
+		iTween.MoveTo (popup, iTween.Hash ("x", 0, "easeType", "linear", "ignoretimescale", true, "time", (openPopupTime - .25F)));
 		
 		allow_backPress = false;
 		s_mainCamera.increase_count = 0;
 		
 		FB_Black.transform.localPosition = new Vector3 (0.0F, 0.0F, -6.7F);
-		if (t.name == "FB_LoginPage") {
+		if (popup.name == "FB_LoginPage") {
 			FB_Black.transform.localPosition = new Vector3 (0.0F, 0.0F, -8.8F);
 		}
 		
@@ -371,17 +371,17 @@ public class s_touch_handler : MonoBehaviour {
 		
 		openPopupTime = .7F;
 		
-		if (t.transform.FindChild ("FB_Black_bg") != null) {
-			iTween.FadeTo (t.transform.FindChild ("FB_Black_bg").gameObject, 1.0F, .3F);
+		if (popup.transform.FindChild ("FB_Black_bg") != null) {
+			iTween.FadeTo (popup.transform.FindChild ("FB_Black_bg").gameObject, 1.0F, .3F);
 		}
 	}
 
-	IEnumerator CloseFbPopUp (GameObject t)
+	IEnumerator CloseFbPopUp (GameObject popup)
 	{
-		if (t.transform.FindChild ("FB_Black_bg") != null) {
-			iTween.FadeTo (t.transform.FindChild ("FB_Black_bg").gameObject, 0.0F, .3F);
+		if (popup.transform.FindChild ("FB_Black_bg") != null) {
+			iTween.FadeTo (popup.transform.FindChild ("FB_Black_bg").gameObject, 0.0F, .3F);
 		}
-		iTween.MoveTo (t, iTween.Hash ("x", -20, "easeType", "linear", "ignoretimescale", true, "time", (closePopupTime - .1F)));
+		iTween.MoveTo (popup, iTween.Hash ("x", -20, "easeType", "linear", "ignoretimescale", true, "time", (closePopupTime - .1F)));
 		
 		s_mainCamera.increase_count = 1;
 		
@@ -414,16 +414,16 @@ public class s_touch_handler : MonoBehaviour {
 			s_mainCamera.energy = s_mainCamera.FullEnergy;
 		}
 		
-		GameObject logo = GameObject.Find ("menu").transform.FindChild ("buttons").gameObject;
+		GameObject buttons = GameObject.Find ("menu").transform.FindChild ("buttons").gameObject;
 		GameObject energy = GameObject.Find ("menu").transform.FindChild ("btn_energy").gameObject;
 		if (scr_MC_Play.game_mode == 0) {
-			logo.SetActiveRecursively (true);
+			buttons.SetActiveRecursively (true);
 			energy.SetActive (true);
 			for(int i =0; i <= energy.transform.GetChildCount() - 1;i++)
 				energy.transform.GetChild (i).gameObject.SetActive (true);
 		}
-		tk2dTextMesh txt_coins = logo.transform.FindChild ("btn_coins").FindChild ("text_coins").GetComponent<tk2dTextMesh> ();
-		tk2dTextMesh txt_gems = logo.transform.FindChild ("btn_gems").FindChild ("text_gems").GetComponent<tk2dTextMesh> ();
+		tk2dTextMesh txt_coins = buttons.transform.FindChild ("btn_coins").FindChild ("text_coins").GetComponent<tk2dTextMesh> ();
+		tk2dTextMesh txt_gems = buttons.transform.FindChild ("btn_gems").FindChild ("text_gems").GetComponent<tk2dTextMesh> ();
 		
 		tk2dTextMesh txt_energy = energy.transform.FindChild ("text_energy").GetComponent<tk2dTextMesh> ();
 		
@@ -462,7 +462,7 @@ public class s_touch_handler : MonoBehaviour {
 		bg_energy = null;
 		add_energy = null;
 		txt_energy_time = null;
-		logo = null;
+		buttons = null;
 	}
 	
 	IEnumerator Btn_Clicked (GameObject Btn)
@@ -556,10 +556,10 @@ public class s_touch_handler : MonoBehaviour {
 				audio.PlayOneShot (episod_select);
 			}
 			string number = Regex.Replace (Btn.name, "[^0-9]", string.Empty);
-			int temp = PlayerPrefs.GetInt ("episod_" + int.Parse (number) + "_status");
+			int episodStatus = PlayerPrefs.GetInt ("episod_" + int.Parse (number) + "_status");
 			
 			s_menu_scroll.pop_up_Flag = true;
-			if (temp == 1) {
+			if (episodStatus == 1) {
 				yield return new WaitForSeconds(.6F);
 				
 				GameObject mainScreen = menu.transform.FindChild ("main_screen").gameObject;
@@ -583,12 +583,12 @@ public class s_touch_handler : MonoBehaviour {
 				s_menu.newGoal = 0;
 				mainScreen = null;
 				levelScreen = null;
-			} else if (temp == 0) {
+			} else if (episodStatus == 0) {
 				yield return new WaitForSeconds(.6F);
 				int lastUnlockedLevel = PlayerPrefs.GetInt ("last_level_reached", 1);
-				int ClickedEpisodNo = (int)Mathf.CeilToInt (lastUnlockedLevel / 20) + 1;
-				if (int.Parse (number) == ClickedEpisodNo && ((ClickedEpisodNo * 20) - 20) == lastUnlockedLevel) {
-					if(ClickedEpisodNo != 2)
+				int nextEpisodNo = Mathf.CeilToInt (lastUnlockedLevel / 20) + 1;
+				if (int.Parse (number) == nextEpisodNo && ((nextEpisodNo * 20) - 20) == lastUnlockedLevel) {
+					if(nextEpisodNo != 2)
 					{
 						openPopupTime = 0.7F;
 						GameObject labPassPopUp = (GameObject)Instantiate (Resources.Load ("prefab/labPass_pop_up"));
@@ -965,11 +965,11 @@ public class s_touch_handler : MonoBehaviour {
 					PlayerPrefs.SetInt ("GoogleSignInGP", 1);
 				}
 				
-				GameObject t = GameObject.Find ("SocialConnect(Clone)");
-				if (t != null) {
-					t.SendMessage ("onNoClick");
+				GameObject socialConnect = GameObject.Find ("SocialConnect(Clone)");
+				if (socialConnect != null) {
+					socialConnect.SendMessage ("onNoClick");
 				}
-				t = null;
+				socialConnect = null;
 			} else if(PlayerPrefs.GetInt("ActualGPGSSignIn",1) == 1){
 				GameObject load = (GameObject)GameObject.Instantiate (Resources.Load ("FB_Prefeb/FB_Loading"));
 				GameObject fb = GameObject.Find("otherScreen").transform.FindChild("FB_Black").gameObject;
@@ -993,7 +993,7 @@ public class s_touch_handler : MonoBehaviour {
 			}
 		} else {
 			try {
-				GameObject.Find ("menu").transform.FindChild ("main_screen").transform.FindChild ("btn_G+").gameObject.SetActive (true);
+				GameObject.Find ("menu").transform.FindChild ("main_screen").FindChild ("btn_G+").gameObject.SetActive (true);
 			} catch {
 			}
 
@@ -1006,11 +1006,11 @@ public class s_touch_handler : MonoBehaviour {
 			if (ShopDetails_Weapon.last_Screen == "GoogleSignInGP") {
 				ShopDetails_Weapon.last_Screen = string.Empty;
 				
-				GameObject t = GameObject.Find ("SocialConnect(Clone)");
-				if (t != null) {
-					t.SendMessage ("onNoClick");
+				GameObject socialConnect = GameObject.Find ("SocialConnect(Clone)");
+				if (socialConnect != null) {
+					socialConnect.SendMessage ("onNoClick");
 				}
-				t = null;
+				socialConnect = null;
 			} else {
 				
 				GameObject goAlert = (GameObject)Instantiate (Resources.Load ("prefab/alertPopup"));
@@ -1337,16 +1337,16 @@ public class s_touch_handler : MonoBehaviour {
 				System.Data.IDbCommand dbcmd;
 				dbcmd = s_mainCamera.dbcon.CreateCommand ();
 				string SQL1 = string.Empty;
-				int priceMove = 300;
-				int unitMove = 3;
-				int priceGameP = 320;
-				int unitGameP = 4;
+				int price = 300;
+				int gamePrice = 3;
+				int laterPrice = 320;
+				int laterGamePrice = 4;
 				if (checkForEntries (4)) { 
 				for (int i = 1; i < 32; i++) {
 						if(i <= 25)
-					   SQL1 = "INSERT INTO levelPowers(leveId,powerId,qty,price,unit,gamePrice,gameUnit)VALUES(" + i + "," + unlockedPower + ",1,"+priceMove+",1,"+unitMove+",2);";
+					   SQL1 = "INSERT INTO levelPowers(leveId,powerId,qty,price,unit,gamePrice,gameUnit)VALUES(" + i + "," + unlockedPower + ",1,"+price+",1,"+gamePrice+",2);";
 						else
-					    SQL1 = "INSERT INTO levelPowers(leveId,powerId,qty,price,unit,gamePrice,gameUnit)VALUES(" + i + "," + unlockedPower + ",1,"+priceGameP+",1,"+unitGameP+",2);";
+					    SQL1 = "INSERT INTO levelPowers(leveId,powerId,qty,price,unit,gamePrice,gameUnit)VALUES(" + i + "," + unlockedPower + ",1,"+laterPrice+",1,"+laterGamePrice+",2);";
 						dbcmd.CommandText = SQL1;
 						dbcmd.ExecuteNonQuery ();
 				}
@@ -1359,16 +1359,16 @@ public class s_touch_handler : MonoBehaviour {
 				System.Data.IDbCommand dbcmd;
 				dbcmd = s_mainCamera.dbcon.CreateCommand ();
 				string SQL1 = string.Empty;
-				int priceMove = 350;
-				int unitMove = 4;
-				int priceGameP = 370;
-				int unitGameP = 5;
+				int price = 350;
+				int gamePrice = 4;
+				int laterPrice = 370;
+				int laterGamePrice = 5;
 				if (checkForEntries (5)) { 
 				for (int i = 1; i < 40; i++) {
 						if(i <= 25)
-					   SQL1 = "INSERT INTO levelPowers(leveId,powerId,qty,price,unit,gamePrice,gameUnit)VALUES(" + i + "," + unlockedPower + ",1,"+priceMove+",1,"+unitMove+",2);";
+					   SQL1 = "INSERT INTO levelPowers(leveId,powerId,qty,price,unit,gamePrice,gameUnit)VALUES(" + i + "," + unlockedPower + ",1,"+price+",1,"+gamePrice+",2);";
 						else
-					    SQL1 = "INSERT INTO levelPowers(leveId,powerId,qty,price,unit,gamePrice,gameUnit)VALUES(" + i + "," + unlockedPower + ",1,"+priceGameP+",1,"+unitGameP+",2);";
+					    SQL1 = "INSERT INTO levelPowers(leveId,powerId,qty,price,unit,gamePrice,gameUnit)VALUES(" + i + "," + unlockedPower + ",1,"+laterPrice+",1,"+laterGamePrice+",2);";
 						dbcmd.CommandText = SQL1;
 						dbcmd.ExecuteNonQuery ();
 				}
