@@ -53,8 +53,7 @@ public class s_mainCamera : MonoBehaviour
 			PlayerPrefs.SetInt("TotalEnergy", FullEnergy);
 			Coins = 0;
 			Gems = 0;
-			// The literal 10 matches FullEnergy only while FullEnergy stays 10.
-			energy = 10;
+			energy = FullEnergy;
 			
 			PlayerPrefs.SetInt("episod_1_status",1);
 			PlayerPrefs.SetInt("episod_1_star", 0);
