@@ -71,8 +71,8 @@ public class s_mainCamera : MonoBehaviour
 			StartCoroutine(setServerTime());
 			PlayerPrefs.SetString("LoadBefore", "true");
 			
-			int setSoundStatus = 1;
-			Camera.main.SendMessage("setBloodOpecity",setSoundStatus);
+			int bloodStatus = 1;
+			Camera.main.SendMessage("setBloodOpecity",bloodStatus);
 			
 			clearData=1;
 			
