@@ -162,7 +162,7 @@ public class s_mainCamera : MonoBehaviour
 		
 		while (reader.Read())
 		{
-			mlist_zombie.Add(new zombie_count((int)reader.GetInt16(0),(int)reader.GetInt16(1)));
+			mlist_zombie.Add(new zombie_count(reader.GetInt16(0),reader.GetInt16(1)));
 			
 		}
 		// clean up
@@ -358,13 +358,13 @@ public class s_mainCamera : MonoBehaviour
 		{
 			// Column 9 of the goal constructor is fixed at 0. Reader columns 9 and 10 are passed
 			// as the last two strings, so the table's column order must match this call.
-			mlist_notCompletedGoals.Add(new goals((int)reader.GetInt32(0),reader.GetString(1),
-			                                      reader.GetString(2),(int)reader.GetInt32(3),
-			                                      (int)reader.GetInt32(4),(int)reader.GetInt32(5),
-			                                      reader.GetString(6),(int)reader.GetInt32(7),
-			                                      (int)reader.GetInt32(8),(int)0,
-			                                      (string)reader.GetString(9),		
-			                                      (string)reader.GetString(10)));
+			mlist_notCompletedGoals.Add(new goals(reader.GetInt32(0),reader.GetString(1),
+			                                      reader.GetString(2),reader.GetInt32(3),
+			                                      reader.GetInt32(4),reader.GetInt32(5),
+			                                      reader.GetString(6),reader.GetInt32(7),
+			                                      reader.GetInt32(8),0,
+			                                      reader.GetString(9),		
+			                                      reader.GetString(10)));
 		}
 		
 		reader.Close();
@@ -440,7 +440,7 @@ public class s_mainCamera : MonoBehaviour
 				// list may go unupdated on that call.
 				if(temp.shortName=="coinsCollect5000" && temp.currentValue<temp.limit)
 				{
-					temp.currentValue+=(int)collectedCoins;
+					temp.currentValue+=collectedCoins;
 					if(temp.currentValue>=temp.limit)
 					{
 						Camera.main.SendMessage("goal_Complete",mlist_notCompletedGoals.IndexOf(temp));		
@@ -449,7 +449,7 @@ public class s_mainCamera : MonoBehaviour
 				}
 				else if(temp.shortName=="coinsCollect10000" && temp.currentValue<temp.limit)
 				{
-					temp.currentValue+=(int)collectedCoins;
+					temp.currentValue+=collectedCoins;
 					if(temp.currentValue>=temp.limit)
 					{
 						Camera.main.SendMessage("goal_Complete",mlist_notCompletedGoals.IndexOf(temp));		
