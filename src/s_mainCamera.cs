@@ -751,8 +751,7 @@ public class s_mainCamera : MonoBehaviour
 			// LocalTime holds the string form of DateTime.ToBinary(). Convert.ToInt64 throws if
 			// the key is missing or empty, so every path that reaches here must have written
 			// LocalTime before.
-			long temp = Convert.ToInt64(PlayerPrefs.GetString("LocalTime"));
-			DateTime server_Old = DateTime.FromBinary(temp);
+			DateTime server_Old = DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString("LocalTime")));
 			TimeSpan diff = server_New.Subtract(server_Old);
 			
 			if(diff.TotalSeconds>initialtimer)
