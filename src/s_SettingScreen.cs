@@ -288,10 +288,10 @@ public class s_SettingScreen : MonoBehaviour {
 		txtTimePlayed2.Commit();
 		txtTimePlayed2=null;
 		
-		tk2dTextMesh txtTimePlayed3 = transform.FindChild("zombies_killed").FindChild("txtzombiesKilled").GetComponent<tk2dTextMesh>();
-		txtTimePlayed3.text = PlayerPrefs.GetInt("TotalKilledZombie",0).ToString();
-		txtTimePlayed3.Commit();
-		txtTimePlayed3=null;
+		tk2dTextMesh txtZombiesKilled = transform.FindChild("zombies_killed").FindChild("txtzombiesKilled").GetComponent<tk2dTextMesh>();
+		txtZombiesKilled.text = PlayerPrefs.GetInt("TotalKilledZombie",0).ToString();
+		txtZombiesKilled.Commit();
+		txtZombiesKilled=null;
 		
 	}
 	
@@ -399,13 +399,13 @@ public class s_SettingScreen : MonoBehaviour {
 							sound_status = 0;
 							Camera.main.audio.volume = 0;
 							Camera.main.audio.enabled = false;
-							tk2dSprite btnZombiesSprite = GameObject.Find("sound_icon").GetComponent<tk2dSprite>();
-							btnZombiesSprite.spriteId=btnZombiesSprite.GetSpriteIdByName("off-switch");
-							status_text = btnZombiesSprite.transform.FindChild("txt_status").GetComponent<tk2dTextMesh>();
+							tk2dSprite sound_sprite = GameObject.Find("sound_icon").GetComponent<tk2dSprite>();
+							sound_sprite.spriteId=sound_sprite.GetSpriteIdByName("off-switch");
+							status_text = sound_sprite.transform.FindChild("txt_status").GetComponent<tk2dTextMesh>();
 							status_text.text =  "OFF";
 							status_text.Commit();
 							status_text = null;
-							btnZombiesSprite=null;
+							sound_sprite=null;
 							PlayerPrefs.SetInt("setSoundStatus",0);
 						}
 						else if(sound_status == 0)
@@ -413,13 +413,13 @@ public class s_SettingScreen : MonoBehaviour {
 							sound_status = 1;
 							Camera.main.audio.volume = 1;
 							Camera.main.audio.enabled = true;
-							tk2dSprite btnZombiesSprite = GameObject.Find("sound_icon").GetComponent<tk2dSprite>();
-							btnZombiesSprite.spriteId=btnZombiesSprite.GetSpriteIdByName("on-switch");
-							status_text = btnZombiesSprite.transform.FindChild("txt_status").GetComponent<tk2dTextMesh>();
+							tk2dSprite sound_sprite = GameObject.Find("sound_icon").GetComponent<tk2dSprite>();
+							sound_sprite.spriteId=sound_sprite.GetSpriteIdByName("on-switch");
+							status_text = sound_sprite.transform.FindChild("txt_status").GetComponent<tk2dTextMesh>();
 							status_text.text =  "ON";
 							status_text.Commit();
 							status_text = null;
-							btnZombiesSprite=null;
+							sound_sprite=null;
 							PlayerPrefs.SetInt("setSoundStatus",1);
 						}
 					}else if (hit.transform.gameObject.name=="btn_brag" && allow_click) {
