@@ -21,7 +21,7 @@ public class s_SettingScreen : MonoBehaviour {
 	int txtStarCollected;
 	int txtLevelFailed;
 	float txtTimePlayed;
-	float k;
+	float savedVolume;
 	float sliderPosition;
 	
 	// variable to store sound  status
@@ -29,7 +29,7 @@ public class s_SettingScreen : MonoBehaviour {
 	public static int music_status;
 	private bool allow_click;
 	private Vector3 storeSliderPosition;
-	private float printvar;
+	private float savedSliderPosition;
 	private tk2dTextMesh status_text;
 	private IDbCommand dbcmd;
 	private IDataReader reader;
@@ -59,7 +59,7 @@ public class s_SettingScreen : MonoBehaviour {
 		get_Data ();
 		
 		menu = GameObject.Find("menu");
-		k = PlayerPrefs.GetFloat("setVolume",1);
+		savedVolume = PlayerPrefs.GetFloat("setVolume",1);
 		
 		sliderPosition = PlayerPrefs.GetFloat("setSliderPosition",9.47f);
 		// A saved position of exactly 0 skips restoring both slider and volume; the default 9.47
@@ -69,17 +69,17 @@ public class s_SettingScreen : MonoBehaviour {
 			setSoundSlider();
 		}
 		
-		printvar = PlayerPrefs.GetFloat("setSliderPosition",9.47f);
-		storeSliderPosition = new Vector3(printvar, sliderContainer.transform.position.y, sliderContainer.transform.position.z);
+		savedSliderPosition = PlayerPrefs.GetFloat("setSliderPosition",9.47f);
+		storeSliderPosition = new Vector3(savedSliderPosition, sliderContainer.transform.position.y, sliderContainer.transform.position.z);
 		
-		// Both branches assign k, so the volume equals the saved "setVolume" value (default 1).
-		if(k == 0)
+		// Both branches set the volume to savedVolume, the saved "setVolume" value (default 1).
+		if(savedVolume == 0)
 		{
 			menu.audio.volume = 0;
 		}
 		else
 		{
-			menu.audio.volume = k;
+			menu.audio.volume = savedVolume;
 		}
 		// Values at open are kept so onClose can report only real on/off changes of music and
 		// sound.
@@ -233,19 +233,19 @@ public class s_SettingScreen : MonoBehaviour {
 		string sqlQuery = "SELECT SUM(status),SUM(totalRetry),SUM(levelTime),SUM(totalStar) FROM levelInfo where totalStar > 0";
 		dbcmd.CommandText = sqlQuery;
 		reader = dbcmd.ExecuteReader();
-		int val = 0;
+		int nullFound = 0;
 
 		while(reader.Read())
 		{
 			for (int i = 0; i <= reader.FieldCount - 1; i++) {
 				// One NULL column is enough to zero all shown statistics.
 				if (reader.IsDBNull(i)) {
-					val = 1;
+					nullFound = 1;
 					break;
 				}
 			}
 			
-			if(val == 1)
+			if(nullFound == 1)
 			{
 				txtLevelPlayed = 0;
 				txtTimePlayed = 0;
@@ -724,7 +724,7 @@ public class s_SettingScreen : MonoBehaviour {
 		yield return new WaitForSeconds(0.5f);
 
 		PlayerPrefs.SetFloat("setVolume",menu.audio.volume);
-		k= menu.audio.volume;
+		savedVolume= menu.audio.volume;
 		PlayerPrefs.SetFloat("setSliderPosition",storeSliderPosition.x);
 		
 		// Music and sound changes are reported only when the state crossed between off and on
