@@ -527,10 +527,10 @@ public class s_SettingScreen : MonoBehaviour {
 							// Without internet clicks are blocked and an alert popup opens; it is
 							// created with reset = false so it only informs.
 							allow_click = false;
-							GameObject p = (GameObject)Instantiate(Resources.Load("prefab/alertPopup"));
-							p.transform.position = new Vector3(p.transform.position.x, p.transform.position.y, -9.2f);
-							p.AddComponent<s_resetGame>();
-							p.GetComponent<s_resetGame>().reset = false;
+							GameObject alertPopup = (GameObject)Instantiate(Resources.Load("prefab/alertPopup"));
+							alertPopup.transform.position = new Vector3(alertPopup.transform.position.x, alertPopup.transform.position.y, -9.2f);
+							alertPopup.AddComponent<s_resetGame>();
+							alertPopup.GetComponent<s_resetGame>().reset = false;
 						}
 
 					}else if(hit.transform.gameObject.name == "btn_blood" && allow_click){
@@ -576,15 +576,15 @@ public class s_SettingScreen : MonoBehaviour {
 						// refresh its blood look at once.
 						if(scr_MC_Play.game_mode == 1)
 						{
-							scr_Saw[] s= FindObjectsOfType(typeof(scr_Saw)) as scr_Saw[];
-							if(s.Length > 0)
+							scr_Saw[] saw= FindObjectsOfType(typeof(scr_Saw)) as scr_Saw[];
+							if(saw.Length > 0)
 							{
-								foreach(scr_Saw s1 in s)
+								foreach(scr_Saw saw1 in saw)
 								{
-									s1.SendMessage("setBloodOpecity");
+									saw1.SendMessage("setBloodOpecity");
 								}
 							}
-							s = null;
+							saw = null;
 							
 							scr_Stick[] stick= FindObjectsOfType(typeof(scr_Stick)) as scr_Stick[];
 							if(stick.Length > 0)
@@ -642,11 +642,11 @@ public class s_SettingScreen : MonoBehaviour {
 							status_text.text = "Log In";
 							status_text.Commit ();
 							PlayGameServices.signOut ();
-							GameObject p1 = (GameObject)Instantiate (Resources.Load ("prefab/alertPopup"));
-							p1.AddComponent<s_notEnoughNote>().unit= "GPGSSignOut";
-							p1.GetComponent<s_notEnoughNote>().location=string.Empty;
+							GameObject alertPopup = (GameObject)Instantiate (Resources.Load ("prefab/alertPopup"));
+							alertPopup.AddComponent<s_notEnoughNote>().unit= "GPGSSignOut";
+							alertPopup.GetComponent<s_notEnoughNote>().location=string.Empty;
 							s_touch_handler.openPopupTime = .7f;
-							p1 = null;
+							alertPopup = null;
 
 							s_menu_scroll.do_click = 1;
 							s_menu_scroll.pop_up_Flag = true;
