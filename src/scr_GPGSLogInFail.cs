@@ -49,7 +49,7 @@ public class scr_GPGSLogInFail : MonoBehaviour
 			Touch touch = Input.GetTouch(0);
 			if(touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
 			{
-				Ray		ray=Camera.main.ScreenPointToRay ((Vector3)touch.position);
+				Ray		ray=Camera.main.ScreenPointToRay (touch.position);
 				RaycastHit	hit;
 				if(Physics.Raycast(ray,out hit))
 				{
