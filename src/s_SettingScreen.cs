@@ -636,7 +636,7 @@ public class s_SettingScreen : MonoBehaviour {
 							try{
 								// The main screen button may not exist, for instance in game mode
 								// 1, so failures are swallowed.
-								GameObject.Find ("menu").transform.FindChild ("main_screen").transform.FindChild ("btn_G+").gameObject.SetActive (true);
+								GameObject.Find ("menu").transform.FindChild ("main_screen").FindChild ("btn_G+").gameObject.SetActive (true);
 							}catch{}
 							status_text = GameObject.Find ("btn_google").transform.FindChild ("google_text").GetComponent<tk2dTextMesh> ();
 							status_text.text = "Log In";

@@ -81,7 +81,7 @@ public class s_loadScreen : MonoBehaviour
 				yield return new WaitForSeconds (1f);
 				
 				iTween.MoveTo (battery, iTween.Hash ("y", 8f, "time", 0.35f, "easeType", "linear"));
-				iTween.MoveTo (tip_box.gameObject, iTween.Hash ("y", -8f, "time", 0.35f, "easeType", "linear"));
+				iTween.MoveTo (tip_box, iTween.Hash ("y", -8f, "time", 0.35f, "easeType", "linear"));
 				
 				iTween.MoveTo (transform.FindChild ("icon").gameObject, iTween.Hash ("x", -20f, "time", 0.35f, "easeType", "linear"));
 				iTween.MoveTo (transform.FindChild ("rv_logo").gameObject, iTween.Hash ("y", -8f, "time", 0.35f, "easeType", "linear"));
@@ -91,7 +91,7 @@ public class s_loadScreen : MonoBehaviour
 				GameObject BG = GameObject.Find ("BG");
 				// Reparents the shared background into the menu so it survives this object's
 				// Destroy.
-				BG.transform.parent = GameObject.Find ("menu").transform.FindChild ("main_screen").FindChild ("main_design").FindChild ("bg_box").transform;
+				BG.transform.parent = GameObject.Find ("menu").transform.FindChild ("main_screen").FindChild ("main_design").FindChild ("bg_box");
 				BG.transform.localPosition = new Vector3 (0, 0.15f, 0);
 				yield return new WaitForSeconds (0.7f);
 				Resources.UnloadUnusedAssets ();

@@ -14,7 +14,7 @@ public class scr_GooglePlusGP : MonoBehaviour
         if (PlayerPrefs.GetInt("GoogleSignInGP", 0) == 1)
         {
             Destroy(transform.FindChild("reward").gameObject);
-			transform.FindChild("g+").transform.localPosition = new Vector3(0,-0.55f,-0.2f);
+			transform.FindChild("g+").localPosition = new Vector3(0,-0.55f,-0.2f);
 		}
 	}
 	
