@@ -12,15 +12,15 @@ public class FileEncryptor : MonoBehaviour {
         try {
             keyArray = Encoding.UTF8.GetBytes("YOUR_32_CHARACTER_ENCRYPTION_KEY");
             toEncryptArray = Encoding.UTF8.GetBytes(toEncrypt);
-            var tdes = new RijndaelManaged();
-            tdes.Key = keyArray;
-            tdes.Mode = CipherMode.ECB;
-            tdes.Padding = PaddingMode.PKCS7;
+            var rijndael = new RijndaelManaged();
+            rijndael.Key = keyArray;
+            rijndael.Mode = CipherMode.ECB;
+            rijndael.Padding = PaddingMode.PKCS7;
 
-            ICryptoTransform cTransform = tdes.CreateEncryptor();
+            ICryptoTransform cTransform = rijndael.CreateEncryptor();
             byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
             cTransform.Dispose();
-            tdes.Clear();
+            rijndael.Clear();
             return Convert.ToBase64String(resultArray, 0, resultArray.Length);
         } catch(FormatException fe) {
             return toEncrypt;
@@ -35,15 +35,15 @@ public class FileEncryptor : MonoBehaviour {
         try {
             keyArray = Encoding.UTF8.GetBytes("YOUR_32_CHARACTER_ENCRYPTION_KEY");
             toDecryptArray = Convert.FromBase64String(toDecrypt);
-            var tdes = new RijndaelManaged();
-            tdes.Key = keyArray;
-            tdes.Mode = CipherMode.ECB;
-            tdes.Padding = PaddingMode.PKCS7;
+            var rijndael = new RijndaelManaged();
+            rijndael.Key = keyArray;
+            rijndael.Mode = CipherMode.ECB;
+            rijndael.Padding = PaddingMode.PKCS7;
 
-            ICryptoTransform cTransform = tdes.CreateDecryptor();
+            ICryptoTransform cTransform = rijndael.CreateDecryptor();
             byte[] resultArray = cTransform.TransformFinalBlock(toDecryptArray, 0, toDecryptArray.Length);
             cTransform.Dispose();
-            tdes.Clear();
+            rijndael.Clear();
             return Encoding.UTF8.GetString(resultArray);
         } catch(FormatException fe) {
             return toDecrypt;
