@@ -445,10 +445,10 @@ public class CloudDataController : MonoBehaviour {
 		dbcmd = s_mainCamera.dbcon.CreateCommand();
 		dbcmd.CommandText = sql;
 		IDataReader reader = dbcmd.ExecuteReader();
-		int dd=0;
+		int replaced=0;
 		while(reader.Read()) 
 		{
-			if(dd<goalToComplete.Count)
+			if(replaced<goalToComplete.Count)
 			{
 				if(s_mainCamera.mlist_notCompletedGoals.Any(p=> p.id == reader.GetInt32(0)))
 				{
@@ -456,9 +456,9 @@ public class CloudDataController : MonoBehaviour {
 				}
 				else
 				{
-				s_mainCamera.mlist_notCompletedGoals.RemoveAt(goalToComplete[dd]);
-				s_mainCamera.mlist_notCompletedGoals.Insert(goalToComplete[dd],new goals(reader.GetInt32(0),reader.GetString(1),reader.GetString(2),reader.GetInt32(3),reader.GetInt32(4),reader.GetInt32(5),reader.GetString(6),reader.GetInt32(7),reader.GetInt32(8), 0 ,reader.GetString(9),reader.GetString(10)));
-				dd++;
+				s_mainCamera.mlist_notCompletedGoals.RemoveAt(goalToComplete[replaced]);
+				s_mainCamera.mlist_notCompletedGoals.Insert(goalToComplete[replaced],new goals(reader.GetInt32(0),reader.GetString(1),reader.GetString(2),reader.GetInt32(3),reader.GetInt32(4),reader.GetInt32(5),reader.GetString(6),reader.GetInt32(7),reader.GetInt32(8), 0 ,reader.GetString(9),reader.GetString(10)));
+				replaced++;
 				}
 			}
 		} 
