@@ -21,7 +21,7 @@ public class s_SettingScreen : MonoBehaviour {
 	int txtStarCollected;
 	int txtLevelFailed;
 	float txtTimePlayed;
-	float k;
+	float savedVolume;
 	float sliderPosition;
 	
 	// variable to store sound  status
@@ -29,7 +29,7 @@ public class s_SettingScreen : MonoBehaviour {
 	public static int music_status;
 	private bool allow_click;
 	private Vector3 storeSliderPosition;
-	private float printvar;
+	private float savedSliderPosition;
 	private tk2dTextMesh status_text;
 	private IDbCommand dbcmd;
 	private IDataReader reader;
@@ -59,7 +59,7 @@ public class s_SettingScreen : MonoBehaviour {
 		get_Data ();
 		
 		menu = GameObject.Find("menu");
-		k = PlayerPrefs.GetFloat("setVolume",1);
+		savedVolume = PlayerPrefs.GetFloat("setVolume",1);
 		
 		sliderPosition = PlayerPrefs.GetFloat("setSliderPosition",9.47f);
 		// A saved position of exactly 0 skips restoring both slider and volume; the default 9.47
@@ -69,17 +69,17 @@ public class s_SettingScreen : MonoBehaviour {
 			setSoundSlider();
 		}
 		
-		printvar = PlayerPrefs.GetFloat("setSliderPosition",9.47f);
-		storeSliderPosition = new Vector3(printvar, sliderContainer.transform.position.y, sliderContainer.transform.position.z);
+		savedSliderPosition = PlayerPrefs.GetFloat("setSliderPosition",9.47f);
+		storeSliderPosition = new Vector3(savedSliderPosition, sliderContainer.transform.position.y, sliderContainer.transform.position.z);
 		
-		// Both branches assign k, so the volume equals the saved "setVolume" value (default 1).
-		if(k == 0)
+		// Both branches set the volume to savedVolume, the saved "setVolume" value (default 1).
+		if(savedVolume == 0)
 		{
 			menu.audio.volume = 0;
 		}
 		else
 		{
-			menu.audio.volume = k;
+			menu.audio.volume = savedVolume;
 		}
 		// Values at open are kept so onClose can report only real on/off changes of music and
 		// sound.
@@ -233,19 +233,19 @@ public class s_SettingScreen : MonoBehaviour {
 		string sqlQuery = "SELECT SUM(status),SUM(totalRetry),SUM(levelTime),SUM(totalStar) FROM levelInfo where totalStar > 0";
 		dbcmd.CommandText = sqlQuery;
 		reader = dbcmd.ExecuteReader();
-		int val = 0;
+		int nullFound = 0;
 
 		while(reader.Read())
 		{
 			for (int i = 0; i <= reader.FieldCount - 1; i++) {
 				// One NULL column is enough to zero all shown statistics.
 				if (reader.IsDBNull(i)) {
-					val = 1;
+					nullFound = 1;
 					break;
 				}
 			}
 			
-			if(val == 1)
+			if(nullFound == 1)
 			{
 				txtLevelPlayed = 0;
 				txtTimePlayed = 0;
@@ -288,10 +288,10 @@ public class s_SettingScreen : MonoBehaviour {
 		txtTimePlayed2.Commit();
 		txtTimePlayed2=null;
 		
-		tk2dTextMesh txtTimePlayed3 = transform.FindChild("zombies_killed").FindChild("txtzombiesKilled").GetComponent<tk2dTextMesh>();
-		txtTimePlayed3.text = PlayerPrefs.GetInt("TotalKilledZombie",0).ToString();
-		txtTimePlayed3.Commit();
-		txtTimePlayed3=null;
+		tk2dTextMesh txtZombiesKilled = transform.FindChild("zombies_killed").FindChild("txtzombiesKilled").GetComponent<tk2dTextMesh>();
+		txtZombiesKilled.text = PlayerPrefs.GetInt("TotalKilledZombie",0).ToString();
+		txtZombiesKilled.Commit();
+		txtZombiesKilled=null;
 		
 	}
 	
@@ -399,13 +399,13 @@ public class s_SettingScreen : MonoBehaviour {
 							sound_status = 0;
 							Camera.main.audio.volume = 0;
 							Camera.main.audio.enabled = false;
-							tk2dSprite btnZombiesSprite = GameObject.Find("sound_icon").GetComponent<tk2dSprite>();
-							btnZombiesSprite.spriteId=btnZombiesSprite.GetSpriteIdByName("off-switch");
-							status_text = btnZombiesSprite.transform.FindChild("txt_status").GetComponent<tk2dTextMesh>();
+							tk2dSprite sound_sprite = GameObject.Find("sound_icon").GetComponent<tk2dSprite>();
+							sound_sprite.spriteId=sound_sprite.GetSpriteIdByName("off-switch");
+							status_text = sound_sprite.transform.FindChild("txt_status").GetComponent<tk2dTextMesh>();
 							status_text.text =  "OFF";
 							status_text.Commit();
 							status_text = null;
-							btnZombiesSprite=null;
+							sound_sprite=null;
 							PlayerPrefs.SetInt("setSoundStatus",0);
 						}
 						else if(sound_status == 0)
@@ -413,13 +413,13 @@ public class s_SettingScreen : MonoBehaviour {
 							sound_status = 1;
 							Camera.main.audio.volume = 1;
 							Camera.main.audio.enabled = true;
-							tk2dSprite btnZombiesSprite = GameObject.Find("sound_icon").GetComponent<tk2dSprite>();
-							btnZombiesSprite.spriteId=btnZombiesSprite.GetSpriteIdByName("on-switch");
-							status_text = btnZombiesSprite.transform.FindChild("txt_status").GetComponent<tk2dTextMesh>();
+							tk2dSprite sound_sprite = GameObject.Find("sound_icon").GetComponent<tk2dSprite>();
+							sound_sprite.spriteId=sound_sprite.GetSpriteIdByName("on-switch");
+							status_text = sound_sprite.transform.FindChild("txt_status").GetComponent<tk2dTextMesh>();
 							status_text.text =  "ON";
 							status_text.Commit();
 							status_text = null;
-							btnZombiesSprite=null;
+							sound_sprite=null;
 							PlayerPrefs.SetInt("setSoundStatus",1);
 						}
 					}else if (hit.transform.gameObject.name=="btn_brag" && allow_click) {
@@ -527,10 +527,10 @@ public class s_SettingScreen : MonoBehaviour {
 							// Without internet clicks are blocked and an alert popup opens; it is
 							// created with reset = false so it only informs.
 							allow_click = false;
-							GameObject p = (GameObject)Instantiate(Resources.Load("prefab/alertPopup"));
-							p.transform.position = new Vector3(p.transform.position.x, p.transform.position.y, -9.2f);
-							p.AddComponent<s_resetGame>();
-							p.GetComponent<s_resetGame>().reset = false;
+							GameObject alertPopup = (GameObject)Instantiate(Resources.Load("prefab/alertPopup"));
+							alertPopup.transform.position = new Vector3(alertPopup.transform.position.x, alertPopup.transform.position.y, -9.2f);
+							alertPopup.AddComponent<s_resetGame>();
+							alertPopup.GetComponent<s_resetGame>().reset = false;
 						}
 
 					}else if(hit.transform.gameObject.name == "btn_blood" && allow_click){
@@ -576,15 +576,15 @@ public class s_SettingScreen : MonoBehaviour {
 						// refresh its blood look at once.
 						if(scr_MC_Play.game_mode == 1)
 						{
-							scr_Saw[] s= FindObjectsOfType(typeof(scr_Saw)) as scr_Saw[];
-							if(s.Length > 0)
+							scr_Saw[] saw= FindObjectsOfType(typeof(scr_Saw)) as scr_Saw[];
+							if(saw.Length > 0)
 							{
-								foreach(scr_Saw s1 in s)
+								foreach(scr_Saw saw1 in saw)
 								{
-									s1.SendMessage("setBloodOpecity");
+									saw1.SendMessage("setBloodOpecity");
 								}
 							}
-							s = null;
+							saw = null;
 							
 							scr_Stick[] stick= FindObjectsOfType(typeof(scr_Stick)) as scr_Stick[];
 							if(stick.Length > 0)
@@ -636,17 +636,17 @@ public class s_SettingScreen : MonoBehaviour {
 							try{
 								// The main screen button may not exist, for instance in game mode
 								// 1, so failures are swallowed.
-								GameObject.Find ("menu").transform.FindChild ("main_screen").transform.FindChild ("btn_G+").gameObject.SetActive (true);
+								GameObject.Find ("menu").transform.FindChild ("main_screen").FindChild ("btn_G+").gameObject.SetActive (true);
 							}catch{}
 							status_text = GameObject.Find ("btn_google").transform.FindChild ("google_text").GetComponent<tk2dTextMesh> ();
 							status_text.text = "Log In";
 							status_text.Commit ();
 							PlayGameServices.signOut ();
-							GameObject p1 = (GameObject)Instantiate (Resources.Load ("prefab/alertPopup"));
-							p1.AddComponent<s_notEnoughNote>().unit= "GPGSSignOut";
-							p1.GetComponent<s_notEnoughNote>().location=string.Empty;
+							GameObject alertPopup = (GameObject)Instantiate (Resources.Load ("prefab/alertPopup"));
+							alertPopup.AddComponent<s_notEnoughNote>().unit= "GPGSSignOut";
+							alertPopup.GetComponent<s_notEnoughNote>().location=string.Empty;
 							s_touch_handler.openPopupTime = .7f;
-							p1 = null;
+							alertPopup = null;
 
 							s_menu_scroll.do_click = 1;
 							s_menu_scroll.pop_up_Flag = true;
@@ -724,7 +724,7 @@ public class s_SettingScreen : MonoBehaviour {
 		yield return new WaitForSeconds(0.5f);
 
 		PlayerPrefs.SetFloat("setVolume",menu.audio.volume);
-		k= menu.audio.volume;
+		savedVolume= menu.audio.volume;
 		PlayerPrefs.SetFloat("setSliderPosition",storeSliderPosition.x);
 		
 		// Music and sound changes are reported only when the state crossed between off and on

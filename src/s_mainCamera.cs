@@ -53,8 +53,7 @@ public class s_mainCamera : MonoBehaviour
 			PlayerPrefs.SetInt("TotalEnergy", FullEnergy);
 			Coins = 0;
 			Gems = 0;
-			// The literal 10 matches FullEnergy only while FullEnergy stays 10.
-			energy = 10;
+			energy = FullEnergy;
 			
 			PlayerPrefs.SetInt("episod_1_status",1);
 			PlayerPrefs.SetInt("episod_1_star", 0);
@@ -72,8 +71,8 @@ public class s_mainCamera : MonoBehaviour
 			StartCoroutine(setServerTime());
 			PlayerPrefs.SetString("LoadBefore", "true");
 			
-			int setSoundStatus = 1;
-			Camera.main.SendMessage("setBloodOpecity",setSoundStatus);
+			int bloodStatus = 1;
+			Camera.main.SendMessage("setBloodOpecity",bloodStatus);
 			
 			clearData=1;
 			
@@ -163,7 +162,7 @@ public class s_mainCamera : MonoBehaviour
 		
 		while (reader.Read())
 		{
-			mlist_zombie.Add(new zombie_count((int)reader.GetInt16(0),(int)reader.GetInt16(1)));
+			mlist_zombie.Add(new zombie_count(reader.GetInt16(0),reader.GetInt16(1)));
 			
 		}
 		// clean up
@@ -359,13 +358,13 @@ public class s_mainCamera : MonoBehaviour
 		{
 			// Column 9 of the goal constructor is fixed at 0. Reader columns 9 and 10 are passed
 			// as the last two strings, so the table's column order must match this call.
-			mlist_notCompletedGoals.Add(new goals((int)reader.GetInt32(0),reader.GetString(1),
-			                                      reader.GetString(2),(int)reader.GetInt32(3),
-			                                      (int)reader.GetInt32(4),(int)reader.GetInt32(5),
-			                                      reader.GetString(6),(int)reader.GetInt32(7),
-			                                      (int)reader.GetInt32(8),(int)0,
-			                                      (string)reader.GetString(9),		
-			                                      (string)reader.GetString(10)));
+			mlist_notCompletedGoals.Add(new goals(reader.GetInt32(0),reader.GetString(1),
+			                                      reader.GetString(2),reader.GetInt32(3),
+			                                      reader.GetInt32(4),reader.GetInt32(5),
+			                                      reader.GetString(6),reader.GetInt32(7),
+			                                      reader.GetInt32(8),0,
+			                                      reader.GetString(9),		
+			                                      reader.GetString(10)));
 		}
 		
 		reader.Close();
@@ -441,7 +440,7 @@ public class s_mainCamera : MonoBehaviour
 				// list may go unupdated on that call.
 				if(temp.shortName=="coinsCollect5000" && temp.currentValue<temp.limit)
 				{
-					temp.currentValue+=(int)collectedCoins;
+					temp.currentValue+=collectedCoins;
 					if(temp.currentValue>=temp.limit)
 					{
 						Camera.main.SendMessage("goal_Complete",mlist_notCompletedGoals.IndexOf(temp));		
@@ -450,7 +449,7 @@ public class s_mainCamera : MonoBehaviour
 				}
 				else if(temp.shortName=="coinsCollect10000" && temp.currentValue<temp.limit)
 				{
-					temp.currentValue+=(int)collectedCoins;
+					temp.currentValue+=collectedCoins;
 					if(temp.currentValue>=temp.limit)
 					{
 						Camera.main.SendMessage("goal_Complete",mlist_notCompletedGoals.IndexOf(temp));		
@@ -752,8 +751,7 @@ public class s_mainCamera : MonoBehaviour
 			// LocalTime holds the string form of DateTime.ToBinary(). Convert.ToInt64 throws if
 			// the key is missing or empty, so every path that reaches here must have written
 			// LocalTime before.
-			long temp = Convert.ToInt64(PlayerPrefs.GetString("LocalTime"));
-			DateTime server_Old = DateTime.FromBinary(temp);
+			DateTime server_Old = DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString("LocalTime")));
 			TimeSpan diff = server_New.Subtract(server_Old);
 			
 			if(diff.TotalSeconds>initialtimer)
