@@ -34,9 +34,9 @@ public class s_menu : MonoBehaviour {
 	// Use this for initialization
 	
 	void Start () {
-		rays = GameObject.Find("rays").transform.gameObject;
+		rays = GameObject.Find("rays");
 		arrow = transform.FindChild("main_design").FindChild("arrow").gameObject;	
-		raysParticle = GameObject.Find("raysParticle").transform.gameObject;
+		raysParticle = GameObject.Find("raysParticle");
 		FB_Mail = transform.FindChild("btn_fbmail").gameObject;
 		
 		// Makes the next Update run onActive once, so the map state is built after every other
@@ -334,8 +334,8 @@ public class s_menu : MonoBehaviour {
 		
 		episod_unlocked = false;
 		
-		GameObject anim = GameObject.Find("episod_"+last_played_episod);
-		GameObject lock_image = anim.transform.FindChild("lock_image").transform.gameObject;
+		GameObject episod_tile = GameObject.Find("episod_"+last_played_episod);
+		GameObject lock_image = episod_tile.transform.FindChild("lock_image").gameObject;
 		
 		iTween.ScaleTo(lock_image,iTween.Hash("x",1.5f,"y",1.5f,"time",0.3f));
 		
@@ -343,7 +343,7 @@ public class s_menu : MonoBehaviour {
 		iTween.ScaleTo(lock_image,iTween.Hash("x",0f,"y",0f,"time",0.6f));
 		yield return new WaitForSeconds(0.6f);
 		
-		StartCoroutine(start_anim2(anim));
+		StartCoroutine(start_anim2(episod_tile));
 		rays.active = false;
 		arrow.SetActive(false);
 		raysParticle.SetActive(false);
@@ -367,7 +367,7 @@ public class s_menu : MonoBehaviour {
 		
 		arrow.SetActive(true);
 		
-        anim = null;
+        episod_tile = null;
         lock_image = null;
 		callLevelScreen();
 	}
@@ -415,8 +415,8 @@ public class s_menu : MonoBehaviour {
 		iTween.FadeTo(go,iTween.Hash("a",0.4f,"time",0.3f,"ignoretimescale",true,"easeType","linear"));
 		yield return new WaitForSeconds(0.4f);
 		
-		go.renderer.material.mainTexture = (Texture)((Texture2D)
-			Resources.Load("gameplay_material/Labs/Lab Images/episod-"+PlayerPrefs.GetInt("active_episod")+"-1"));
+		go.renderer.material.mainTexture = (Texture2D)
+			Resources.Load("gameplay_material/Labs/Lab Images/episod-"+PlayerPrefs.GetInt("active_episod")+"-1");
 		
 		iTween.FadeTo(go,iTween.Hash("a",1.0f,"time",0.3f,"ignoretimescale",true,"easeType","linear"));
 		yield break;
@@ -430,8 +430,8 @@ public class s_menu : MonoBehaviour {
 	/// </summary>
 	IEnumerator SetTimer () {
 		
-		energy_time = GameObject.Find("menu").transform.FindChild("btn_energy").transform.FindChild("text_energy_time").GetComponent<tk2dTextMesh>();
-		energy_text = GameObject.Find("menu").transform.FindChild("btn_energy").transform.FindChild("text_energy").GetComponent<tk2dTextMesh>();
+		energy_time = GameObject.Find("menu").transform.FindChild("btn_energy").FindChild("text_energy_time").GetComponent<tk2dTextMesh>();
+		energy_text = GameObject.Find("menu").transform.FindChild("btn_energy").FindChild("text_energy").GetComponent<tk2dTextMesh>();
 		
 		if(s_mainCamera.energy < s_mainCamera.FullEnergy)
 		{
@@ -612,23 +612,23 @@ public class s_menu : MonoBehaviour {
 			// share one value.
 			if(episod_to_unlock == 2)
 			{
-				iTween.MoveTo(transform.FindChild("main_design").transform.gameObject,iTween.Hash("x",-0.32f,"time",0.8f));
+				iTween.MoveTo(transform.FindChild("main_design").gameObject,iTween.Hash("x",-0.32f,"time",0.8f));
 			}
 			else if(episod_to_unlock == 3)
 			{
-				iTween.MoveTo(transform.FindChild("main_design").transform.gameObject,iTween.Hash("x",-7.1f,"time",0.8f));
+				iTween.MoveTo(transform.FindChild("main_design").gameObject,iTween.Hash("x",-7.1f,"time",0.8f));
 			}
 			else if(episod_to_unlock > 3 && episod_to_unlock < 5)
 			{
-				iTween.MoveTo(transform.FindChild("main_design").transform.gameObject,iTween.Hash("x",-15.0f,"time",0.8f));
+				iTween.MoveTo(transform.FindChild("main_design").gameObject,iTween.Hash("x",-15.0f,"time",0.8f));
 			}
 			else if(episod_to_unlock >= 5 && episod_to_unlock < 6)
 			{
-				iTween.MoveTo(transform.FindChild("main_design").transform.gameObject,iTween.Hash("x",-19.3f,"time",0.8f));
+				iTween.MoveTo(transform.FindChild("main_design").gameObject,iTween.Hash("x",-19.3f,"time",0.8f));
 			}
 			else if(episod_to_unlock >= 6)
 			{
-				iTween.MoveTo(transform.FindChild("main_design").transform.gameObject,iTween.Hash("x",-28.0f,"time",0.8f));
+				iTween.MoveTo(transform.FindChild("main_design").gameObject,iTween.Hash("x",-28.0f,"time",0.8f));
 			}
 			
 			// Starts the unlock sequence, which ends by opening the level list.
@@ -649,27 +649,27 @@ public class s_menu : MonoBehaviour {
 				s_menu_scroll.do_click = 0;
 				// Snaps to the episode 1 view first, so the pan below always starts from the left
 				// edge.
-				transform.FindChild("main_design").transform.position = new Vector3(-0.32f,transform.FindChild("main_design").transform.position.y,0);
+				transform.FindChild("main_design").position = new Vector3(-0.32f,transform.FindChild("main_design").position.y,0);
 				
 				if(episod_to_unlock == 2)
 				{
-					iTween.MoveTo(transform.FindChild("main_design").transform.gameObject,iTween.Hash("x",-0.32,"time",0.8f));
+					iTween.MoveTo(transform.FindChild("main_design").gameObject,iTween.Hash("x",-0.32,"time",0.8f));
 				}
 				else if(episod_to_unlock == 3)
 				{
-					iTween.MoveTo(transform.FindChild("main_design").transform.gameObject,iTween.Hash("x",-7.1f,"time",0.8f));
+					iTween.MoveTo(transform.FindChild("main_design").gameObject,iTween.Hash("x",-7.1f,"time",0.8f));
 				}
 				else if(episod_to_unlock > 3 && episod_to_unlock < 5)
 				{
-					iTween.MoveTo(transform.FindChild("main_design").transform.gameObject,iTween.Hash("x",-15.0f,"time",0.8f));
+					iTween.MoveTo(transform.FindChild("main_design").gameObject,iTween.Hash("x",-15.0f,"time",0.8f));
 				}
 				else if(episod_to_unlock >= 5 && episod_to_unlock < 6)
 				{
-					iTween.MoveTo(transform.FindChild("main_design").transform.gameObject,iTween.Hash("x",-19.3f,"time",0.8f));
+					iTween.MoveTo(transform.FindChild("main_design").gameObject,iTween.Hash("x",-19.3f,"time",0.8f));
 				}
 				else if(episod_to_unlock >= 6)
 				{
-					iTween.MoveTo(transform.FindChild("main_design").transform.gameObject,iTween.Hash("x",-28.0f,"time",0.8f));
+					iTween.MoveTo(transform.FindChild("main_design").gameObject,iTween.Hash("x",-28.0f,"time",0.8f));
 				}
 				
 			}
@@ -692,7 +692,7 @@ public class s_menu : MonoBehaviour {
 		if(s_mainCamera.energy == 0) {
 		yield return new WaitForSeconds(1.0f);
 		pop_up = (GameObject)PoolManager.Spawn ("0_energy_popup");
-		pop_up.transform.FindChild("sprite").transform.FindChild("redArrow").gameObject.SetActive(false);
+		pop_up.transform.FindChild("sprite").FindChild("redArrow").gameObject.SetActive(false);
 		
 		pop_up.transform.position = new Vector3(-0.57f, 0.35f, -1.0f);
 		pop_up.transform.FindChild("taptoconti").localPosition = new Vector3(pop_up.transform.FindChild("taptoconti").localPosition.x , pop_up.transform.FindChild("taptoconti").localPosition.y , -3.1f);
