@@ -58,9 +58,9 @@ public class s_menu_scroll : MonoBehaviour {
 		scr_MC_Play.game_mode = 0;
 		this.transform.parent.SendMessage("count_star");
 		Camera.main.audio.volume = 1;
-		GameObject.Find("menu").transform.FindChild("buttons").transform.localPosition = new Vector3(-0.681f,0.62f,0f);
+		GameObject.Find("menu").transform.FindChild("buttons").localPosition = new Vector3(-0.681f,0.62f,0f);
 				
-		GameObject go2;
+		GameObject pipe;
 		GameObject go = GameObject.Find("episod_1");
 		// Lab 1 is never locked, so it always gets the unlocked image and sits outside the loop.
 		go.renderer.material.mainTexture = Resources.Load("gameplay_material/Labs/Lab Images/episod-1-1") as Texture2D;
@@ -78,29 +78,29 @@ public class s_menu_scroll : MonoBehaviour {
 				go.transform.FindChild("lock_image").gameObject.SetActive(false);
 				go.transform.FindChild("btn_star_" + i).gameObject.SetActive(true);
 				// Pipe i-1 joins lab i-1 to lab i, so it is shown only when lab i is unlocked.
-				go2 = GameObject.Find("pipe_" + (i - 1));				
-				if(go2!=null)
+				pipe = GameObject.Find("pipe_" + (i - 1));				
+				if(pipe!=null)
 				{
-					Vector3 euler=go2.transform.localEulerAngles;
+					Vector3 euler=pipe.transform.localEulerAngles;
 					// For a pipe that is not at zero Y rotation, children are also moved to z 0.1
 					// in local space.
 					if(euler.y==0)
 					{
-						foreach (Transform child in go2.transform) 
+						foreach (Transform child in pipe.transform) 
 						{
 							child.gameObject.SetActive(true);
 						}
 					}
 					else
 					{
-						foreach (Transform child in go2.transform) 
+						foreach (Transform child in pipe.transform) 
 						{
 							child.gameObject.SetActive(true);
-							child.transform.localPosition=new Vector3(child.transform.localPosition.x,child.transform.localPosition.y,0.1f);
+							child.localPosition=new Vector3(child.localPosition.x,child.localPosition.y,0.1f);
 						}
 					}
 				}
-				go2=null;
+				pipe=null;
 			}							
 			else{
 				try{
@@ -108,15 +108,15 @@ public class s_menu_scroll : MonoBehaviour {
 				}catch{}
 					go.transform.FindChild("lock_image").gameObject.SetActive(true);
 					go.transform.FindChild("btn_star_" + i).gameObject.SetActive(false);
-					go2 = GameObject.Find("pipe_" + (i - 1));
-					if(go2!=null)
+					pipe = GameObject.Find("pipe_" + (i - 1));
+					if(pipe!=null)
 					{
-                            foreach (Transform child in go2.transform)
+                            foreach (Transform child in pipe.transform)
                             {
                                 child.gameObject.SetActive(false);
                             }
 					}
-					go2=null;
+					pipe=null;
 			}
 					go = null;
 		}	
@@ -124,15 +124,15 @@ public class s_menu_scroll : MonoBehaviour {
 		 // Lab 8 always shows the coming-soon image and its incoming pipe stays hidden.
 		 go = GameObject.Find("episod_8");
                 go.renderer.material.mainTexture = Resources.Load("gameplay_material/Labs/Lab Images/coming-soon") as Texture2D;
-                go2 = GameObject.Find("pipe_7");
-                if (go2 != null)
+                pipe = GameObject.Find("pipe_7");
+                if (pipe != null)
                 {
-                    foreach (Transform child in go2.transform)
+                    foreach (Transform child in pipe.transform)
                     {
                         child.gameObject.SetActive(false);
                     }
                 }
-                go2 = null;
+                pipe = null;
                 go=null;
 		
 		pop_up_Flag = false;
@@ -190,7 +190,7 @@ public class s_menu_scroll : MonoBehaviour {
 		GameObject go;
         for (int i = 2; i <= 7; i++)
         {
-            go = gameObject.transform.FindChild("episod_" + i).transform.FindChild("FB_Dialog").gameObject;			
+            go = gameObject.transform.FindChild("episod_" + i).FindChild("FB_Dialog").gameObject;			
 			foreach (Transform child in go.transform) 
 			{
 				UnityEngine.Object.Destroy(child.gameObject);
@@ -204,7 +204,7 @@ public class s_menu_scroll : MonoBehaviour {
 	/// </summary>
 	private void FB_Update_Record_Lab () {
 			Destory_FBDialog_Child();	
-                GameObject go,go2;
+                GameObject go,friendDialog;
 				
 				// Friends above the player's last level are clamped to it, so locked labs never
 				// reveal friends ahead of the player. This changes the shared fbModule.data
@@ -221,7 +221,7 @@ public class s_menu_scroll : MonoBehaviour {
 
 				for (int i = 2; i <= 7; i++)
 				{
-					go = gameObject.transform.FindChild("episod_" + i).transform.FindChild("FB_Dialog").gameObject;
+					go = gameObject.transform.FindChild("episod_" + i).FindChild("FB_Dialog").gameObject;
 
 						// Friends appear only on locked labs, and only when a user id is known.
 						if (PlayerPrefs.GetInt("episod_" + i + "_status") == 0 && fbModule.me != "0")
@@ -236,29 +236,29 @@ public class s_menu_scroll : MonoBehaviour {
 								// One friend gets a photo and level dialog; two or more get a
 								// dialog with just the count.
 								if(friendCount == 1) {
-										go2 = (GameObject)Instantiate(Resources.Load("FB_Prefeb/FB_Lab_Friend"));
+										friendDialog = (GameObject)Instantiate(Resources.Load("FB_Prefeb/FB_Lab_Friend"));
 										// The FBLabDialog_ prefix on the count dialog is what
 										// Update's raycast checks to open the friends list.
-										go2.name = "FBLabDialogF_" + i;
-										go2.transform.position = go.transform.position;
-										go2.transform.parent = go.transform;
+										friendDialog.name = "FBLabDialogF_" + i;
+										friendDialog.transform.position = go.transform.position;
+										friendDialog.transform.parent = go.transform;
 									
 									foreach(fbModule.FacebookFriendsData f in friends) {
 										if(f.isImageLoaded) {
-											go2.transform.FindChild("FB_FR_Img").gameObject.SetActive(true);
-											go2.transform.FindChild("FB_FR_Img").renderer.material.mainTexture = (Texture)f.photoTexture;
+											friendDialog.transform.FindChild("FB_FR_Img").gameObject.SetActive(true);
+											friendDialog.transform.FindChild("FB_FR_Img").renderer.material.mainTexture = f.photoTexture;
 										}
-										go2.transform.FindChild("txt_FB_Level").GetComponent<tk2dTextMesh>().text = f.level.ToString();
-										go2.transform.FindChild("txt_FB_Level").GetComponent<tk2dTextMesh>().Commit();
+										friendDialog.transform.FindChild("txt_FB_Level").GetComponent<tk2dTextMesh>().text = f.level.ToString();
+										friendDialog.transform.FindChild("txt_FB_Level").GetComponent<tk2dTextMesh>().Commit();
 									}
 								}
 								else {
-									go2 = (GameObject)Instantiate(Resources.Load("FB_Prefeb/FB_Lab_FriendCount"));
-									go2.name = "FBLabDialog_" + i;
-									go2.transform.position = go.transform.position;
-									go2.transform.parent = go.transform;
-									go2.transform.FindChild("txt_FB_FR_List").GetComponent<tk2dTextMesh>().text = friendCount.ToString();
-									go2.transform.FindChild("txt_FB_FR_List").GetComponent<tk2dTextMesh>().Commit();
+									friendDialog = (GameObject)Instantiate(Resources.Load("FB_Prefeb/FB_Lab_FriendCount"));
+									friendDialog.name = "FBLabDialog_" + i;
+									friendDialog.transform.position = go.transform.position;
+									friendDialog.transform.parent = go.transform;
+									friendDialog.transform.FindChild("txt_FB_FR_List").GetComponent<tk2dTextMesh>().text = friendCount.ToString();
+									friendDialog.transform.FindChild("txt_FB_FR_List").GetComponent<tk2dTextMesh>().Commit();
 								}
 							}
 						}
