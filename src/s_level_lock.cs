@@ -39,16 +39,16 @@ public class s_level_lock : MonoBehaviour
 				// and not every frame.
 				if (level_flag) {		
 						if (s_SettingScreen.music_status == 1) {
-								GameObject obj_main = GameObject.Find ("menu");
+								GameObject menu = GameObject.Find ("menu");
 								// Switches back to the menu track when audio is off or the
 								// gameplay track is still loaded, and skips the restart when the
 								// menu track is already playing.
-								if (!obj_main.audio.enabled || obj_main.audio.clip.name.Contains ("GameplayBG-ZR")) {
-										obj_main.audio.enabled = true;
-										if (!obj_main.audio.clip.name.Contains ("MainScreenBG")) {
-												obj_main.audio.clip = (AudioClip)Resources.Load ("MainScreenBG");
-												obj_main.audio.Play ();
-												obj_main = null;
+								if (!menu.audio.enabled || menu.audio.clip.name.Contains ("GameplayBG-ZR")) {
+										menu.audio.enabled = true;
+										if (!menu.audio.clip.name.Contains ("MainScreenBG")) {
+												menu.audio.clip = (AudioClip)Resources.Load ("MainScreenBG");
+												menu.audio.Play ();
+												menu = null;
 										}
 								}
 								Camera.main.audio.volume = 1;
@@ -60,8 +60,8 @@ public class s_level_lock : MonoBehaviour
 
 		IEnumerator SetTimer ()
 		{
-				tk2dTextMesh energy_time = GameObject.Find ("menu").transform.FindChild ("btn_energy").transform.FindChild ("text_energy_time").GetComponent<tk2dTextMesh> ();
-				tk2dTextMesh energy_value = GameObject.Find ("menu").transform.FindChild ("btn_energy").transform.FindChild ("text_energy").GetComponent<tk2dTextMesh> ();		
+				tk2dTextMesh energy_time = GameObject.Find ("menu").transform.FindChild ("btn_energy").FindChild ("text_energy_time").GetComponent<tk2dTextMesh> ();
+				tk2dTextMesh energy_value = GameObject.Find ("menu").transform.FindChild ("btn_energy").FindChild ("text_energy").GetComponent<tk2dTextMesh> ();		
 				// When energy is already full the countdown loop is never entered and only the
 				// final label update runs.
 				if (s_mainCamera.energy < s_mainCamera.FullEnergy) {
@@ -119,7 +119,7 @@ public class s_level_lock : MonoBehaviour
                 
 				s_menu_scroll.do_click = 0;
                 
-				GameObject.Find ("menu").transform.FindChild ("buttons").transform.position = new Vector3 (0.73f, 0.62f, 0);
+				GameObject.Find ("menu").transform.FindChild ("buttons").position = new Vector3 (0.73f, 0.62f, 0);
                 
 				// Index of the next level_N child to fill, advanced once per database row.
 				child_val = 0;
@@ -158,38 +158,38 @@ public class s_level_lock : MonoBehaviour
 				// order, since row k fills child k.
 				while (reader.Read () && child_val < 20) {
 						/*_====================== LAST UNLOCKED LEVEL  ======================_*/
-						int check_value = reader.GetInt16 (0);
+						int status = reader.GetInt16 (0);
 						totalStarInEpisode += reader.GetInt16 (1);
 						int totalstars1 = reader.GetInt16 (1);
 						int _id = reader.GetInt32 (2);
 						// A status of 1 means unlocked, 0 means locked, and any other value leaves
 						// the slot as it is.
-						if (check_value == 1) {
-								tk2dSprite child_image1 = transform.GetChild (child_val).transform.GetChild (1).GetComponent<tk2dSprite> ();
+						if (status == 1) {
+								tk2dSprite child_image1 = transform.GetChild (child_val).GetChild (1).GetComponent<tk2dSprite> ();
 								child_image1.gameObject.SetActive (true);
 								child_image1.spriteId = child_image1.GetSpriteIdByName ("level-bg-1");
 								showLog ("In IF  ::::" + totalstars1 + "    totalStar " + child_val + "   child_val  " + _id + "    id");
 								/* _================== SETTING VISIBLITY OF START =================_*/
-								transform.GetChild (child_val).transform.FindChild ("2_star").transform.gameObject.SetActiveRecursively (true);
-								transform.GetChild (child_val).transform.FindChild ("text_" + (child_val + 1) + "").gameObject.SetActive (true);
+								transform.GetChild (child_val).FindChild ("2_star").gameObject.SetActiveRecursively (true);
+								transform.GetChild (child_val).FindChild ("text_" + (child_val + 1) + "").gameObject.SetActive (true);
 				
 								//Setting Grey
 								for (int j = 1; j <= 3; j++) {
-										tk2dTextMesh txt_star = transform.GetChild (child_val).transform.FindChild ("text_" + (child_val + 1) + "").GetComponent<tk2dTextMesh> ();
+										tk2dTextMesh txt_star = transform.GetChild (child_val).FindChild ("text_" + (child_val + 1) + "").GetComponent<tk2dTextMesh> ();
 										txt_star.gameObject.SetActive (true);
 										txt_star.text = _id.ToString ();
 										txt_star.Commit ();
 										if (j > totalstars1) {
-												tk2dSprite star_grey = transform.GetChild (child_val).transform.FindChild ("2_star").transform.FindChild ("star_" + j + "").GetComponent<tk2dSprite> ();
+												tk2dSprite star_grey = transform.GetChild (child_val).FindChild ("2_star").FindChild ("star_" + j + "").GetComponent<tk2dSprite> ();
 												star_grey.spriteId = star_grey.GetSpriteIdByName ("star");
 												star_grey = null;
                
 										} else {
-												tk2dSprite star_white = transform.GetChild (child_val).transform.FindChild ("2_star").transform.FindChild ("star_" + j + "").GetComponent<tk2dSprite> ();
+												tk2dSprite star_white = transform.GetChild (child_val).FindChild ("2_star").FindChild ("star_" + j + "").GetComponent<tk2dSprite> ();
 												star_white.spriteId = star_white.GetSpriteIdByName ("star-1");
 												star_white = null;
 										}
-										showLog (transform.GetChild (child_val).transform.FindChild ("2_star").transform.FindChild ("star_" + j + "").gameObject.activeSelf + "    star visible  ");
+										showLog (transform.GetChild (child_val).FindChild ("2_star").FindChild ("star_" + j + "").gameObject.activeSelf + "    star visible  ");
 								}
 								/* _================== SETTING VISIBLITY OF END =================_*/
 								if (_id == PlayerPrefs.GetInt ("last_unlocked_level", 1)) {
@@ -200,11 +200,11 @@ public class s_level_lock : MonoBehaviour
 										activeAnimation (child_val);
 								}
 						} else {			
-								if (check_value == 0) { //When level is locked	
+								if (status == 0) { //When level is locked	
 										showLog ("inside else if::::::::::::::::::::::::::");
-										child_image = transform.GetChild (child_val).transform.GetChild (1).GetComponent<tk2dSprite> ();
-										transform.GetChild (child_val).transform.FindChild ("2_star").transform.gameObject.SetActiveRecursively (false);
-										transform.GetChild (child_val).transform.FindChild ("text_" + (child_val + 1) + "").gameObject.SetActive (false);
+										child_image = transform.GetChild (child_val).GetChild (1).GetComponent<tk2dSprite> ();
+										transform.GetChild (child_val).FindChild ("2_star").gameObject.SetActiveRecursively (false);
+										transform.GetChild (child_val).FindChild ("text_" + (child_val + 1) + "").gameObject.SetActive (false);
 										
 										child_image.spriteId = child_image.GetSpriteIdByName ("lock-level");
 										child_image = null;
@@ -218,8 +218,8 @@ public class s_level_lock : MonoBehaviour
 				reader.Close ();
 				cmnd.Dispose ();
 				cmnd = null;
-				if (transform.parent.parent.FindChild ("star").transform.childCount > 0) {
-						tk2dTextMesh star_text = transform.parent.parent.FindChild ("star").transform.GetChild (0).GetComponent<tk2dTextMesh> ();		
+				if (transform.parent.parent.FindChild ("star").childCount > 0) {
+						tk2dTextMesh star_text = transform.parent.parent.FindChild ("star").GetChild (0).GetComponent<tk2dTextMesh> ();		
 						// The denominator is the fixed maximum of 20 levels times 3 stars.
 						star_text.text = "" + totalStarInEpisode + "/" + (20 * 3);
 						star_text.Commit ();
@@ -237,30 +237,30 @@ public class s_level_lock : MonoBehaviour
 						paging2 = transform.parent.parent.FindChild ("paging_2").GetComponent<tk2dSprite> ();
 				}
 
-				GameObject straightButton = transform.parent.FindChild ("btn_next_bottomRight").transform.gameObject;
-				GameObject leftButton = transform.parent.FindChild ("btn_next_bottomLeft").transform.gameObject;
+				GameObject rightButton = transform.parent.FindChild ("btn_next_bottomRight").gameObject;
+				GameObject leftButton = transform.parent.FindChild ("btn_next_bottomLeft").gameObject;
 				// The bouncing arrow hint shows once, for last unlocked levels 11 to 19, and the
 				// PlayerPrefs flag keeps it from showing again.
 				if (PlayerPrefs.GetInt ("last_unlocked_level", 1) > 10 && PlayerPrefs.GetInt ("last_unlocked_level", 1) < 20 && PlayerPrefs.GetInt ("arrowOnLevelNext", 0) == 0) {
-						straightButton.transform.GetChild (0).gameObject.SetActive (true);
-						iTween.MoveBy (straightButton.transform.GetChild (0).gameObject, iTween.Hash ("y", -0.4f, "time", 0.8f, "looptype", "pingpong", "easeType", "linear"));
+						rightButton.transform.GetChild (0).gameObject.SetActive (true);
+						iTween.MoveBy (rightButton.transform.GetChild (0).gameObject, iTween.Hash ("y", -0.4f, "time", 0.8f, "looptype", "pingpong", "easeType", "linear"));
 			
 						leftButton.transform.GetChild (0).gameObject.SetActive (true);
 						iTween.MoveBy (leftButton.transform.GetChild (0).gameObject, iTween.Hash ("y", 0.4f, "time", 0.8f, "looptype", "pingpong", "easeType", "linear"));
 			
-						straightButton.SetActive (true);
+						rightButton.SetActive (true);
 						leftButton.SetActive (false);
 						paging1.spriteId = paging1.GetSpriteIdByName ("paging-1");
 						paging2.spriteId = paging2.GetSpriteIdByName ("paging");
 						PlayerPrefs.SetInt ("arrowOnLevelNext", 1);
 				} else {
-						iTween.Stop (straightButton.transform.GetChild (0).gameObject);
-						straightButton.transform.GetChild (0).gameObject.SetActive (false);
+						iTween.Stop (rightButton.transform.GetChild (0).gameObject);
+						rightButton.transform.GetChild (0).gameObject.SetActive (false);
 			
 						iTween.Stop (leftButton.transform.GetChild (0).gameObject);
 						leftButton.transform.GetChild (0).gameObject.SetActive (false);
 			
-						straightButton.SetActive (false);
+						rightButton.SetActive (false);
 						leftButton.SetActive (false);
 						// Shows the first half page (the first 10 levels of the episode) when the
 						// player's progress hasn't passed it. Otherwise the page slides to the
@@ -269,18 +269,18 @@ public class s_level_lock : MonoBehaviour
 								transform.position = new Vector3 (0, -1f, -2);
 								paging1.spriteId = paging1.GetSpriteIdByName ("paging-1");
 								paging2.spriteId = paging2.GetSpriteIdByName ("paging");
-								straightButton.SetActive (true);
+								rightButton.SetActive (true);
 								leftButton.SetActive (false);
 						} else {
 								iTween.MoveTo (gameObject, iTween.Hash ("x", -18.0f * PixelManager.PixelMultiplier, "time", 0.3f, "easeType", "easeOutBack"));
 								paging1.spriteId = paging1.GetSpriteIdByName ("paging");
 								paging2.spriteId = paging2.GetSpriteIdByName ("paging-1");
 
-								straightButton.SetActive (false);
+								rightButton.SetActive (false);
 								leftButton.SetActive (true);
 						}
 				}
-				straightButton = null;
+				rightButton = null;
 				leftButton = null;
 		}
 
@@ -322,9 +322,9 @@ public class s_level_lock : MonoBehaviour
 		{	
 				// Clamps friends' levels to the player's lastLevel so no friend marker appears
 				// beyond the player's own progress.
-				var idZero = (from p in fbModule.data where p.level > s_mainCamera.lastLevel orderby p.level descending select p);
-				if (idZero.Count () > 0) {
-						foreach (fbModule.FacebookFriendsData p1 in idZero) {
+				var friendsAhead = (from p in fbModule.data where p.level > s_mainCamera.lastLevel orderby p.level descending select p);
+				if (friendsAhead.Count () > 0) {
+						foreach (fbModule.FacebookFriendsData p1 in friendsAhead) {
 								p1.level = s_mainCamera.lastLevel;
 						}
 				}
@@ -333,17 +333,17 @@ public class s_level_lock : MonoBehaviour
 				int level_start = level_end - 19;
 				// Gives the distinct levels in this episode reached by friends other than the
 				// player, sorted ascending, for the merge walk in Dispaly_FB_Value.
-				var idCat = (from p in fbModule.data where p.level >= level_start && p.level <= level_end && p.id != fbModule.me orderby p.level select p.level).Distinct ();
+				var friendLevels = (from p in fbModule.data where p.level >= level_start && p.level <= level_end && p.id != fbModule.me orderby p.level select p.level).Distinct ();
 				
-				FB_Friend_Level_List = new int[idCat.Count ()];
+				FB_Friend_Level_List = new int[friendLevels.Count ()];
 				FB_CountList = 0;
-				foreach (int level in idCat) {
+				foreach (int level in friendLevels) {
 						FB_Friend_Level_List [FB_CountList] = level;
 						FB_CountList++;
 				}
 				// Resets the cursor so Dispaly_FB_Value can step through the sorted list.
 				FB_CountList = 0;
-				idCat = null;
+				friendLevels = null;
 				
 				for (int i = 1; i <= 20; i++) {
 						Dispaly_FB_Value (i);
@@ -358,8 +358,8 @@ public class s_level_lock : MonoBehaviour
 						int Current = (s_menu.episod_no - 1) * 20 + child_val1;
 						if (FB_Friend_Level_List [FB_CountList] == Current) {
 		
-								var idCat = from p1 in fbModule.data where p1.level == Current && p1.id != fbModule.me select p1;
-								int count = idCat.Count ();
+								var friendsOnLevel = from p1 in fbModule.data where p1.level == Current && p1.id != fbModule.me select p1;
+								int count = friendsOnLevel.Count ();
 								GameObject FB_Level_Cont = (GameObject)Instantiate (Resources.Load ("FB_Prefeb/FB_Level_Container")); 
 								FB_Level_Cont.name = "FBLevelCon_" + child_val1;
 								FB_Level_Cont.transform.parent = transform.FindChild ("level_" + child_val1);
@@ -367,7 +367,7 @@ public class s_level_lock : MonoBehaviour
 								// level slot.
 								FB_Level_Cont.transform.localPosition = FB_Level_Cont.transform.position;
 								int count1 = 0;
-								foreach (fbModule.FacebookFriendsData p in idCat) {
+								foreach (fbModule.FacebookFriendsData p in friendsOnLevel) {
 										// Only the first friend's photo is shown. Two or more
 										// friends switch to the group sprite, and the node is
 										// renamed with the slot number.
@@ -396,7 +396,7 @@ public class s_level_lock : MonoBehaviour
 				// Hides the slot's base sprite and parents the pulse marker to that slot,
 				// otherwise parks it hidden under this page.
 				if (id <= s_mainCamera.lastLevel) {
-						transform.GetChild (id).transform.GetChild (1).gameObject.SetActive (false);
+						transform.GetChild (id).GetChild (1).gameObject.SetActive (false);
 						active_level.transform.localScale = new Vector3 (1, 1, 1);
 						active_level.transform.parent = transform.GetChild (id);				
 						active_level.SetActive (true);
