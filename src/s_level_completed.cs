@@ -98,9 +98,9 @@ public class s_level_completed : MonoBehaviour {
 			// Starts off to the side; the popup opener moves it into view.
 			transform.position = new Vector3(20,0.15f,-5f);
 			// Stars start at zero scale so the star animation can grow them.
-			transform.FindChild("star_1").transform.FindChild("star_active").localScale = new Vector3(0,0,1);
-			transform.FindChild("star_2").transform.FindChild("star_active").localScale = new Vector3(0,0,1);
-			transform.FindChild("star_3").transform.FindChild("star_active").localScale = new Vector3(0,0,1);
+			transform.FindChild("star_1").FindChild("star_active").localScale = new Vector3(0,0,1);
+			transform.FindChild("star_2").FindChild("star_active").localScale = new Vector3(0,0,1);
+			transform.FindChild("star_3").FindChild("star_active").localScale = new Vector3(0,0,1);
 			scr_MC_Play.zombiTarget =0;
 			high_Score_image = transform.FindChild("FB_Share_Score").gameObject;
 			high_Score_image.collider.enabled = false;
@@ -150,7 +150,7 @@ public class s_level_completed : MonoBehaviour {
 				string timeStamp = prefsString.Split('_')[0];
 				// The stored value is "timestamp_level" (s_level_failed.checkFBCondition); 172800
 				// seconds is two days, the threshold the analytics label names.
-				double timeStampVal = double.Parse(timeStamp.ToString())+172800;
+				double timeStampVal = double.Parse(timeStamp)+172800;
 				if(double.Parse(getUnixTimeStamp()) > timeStampVal){
 					SocialHandler.FLURRYHALPER("Open Graph FB","OpenFB_Con_2_Stucked_For_More_Than_2_Days","Count");
 					SocialHandler.FLURRYHALPER("Open Graph FB","OpenFB_Con_2_Stucked_For_More_Than_2_Days",LevelEditor.EditLevel_ID);
@@ -717,7 +717,7 @@ public class s_level_completed : MonoBehaviour {
 		for(int i = 1; i <= 3;i++){
 			// A cleared allow_click means the player left, which stops the animation early.
 			if( star_val >= i && allow_click){
-				GameObject star = transform.FindChild("star_"+i).transform.GetChild(0).transform.gameObject;
+				GameObject star = transform.FindChild("star_"+i).GetChild(0).gameObject;
 				star.active = true;
 				iTween.ScaleTo(star, iTween.Hash( "x", 1, "y",1, "easeType", "easeOutBounce", "time", 0.6f));
 				GameObject star_particle =  PoolManager.Spawn("LevelComplete-starts");
@@ -738,8 +738,8 @@ public class s_level_completed : MonoBehaviour {
 				if(!allow_click)
 					break;
 				// Child 1 is the empty star and child 0 the filled one.
-				transform.FindChild("star_"+i).transform.GetChild(1).transform.gameObject.active = true;
-				transform.FindChild("star_"+i).transform.GetChild(0).transform.gameObject.active = false;
+				transform.FindChild("star_"+i).GetChild(1).gameObject.active = true;
+				transform.FindChild("star_"+i).GetChild(0).gameObject.active = false;
 			}
 		}
 		// The badge shows only for a beaten earlier score, not on a first clear.
@@ -811,7 +811,7 @@ public class s_level_completed : MonoBehaviour {
 		}
 
 		tk2dTextMesh lvl_text = GameObject.Find("complete_text").GetComponent<tk2dTextMesh>();
-		lvl_text.text="Level "+LevelEditor.EditLevel_ID.ToString()+" Completed";
+		lvl_text.text="Level "+LevelEditor.EditLevel_ID+" Completed";
 		lvl_text.Commit();
 		lvl_text = null;
 
@@ -1096,7 +1096,7 @@ public class s_level_completed : MonoBehaviour {
 		yield return new WaitForSeconds(0.3f);
 		// game_mode 0 leaves gameplay; the top bar is hidden but its root kept active.
 		scr_MC_Play.game_mode = 0;
-		GameObject gameplay_top = GameObject.Find("gameplay_top").gameObject;
+		GameObject gameplay_top = GameObject.Find("gameplay_top");
 		gameplay_top.SetActiveRecursively(false);
 		gameplay_top.active = true;
 		s_touch_handler.openPopupTime = 0.3f;
@@ -1127,14 +1127,14 @@ public class s_level_completed : MonoBehaviour {
 		allow_click = true;
 		for(int i = 1; i <= 3;i++){
 			if( star_val >= i){
-				transform.FindChild("star_"+i).transform.GetChild(0).transform.gameObject.active = true;
-				transform.FindChild("star_"+i).transform.GetChild(0).transform.localScale = new Vector3(1,1,1);
+				transform.FindChild("star_"+i).GetChild(0).gameObject.active = true;
+				transform.FindChild("star_"+i).GetChild(0).localScale = new Vector3(1,1,1);
 
-				transform.FindChild("star_"+i).transform.GetChild(1).transform.gameObject.active = false;
+				transform.FindChild("star_"+i).GetChild(1).gameObject.active = false;
 			}
 			else{
-				transform.FindChild("star_"+i).transform.GetChild(0).transform.gameObject.active = false;
-				transform.FindChild("star_"+i).transform.GetChild(1).transform.gameObject.active = true;
+				transform.FindChild("star_"+i).GetChild(0).gameObject.active = false;
+				transform.FindChild("star_"+i).GetChild(1).gameObject.active = true;
 			}
 		}
 		if(high_score < scr_MC_Play.newScore && hiScoreFlag == true){
@@ -1463,7 +1463,7 @@ public class s_level_completed : MonoBehaviour {
 					else if(condition_checked == true){
 						popupsFlow();
 						condition_checked = false;
-					}else if(int.Parse(LevelEditor.EditLevel_ID.ToString())-1 == 12 && lessGorePopupShowed == 0 && PlayerPrefs.GetInt("BloodStatus",0) == 1){
+					}else if(int.Parse(LevelEditor.EditLevel_ID)-1 == 12 && lessGorePopupShowed == 0 && PlayerPrefs.GetInt("BloodStatus",0) == 1){
 						StartCoroutine(callLessGorePopUp());
 					}else{
 						StartCoroutine("defaultCase");
@@ -1564,13 +1564,13 @@ public class s_level_completed : MonoBehaviour {
 		s_touch_handler.closePopupTime = 0.5f;
 		Camera.main.SendMessage("ClosePopUps", transform.gameObject);
 		scr_MC_Play.game_mode = 0;
-		GameObject gameplay_top = GameObject.Find("gameplay_top").gameObject;
+		GameObject gameplay_top = GameObject.Find("gameplay_top");
 		gameplay_top.SetActiveRecursively(false);
 		gameplay_top.active = true;
 		s_menu_scroll.pop_up_Flag = false;
 		s_level_lock.level_flag = true;
 		s_menu_scroll.do_click = 0;
-		GameObject menu = GameObject.Find("menu").gameObject;
+		GameObject menu = GameObject.Find("menu");
 		
 		menu.transform.FindChild("buttons").gameObject.SetActiveRecursively(true);
 		menu.transform.FindChild("btn_energy").gameObject.SetActiveRecursively(true);
@@ -1593,11 +1593,11 @@ public class s_level_completed : MonoBehaviour {
 		scr_MC_Play.maxScore = 0;
 		scr_MC_Play.game_mode = 0;
 		
-		GameObject gameplay_top = GameObject.Find("gameplay_top").gameObject;
+		GameObject gameplay_top = GameObject.Find("gameplay_top");
 		gameplay_top.SetActiveRecursively(false);
 		gameplay_top.active = true;
 		s_menu.episod_rays = true;
-		GameObject menu = GameObject.Find("menu").gameObject;
+		GameObject menu = GameObject.Find("menu");
 		menu.transform.FindChild("buttons").gameObject.SetActiveRecursively(true);
 		menu.transform.FindChild("btn_energy").gameObject.SetActiveRecursively(true);
 		GameObject main_Screen = menu.transform.FindChild("main_screen").gameObject;
