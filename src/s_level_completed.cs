@@ -32,7 +32,7 @@ public class s_level_completed : MonoBehaviour {
 
 	tk2dTextMesh high_score_text,score_text;
 
-	int levelsInARaw,beatHighScore,freePowerLevel,ZPTemp,ZPConditionChecked,continuousStar,FBPostStar,FBPost_levelFailed;
+	int levelsInARaw,beatHighScore,freePowerLevel,ZPCount,ZPConditionChecked,continuousStar,FBPostStar,FBPost_levelFailed;
 
 	IEnumerator init_levelComplete () {
 		hiScoreFlag = false;
@@ -43,12 +43,12 @@ public class s_level_completed : MonoBehaviour {
 				FinalLevel = 1;
 				// Takes the logged-in user's own level from the friend data; the last match wins,
 				// and it stays 1 when none is found.
-				var Q = from p in fbModule.data where p.id==fbModule.me select p.level;
-				foreach(var M in Q){	FinalLevel = M;	}
-				int levelUnlockLevel = int.Parse(LevelEditor.EditLevel_ID);
+				var myLevels = from p in fbModule.data where p.id==fbModule.me select p.level;
+				foreach(var level in myLevels){	FinalLevel = level;	}
+				int playedLevel = int.Parse(LevelEditor.EditLevel_ID);
 				// A story is posted only when the played level reaches the user's recorded level
 				// and the next one exists.
-				if(levelUnlockLevel >= FinalLevel){
+				if(playedLevel >= FinalLevel){
 					isFBPostComp = false;
 					int LevelNo = FinalLevel+1;
 					if((s_mainCamera.lastLevel+1) >= LevelNo){
@@ -303,18 +303,18 @@ public class s_level_completed : MonoBehaviour {
 			if(s_mainCamera.isInternetAvailable() && isFBPostComp == false){
 				// Bragging needs the level at or beyond the user's recorded level and at least 13.
 				if(fbModule.userLoggedIn() && PlayerPrefs.GetInt("bragEnabledFB",1) == 1 && int.Parse(LevelEditor.EditLevel_ID) > (FinalLevel-1) && int.Parse(LevelEditor.EditLevel_ID) >= 13){
-					var Q = from p in fbModule.data where p.id!=fbModule.me select p;
-					if(Q.Count() > 0){
+					var friends = from p in fbModule.data where p.id!=fbModule.me select p;
+					if(friends.Count() > 0){
 					
 					// Friends ahead of the user lead to a targeted brag when one is on this exact
 					// level; otherwise a single brag to all is offered once.
-					Q = from p in fbModule.data where p.level > FinalLevel && p.id!=fbModule.me select p;
-					int Count1 = Q.Count();
-					if(Count1 > 0){
+					friends = from p in fbModule.data where p.level > FinalLevel && p.id!=fbModule.me select p;
+					int aheadCount = friends.Count();
+					if(aheadCount > 0){
 						PlayerPrefs.SetInt("NumberOfBrag",0);
 						int levelno = int.Parse(LevelEditor.EditLevel_ID);
-						var Q1 = from p in fbModule.data where p.id!=fbModule.me && p.level == levelno select p;
-						if(Q1.Count() > 0)
+						var friendsOnLevel = from p in fbModule.data where p.id!=fbModule.me && p.level == levelno select p;
+						if(friendsOnLevel.Count() > 0)
 						{
 							GameObject.Find("menu").SendMessage("Facebook_Brag_Friend");
 						}
@@ -385,17 +385,17 @@ public class s_level_completed : MonoBehaviour {
 
 	void checkScoreSum(){
 		// Episode bounds come from the level id in blocks of 20, e.g. level 37 gives
-		// ceil(37/20)=2, so epScore is 40 and the sum covers ids 21 to 40.
-		int epScore = 20*( Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20));
-		int minScore = epScore-19;
+		// ceil(37/20)=2, so maxLevel is 40 and the sum covers ids 21 to 40.
+		int maxLevel = 20*( Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20));
+		int minLevel = maxLevel-19;
 		int getSum = 0;
 
 
 		dbcmd = s_mainCamera.dbcon.CreateCommand ();
 		string sqlQuery = "SELECT SUM(levelScore) FROM levelInfo where id <= @maxId AND id >= @minId";
 		dbcmd.CommandText = sqlQuery;
-		addQueryParameter(dbcmd,"@maxId",epScore);
-		addQueryParameter(dbcmd,"@minId",minScore);
+		addQueryParameter(dbcmd,"@maxId",maxLevel);
+		addQueryParameter(dbcmd,"@minId",minLevel);
 		reader = dbcmd.ExecuteReader ();
 		while (reader.Read ()) {
 			getSum = reader.GetInt32 (0);
@@ -827,11 +827,11 @@ public class s_level_completed : MonoBehaviour {
 		}
 	
 		if(high_score < scr_MC_Play.newScore){
-			float temp_val = scr_MC_Play.newScore;
-			temp_val /= 10;
+			float step = scr_MC_Play.newScore;
+			step /= 10;
 				// Steps of a tenth of the score give eleven updates at 0.14 s each, about 1.5 s,
 				// before the exact value is written below.
-				for(float i = 0; i <= scr_MC_Play.newScore;i += temp_val){
+				for(float i = 0; i <= scr_MC_Play.newScore;i += step){
 						score_text.text=i.ToString("#,###0");
 						score_text.Commit();
 
@@ -855,11 +855,11 @@ public class s_level_completed : MonoBehaviour {
 			high_score_text.Commit();
 		}
 		else{
-			float temp_val = high_score;
-			temp_val /= 10;
+			float step = high_score;
+			step /= 10;
 				// When the old best is not beaten, the high score counts up to it while the
 				// current score stops at its own value.
-				for(float i = 0; i <= high_score;i += temp_val){
+				for(float i = 0; i <= high_score;i += step){
 						if(i <= scr_MC_Play.newScore){
 							score_text.text=i.ToString("#,###0");
 							score_text.Commit();
@@ -888,8 +888,8 @@ public class s_level_completed : MonoBehaviour {
 	
 	void select_Data () {
 		dbcmd = s_mainCamera.dbcon.CreateCommand ();
-		string strTableName = "SELECT totalRetry,levelScore,levelTime,levelBestTime,totalStar FROM levelInfo WHERE id = @id";
-		dbcmd.CommandText = strTableName;
+		string sqlQuery = "SELECT totalRetry,levelScore,levelTime,levelBestTime,totalStar FROM levelInfo WHERE id = @id";
+		dbcmd.CommandText = sqlQuery;
 		addQueryParameter(dbcmd,"@id",int.Parse(LevelEditor.EditLevel_ID));
 		reader = dbcmd.ExecuteReader();
 		while(reader.Read()){
@@ -905,7 +905,7 @@ public class s_level_completed : MonoBehaviour {
 		dbcmd = null;
 		reader.Close ();
 		reader = null;
-		strTableName = null;
+		sqlQuery = null;
 		//	DISPOSE OPRATIONS END
 		if(BestTime == 0 || BestTime > current_Time){
 			BestTime = current_Time;
@@ -922,13 +922,13 @@ public class s_level_completed : MonoBehaviour {
 	
 	void insert_Data () {
 		dbcmd = s_mainCamera.dbcon.CreateCommand ();
-		string strTableName;
+		string sqlQuery;
 		int starValue;
 		// Stored stars never go down; a worse replay keeps the earlier count.
 		if(total_star > star_val) starValue = total_star;
 		else starValue = star_val;
 		
-		strTableName = "UPDATE levelInfo SET levelScore = @score,levelTime = @time,levelBestTime = @bestTime,totalStar = @star WHERE id = @id";
+		sqlQuery = "UPDATE levelInfo SET levelScore = @score,levelTime = @time,levelBestTime = @bestTime,totalStar = @star WHERE id = @id";
 		// The stored and cloud scores keep the higher of old best and this run.
 		if(high_score > scr_MC_Play.newScore){
 			addQueryParameter(dbcmd,"@score",high_score);
@@ -942,13 +942,13 @@ public class s_level_completed : MonoBehaviour {
 		addQueryParameter(dbcmd,"@bestTime",BestTime);
 		addQueryParameter(dbcmd,"@star",starValue);
 		addQueryParameter(dbcmd,"@id",int.Parse(LevelEditor.EditLevel_ID));
-		dbcmd.CommandText = strTableName;
+		dbcmd.CommandText = sqlQuery;
 		dbcmd.ExecuteNonQuery();
 
 		//	DISPOSE OPRATIONS
 		dbcmd.Dispose ();
 		dbcmd = null;
-		strTableName = null;
+		sqlQuery = null;
 		//	DISPOSE OPRATIONS END
 		update_Data();
 	}
@@ -957,8 +957,8 @@ public class s_level_completed : MonoBehaviour {
 		try {
 			dbcmd = s_mainCamera.dbcon.CreateCommand ();
 			IDbCommand dbcmd2;
-			string strTableName = "SELECT status FROM levelInfo WHERE id = @id";
-			dbcmd.CommandText = strTableName;
+			string sqlQuery = "SELECT status FROM levelInfo WHERE id = @id";
+			dbcmd.CommandText = sqlQuery;
 			// Checks the next level's status; a row with status 0 is still locked.
 			addQueryParameter(dbcmd,"@id",int.Parse(LevelEditor.EditLevel_ID)+1);
 			reader = dbcmd.ExecuteReader();
@@ -973,31 +973,31 @@ public class s_level_completed : MonoBehaviour {
 			//	DISPOSE OPRATIONS
 			dbcmd.Dispose ();
 			dbcmd = null;
-			strTableName = null;
+			sqlQuery = null;
 			reader.Close ();
 			reader = null;
 			//	DISPOSE OPRATIONS END
 
 			if(status_val == 0){
-				// The last level of an episode, other than 140, does not unlock the next level in
+				// An episode's last level, other than the game's last, does not unlock the next level in
 				// the table while the next episode (ceil(level/20)+1, as s_level_failed reads it) is
 				// still locked; it only records the level reached, which the episode unlock check
 				// reads.
-				if(int.Parse(LevelEditor.EditLevel_ID) == (Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20))*20 && int.Parse(LevelEditor.EditLevel_ID) != 140 && PlayerPrefs.GetInt("episod_"+( (Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20)) + 1 )+"_status",0) == 0){
+				if(int.Parse(LevelEditor.EditLevel_ID) == (Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20))*20 && int.Parse(LevelEditor.EditLevel_ID) != s_mainCamera.lastLevel && PlayerPrefs.GetInt("episod_"+( (Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20)) + 1 )+"_status",0) == 0){
 					PlayerPrefs.SetInt("last_level_reached",int.Parse(LevelEditor.EditLevel_ID));
 				}
 				else{
 					dbcmd2 = s_mainCamera.dbcon.CreateCommand ();
 					
-					strTableName = "UPDATE levelInfo set status = 1 WHERE id = @id";
-					dbcmd2.CommandText = strTableName;
+					sqlQuery = "UPDATE levelInfo set status = 1 WHERE id = @id";
+					dbcmd2.CommandText = sqlQuery;
 					addQueryParameter(dbcmd2,"@id",int.Parse(LevelEditor.EditLevel_ID)+1);
 					dbcmd2.ExecuteNonQuery();
 
 					//	DISPOSE OPRATIONS
 					dbcmd2.Dispose ();
 					dbcmd2 = null;
-					strTableName = null;
+					sqlQuery = null;
 					//	DISPOSE OPRATIONS END
 					PlayerPrefs.SetInt("last_unlocked_level",int.Parse(LevelEditor.EditLevel_ID)+1);
 				}
@@ -1018,8 +1018,8 @@ public class s_level_completed : MonoBehaviour {
 	void getTotalStar () {
 		// The stars are summed for the played level's episode, which becomes the menu's episode.
 		s_menu.episod_no = Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20);
-		int epScore = 20*(s_menu.episod_no);
-		int minScore = epScore-19;
+		int maxLevel = 20*(s_menu.episod_no);
+		int minLevel = maxLevel-19;
 		dbcmd = s_mainCamera.dbcon.CreateCommand ();
 		string sqlQuery;
 		if(s_menu.episod_no == 1)
@@ -1028,8 +1028,8 @@ public class s_level_completed : MonoBehaviour {
 			sqlQuery = "SELECT SUM(totalStar) FROM levelInfo where id <= @maxId AND id >= @minId";
 		try {
 			dbcmd.CommandText = sqlQuery;
-			addQueryParameter(dbcmd,"@maxId",epScore);
-			addQueryParameter(dbcmd,"@minId",minScore);
+			addQueryParameter(dbcmd,"@maxId",maxLevel);
+			addQueryParameter(dbcmd,"@minId",minLevel);
 			reader = dbcmd.ExecuteReader ();
 			while (reader.Read ()) {
 				star_sum_val = reader.GetInt32 (0);
@@ -1447,7 +1447,7 @@ public class s_level_completed : MonoBehaviour {
 			scr_MC_Play.zombiTarget = 0;
 			scr_MC_Play.newScore = 0;
 			scr_MC_Play.maxScore = 0;
-			ZPTemp = PlayerPrefs.GetInt("ZombiePack",0);
+			ZPCount = PlayerPrefs.GetInt("ZombiePack",0);
 			if(episod_unlocked == false){
 				// Level id advances here, so checks below use the new id minus one for the played
 				// level.
