@@ -129,9 +129,7 @@ public class s_level_failed : MonoBehaviour {
 		if(s_mainCamera.isInternetAvailable() && PlayerPrefs.GetString("FBPost_StuckOnLevel",string.Empty) == string.Empty) //first time
 		{
 			
-			string timestamp1 = getUnixTimeStamp();
-			string valueToStore1 = timestamp1 + "_" + LevelEditor.EditLevel_ID;
-			PlayerPrefs.SetString("FBPost_StuckOnLevel",valueToStore1);
+			PlayerPrefs.SetString("FBPost_StuckOnLevel",getUnixTimeStamp() + "_" + LevelEditor.EditLevel_ID);
 			
 		}
 		else if(PlayerPrefs.GetString("FBPost_StuckOnLevel",string.Empty)!=string.Empty) // second time setting
@@ -142,9 +140,7 @@ public class s_level_failed : MonoBehaviour {
 			string levelNo = valueString.Split('_')[1];
 			if(int.Parse(levelNo) != int.Parse(LevelEditor.EditLevel_ID))
 			{
-				string timestamp1 = getUnixTimeStamp();
-				string valueToStore2 = timestamp1 + "_" + LevelEditor.EditLevel_ID; 
-				PlayerPrefs.SetString("FBPost_StuckOnLevel",valueToStore2);
+				PlayerPrefs.SetString("FBPost_StuckOnLevel",getUnixTimeStamp() + "_" + LevelEditor.EditLevel_ID);
 			}
 			
 			valueString = string.Empty;
@@ -244,23 +240,23 @@ public class s_level_failed : MonoBehaviour {
 
 	private void text_assign()
 	{
-		tk2dTextMesh textmesh = transform.FindChild("score_image").FindChild("score").GetComponent<tk2dTextMesh>();
+		tk2dTextMesh scoreText = transform.FindChild("score_image").FindChild("score").GetComponent<tk2dTextMesh>();
 		// The "#,###0" format always shows at least one digit and groups thousands. For example,
 		// 12345 shows as "12,345" and 0 shows as "0".
-		textmesh.text = (scr_MC_Play.newScore).ToString("#,###0");
-		textmesh.Commit();
+		scoreText.text = (scr_MC_Play.newScore).ToString("#,###0");
+		scoreText.Commit();
 		
-		tk2dTextMesh textmesh1 = transform.FindChild("reward_image").GetChild(0).GetChild(0).GetComponent<tk2dTextMesh>();
-		textmesh1.text = coins.ToString("#,###0");
-		textmesh1.Commit();
+		tk2dTextMesh coinsText = transform.FindChild("reward_image").GetChild(0).GetChild(0).GetComponent<tk2dTextMesh>();
+		coinsText.text = coins.ToString("#,###0");
+		coinsText.Commit();
 		
-		tk2dTextMesh textmesh2 = transform.FindChild("title_text").GetComponent<tk2dTextMesh>();
-		textmesh2.text = "Level " + (LevelEditor.EditLevel_ID) + " Failed!";
-		textmesh2.Commit();
+		tk2dTextMesh titleText = transform.FindChild("title_text").GetComponent<tk2dTextMesh>();
+		titleText.text = "Level " + (LevelEditor.EditLevel_ID) + " Failed!";
+		titleText.Commit();
 		
-		textmesh = null;
-		textmesh1 = null;
-		textmesh2 = null;
+		scoreText = null;
+		coinsText = null;
+		titleText = null;
 	}
 
 	/// <summary>
@@ -294,8 +290,8 @@ public class s_level_failed : MonoBehaviour {
 	/// </summary>
 	void GC_Collect () {
 		GamePlayObject[] gamePlayObject = FindObjectsOfType(typeof (GamePlayObject)) as GamePlayObject[];
-		foreach (GamePlayObject card in gamePlayObject) {
-			Destroy(card.gameObject);
+		foreach (GamePlayObject levelObject in gamePlayObject) {
+			Destroy(levelObject.gameObject);
 		}
 		System.GC.Collect(0, System.GCCollectionMode.Forced);
 		Resources.UnloadUnusedAssets();
@@ -312,8 +308,7 @@ public class s_level_failed : MonoBehaviour {
 		// FreeRetryTime is a DateTime.ToBinary value kept as a string. Once a power-up has been
 		// given (OncePowerGiven = 1), another can be given only after 24 hours since that time.
 		if(PlayerPrefs.GetString("FreeRetryTime") != string.Empty){
-			long temp = Convert.ToInt64(PlayerPrefs.GetString("FreeRetryTime"));
-			DateTime storedTime = DateTime.FromBinary(temp);
+			DateTime storedTime = DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString("FreeRetryTime")));
 			TimeSpan Elapsedtime=	(DateTime.Now - storedTime);
 			if(PlayerPrefs.GetInt("OncePowerGiven",0) == 0){
 				timeNeedsToBeChecked = 1;
@@ -675,7 +670,7 @@ public class s_level_failed : MonoBehaviour {
 		Camera.main.SendMessage("ClosePopUps",gameObject);
 		yield return new WaitForSeconds(0.3f);
 		scr_MC_Play.game_mode = 0;
-		GameObject gameplay_top = GameObject.Find ("gameplay_top").gameObject;
+		GameObject gameplay_top = GameObject.Find ("gameplay_top");
 		// All children of gameplay_top are turned off, then only the root is turned back on.
 		gameplay_top.SetActiveRecursively(false);
 		gameplay_top.active = true;
@@ -723,12 +718,12 @@ public class s_level_failed : MonoBehaviour {
 		yield return new WaitForSeconds(0.5f);
 		Camera.main.SendMessage("ClosePopUps",gameObject);
 		scr_MC_Play.game_mode = 0;
-		GameObject gameplay_top = GameObject.Find ("gameplay_top").gameObject;
+		GameObject gameplay_top = GameObject.Find ("gameplay_top");
 		gameplay_top.SetActiveRecursively(false);
 		gameplay_top.active = true;
 		s_menu_scroll.pop_up_Flag = false;
 		s_level_lock.level_flag = true;
-		GameObject menu = GameObject.Find ("menu").gameObject;
+		GameObject menu = GameObject.Find ("menu");
 		menu.transform.FindChild("buttons").gameObject.SetActiveRecursively(true);
 		menu.transform.FindChild("btn_energy").gameObject.SetActiveRecursively(true);
 		GameObject level_Screen = menu.transform.FindChild("level_screen").gameObject;
@@ -791,7 +786,7 @@ public class s_level_failed : MonoBehaviour {
 			{
 				Camera.main.SendMessage("ClosePopUps",gameObject);
 				k_ReloadFreeEnergyScript.lastScreen = "level_failed";
-				GameObject reload = (GameObject)Instantiate(Resources.Load("prefab/ReloadFreeEnergy")) as GameObject;
+				GameObject reload = (GameObject)Instantiate(Resources.Load("prefab/ReloadFreeEnergy"));
 				yield return new WaitForSeconds(0.3f);
 				Camera.main.SendMessage("OpenPopUps",reload);
 				// Marks the free reload as offered, as the next button does, so it is offered once.
@@ -882,12 +877,12 @@ public class s_level_failed : MonoBehaviour {
 			s_menu_scroll.do_click = 0;
 			yield return new WaitForSeconds(0.5f);
 			scr_MC_Play.game_mode = 0;
-			GameObject gameplay_top = GameObject.Find ("gameplay_top").gameObject;
+			GameObject gameplay_top = GameObject.Find ("gameplay_top");
 			gameplay_top.SetActiveRecursively(false);
 			gameplay_top.active = true;
 			s_menu.episod_rays = true;
 			s_menu_scroll.pop_up_Flag = false;
-			GameObject menu = GameObject.Find ("menu").gameObject;
+			GameObject menu = GameObject.Find ("menu");
 			menu.transform.FindChild("buttons").gameObject.SetActiveRecursively(true);
 			menu.transform.FindChild("btn_energy").gameObject.SetActiveRecursively(true);
 			GameObject main_Screen = menu.transform.FindChild("main_screen").gameObject;
@@ -952,7 +947,7 @@ public class s_level_failed : MonoBehaviour {
 					Camera.main.SendMessage("ClosePopUps",gameObject);
 					yield return new WaitForSeconds(0.4f);
 					k_ReloadFreeEnergyScript.lastScreen = "level_failed";
-					GameObject reload = (GameObject)Instantiate(Resources.Load("prefab/ReloadFreeEnergy")) as GameObject;
+					GameObject reload = (GameObject)Instantiate(Resources.Load("prefab/ReloadFreeEnergy"));
 					Camera.main.SendMessage("OpenPopUps",reload);
 					// Marks the free reload as offered, so the next time the energy store is shown
 					// instead.
