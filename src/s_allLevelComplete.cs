@@ -350,7 +350,7 @@ public class s_allLevelComplete : MonoBehaviour
 		{
 			if(star_val >= i)
 			{
-				GameObject star =  GameObject.Find("star_"+i).transform.GetChild(0).transform.gameObject;
+				GameObject star =  GameObject.Find("star_"+i).transform.GetChild(0).gameObject;
 				star.active = true;
 								
 				iTween.ScaleTo(star,iTween.Hash("x",1, "y",1,"easeType","easeOutBounce","time",0.6f));
@@ -384,10 +384,10 @@ public class s_allLevelComplete : MonoBehaviour
 			}
 			else
 			{
-				GameObject star =  GameObject.Find("star_"+i).transform.GetChild(1).transform.gameObject;
+				GameObject star =  GameObject.Find("star_"+i).transform.GetChild(1).gameObject;
 				star.active = true;
 
-				GameObject.Find("star_"+i).transform.GetChild(0).transform.gameObject.active = false;
+				GameObject.Find("star_"+i).transform.GetChild(0).gameObject.active = false;
 			}
 		}
 	}
@@ -639,14 +639,14 @@ public class s_allLevelComplete : MonoBehaviour
 		scr_MC_Play.game_mode = 0;
 		
 		// Hides the whole gameplay top bar but keeps its root active.
-		GameObject gameplay_top = GameObject.Find("gameplay_top").gameObject;
+		GameObject gameplay_top = GameObject.Find("gameplay_top");
 		gameplay_top.SetActiveRecursively(false);
 		gameplay_top.active = true;	
 		
 		s_menu_scroll.pop_up_Flag = false;
 		s_level_lock.level_flag = true;
 		
-		GameObject menu = GameObject.Find("menu").gameObject;
+		GameObject menu = GameObject.Find("menu");
 		menu.transform.FindChild("buttons").gameObject.SetActiveRecursively(true);
 		menu.transform.FindChild("btn_energy").gameObject.SetActiveRecursively(true);
 		
@@ -729,14 +729,14 @@ public class s_allLevelComplete : MonoBehaviour
 			
 			scr_MC_Play.game_mode = 0;
 		
-			GameObject gameplay_top = GameObject.Find("gameplay_top").gameObject;
+			GameObject gameplay_top = GameObject.Find("gameplay_top");
 			gameplay_top.SetActiveRecursively(false);
 			gameplay_top.active = true;	
 			
 			s_menu.episod_rays = true;
 			s_menu_scroll.pop_up_Flag = false;
 			
-			GameObject menu = GameObject.Find("menu").gameObject;
+			GameObject menu = GameObject.Find("menu");
 			menu.transform.FindChild("buttons").gameObject.SetActiveRecursively(true);
 			menu.transform.FindChild("btn_energy").gameObject.SetActiveRecursively(true);
 
@@ -870,8 +870,8 @@ public class s_allLevelComplete : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Re-enables clicks. It is not called in this file, so it is presumably reached by message
-	/// from another script.
+	/// Re-enables clicks. Sent by ShopDetails_Weapon and h_FBLoadData when the screen comes back
+	/// from the connection alert or from Facebook.
 	/// </summary>
 	void setBool()
 	{
