@@ -237,30 +237,30 @@ public class s_level_lock : MonoBehaviour
 						paging2 = transform.parent.parent.FindChild ("paging_2").GetComponent<tk2dSprite> ();
 				}
 
-				GameObject rightButton = transform.parent.FindChild ("btn_next_bottomRight").gameObject;
+				GameObject straightButton = transform.parent.FindChild ("btn_next_bottomRight").gameObject;
 				GameObject leftButton = transform.parent.FindChild ("btn_next_bottomLeft").gameObject;
 				// The bouncing arrow hint shows once, for last unlocked levels 11 to 19, and the
 				// PlayerPrefs flag keeps it from showing again.
 				if (PlayerPrefs.GetInt ("last_unlocked_level", 1) > 10 && PlayerPrefs.GetInt ("last_unlocked_level", 1) < 20 && PlayerPrefs.GetInt ("arrowOnLevelNext", 0) == 0) {
-						rightButton.transform.GetChild (0).gameObject.SetActive (true);
-						iTween.MoveBy (rightButton.transform.GetChild (0).gameObject, iTween.Hash ("y", -0.4f, "time", 0.8f, "looptype", "pingpong", "easeType", "linear"));
+						straightButton.transform.GetChild (0).gameObject.SetActive (true);
+						iTween.MoveBy (straightButton.transform.GetChild (0).gameObject, iTween.Hash ("y", -0.4f, "time", 0.8f, "looptype", "pingpong", "easeType", "linear"));
 			
 						leftButton.transform.GetChild (0).gameObject.SetActive (true);
 						iTween.MoveBy (leftButton.transform.GetChild (0).gameObject, iTween.Hash ("y", 0.4f, "time", 0.8f, "looptype", "pingpong", "easeType", "linear"));
 			
-						rightButton.SetActive (true);
+						straightButton.SetActive (true);
 						leftButton.SetActive (false);
 						paging1.spriteId = paging1.GetSpriteIdByName ("paging-1");
 						paging2.spriteId = paging2.GetSpriteIdByName ("paging");
 						PlayerPrefs.SetInt ("arrowOnLevelNext", 1);
 				} else {
-						iTween.Stop (rightButton.transform.GetChild (0).gameObject);
-						rightButton.transform.GetChild (0).gameObject.SetActive (false);
+						iTween.Stop (straightButton.transform.GetChild (0).gameObject);
+						straightButton.transform.GetChild (0).gameObject.SetActive (false);
 			
 						iTween.Stop (leftButton.transform.GetChild (0).gameObject);
 						leftButton.transform.GetChild (0).gameObject.SetActive (false);
 			
-						rightButton.SetActive (false);
+						straightButton.SetActive (false);
 						leftButton.SetActive (false);
 						// Shows the first half page (the first 10 levels of the episode) when the
 						// player's progress hasn't passed it. Otherwise the page slides to the
@@ -269,18 +269,18 @@ public class s_level_lock : MonoBehaviour
 								transform.position = new Vector3 (0, -1f, -2);
 								paging1.spriteId = paging1.GetSpriteIdByName ("paging-1");
 								paging2.spriteId = paging2.GetSpriteIdByName ("paging");
-								rightButton.SetActive (true);
+								straightButton.SetActive (true);
 								leftButton.SetActive (false);
 						} else {
 								iTween.MoveTo (gameObject, iTween.Hash ("x", -18.0f * PixelManager.PixelMultiplier, "time", 0.3f, "easeType", "easeOutBack"));
 								paging1.spriteId = paging1.GetSpriteIdByName ("paging");
 								paging2.spriteId = paging2.GetSpriteIdByName ("paging-1");
 
-								rightButton.SetActive (false);
+								straightButton.SetActive (false);
 								leftButton.SetActive (true);
 						}
 				}
-				rightButton = null;
+				straightButton = null;
 				leftButton = null;
 		}
 
