@@ -32,7 +32,7 @@ public class s_level_completed : MonoBehaviour {
 
 	tk2dTextMesh high_score_text,score_text;
 
-	int levelsInARaw,beatHighScore,freePowerLevel,ZPTemp,ZPConditionChecked,continuousStar,FBPostStar,FBPost_levelFailed;
+	int levelsInARaw,beatHighScore,freePowerLevel,ZPCount,ZPConditionChecked,continuousStar,FBPostStar,FBPost_levelFailed;
 
 	IEnumerator init_levelComplete () {
 		hiScoreFlag = false;
@@ -43,12 +43,12 @@ public class s_level_completed : MonoBehaviour {
 				FinalLevel = 1;
 				// Takes the logged-in user's own level from the friend data; the last match wins,
 				// and it stays 1 when none is found.
-				var Q = from p in fbModule.data where p.id==fbModule.me select p.level;
-				foreach(var M in Q){	FinalLevel = M;	}
-				int levelUnlockLevel = int.Parse(LevelEditor.EditLevel_ID);
+				var myLevels = from p in fbModule.data where p.id==fbModule.me select p.level;
+				foreach(var level in myLevels){	FinalLevel = level;	}
+				int playedLevel = int.Parse(LevelEditor.EditLevel_ID);
 				// A story is posted only when the played level reaches the user's recorded level
 				// and the next one exists.
-				if(levelUnlockLevel >= FinalLevel){
+				if(playedLevel >= FinalLevel){
 					isFBPostComp = false;
 					int LevelNo = FinalLevel+1;
 					if((s_mainCamera.lastLevel+1) >= LevelNo){
@@ -98,9 +98,9 @@ public class s_level_completed : MonoBehaviour {
 			// Starts off to the side; the popup opener moves it into view.
 			transform.position = new Vector3(20,0.15f,-5f);
 			// Stars start at zero scale so the star animation can grow them.
-			transform.FindChild("star_1").transform.FindChild("star_active").localScale = new Vector3(0,0,1);
-			transform.FindChild("star_2").transform.FindChild("star_active").localScale = new Vector3(0,0,1);
-			transform.FindChild("star_3").transform.FindChild("star_active").localScale = new Vector3(0,0,1);
+			transform.FindChild("star_1").FindChild("star_active").localScale = new Vector3(0,0,1);
+			transform.FindChild("star_2").FindChild("star_active").localScale = new Vector3(0,0,1);
+			transform.FindChild("star_3").FindChild("star_active").localScale = new Vector3(0,0,1);
 			scr_MC_Play.zombiTarget =0;
 			high_Score_image = transform.FindChild("FB_Share_Score").gameObject;
 			high_Score_image.collider.enabled = false;
@@ -150,7 +150,7 @@ public class s_level_completed : MonoBehaviour {
 				string timeStamp = prefsString.Split('_')[0];
 				// The stored value is "timestamp_level" (s_level_failed.checkFBCondition); 172800
 				// seconds is two days, the threshold the analytics label names.
-				double timeStampVal = double.Parse(timeStamp.ToString())+172800;
+				double timeStampVal = double.Parse(timeStamp)+172800;
 				if(double.Parse(getUnixTimeStamp()) > timeStampVal){
 					SocialHandler.FLURRYHALPER("Open Graph FB","OpenFB_Con_2_Stucked_For_More_Than_2_Days","Count");
 					SocialHandler.FLURRYHALPER("Open Graph FB","OpenFB_Con_2_Stucked_For_More_Than_2_Days",LevelEditor.EditLevel_ID);
@@ -303,18 +303,18 @@ public class s_level_completed : MonoBehaviour {
 			if(s_mainCamera.isInternetAvailable() && isFBPostComp == false){
 				// Bragging needs the level at or beyond the user's recorded level and at least 13.
 				if(fbModule.userLoggedIn() && PlayerPrefs.GetInt("bragEnabledFB",1) == 1 && int.Parse(LevelEditor.EditLevel_ID) > (FinalLevel-1) && int.Parse(LevelEditor.EditLevel_ID) >= 13){
-					var Q = from p in fbModule.data where p.id!=fbModule.me select p;
-					if(Q.Count() > 0){
+					var friends = from p in fbModule.data where p.id!=fbModule.me select p;
+					if(friends.Count() > 0){
 					
 					// Friends ahead of the user lead to a targeted brag when one is on this exact
 					// level; otherwise a single brag to all is offered once.
-					Q = from p in fbModule.data where p.level > FinalLevel && p.id!=fbModule.me select p;
-					int Count1 = Q.Count();
-					if(Count1 > 0){
+					friends = from p in fbModule.data where p.level > FinalLevel && p.id!=fbModule.me select p;
+					int aheadCount = friends.Count();
+					if(aheadCount > 0){
 						PlayerPrefs.SetInt("NumberOfBrag",0);
 						int levelno = int.Parse(LevelEditor.EditLevel_ID);
-						var Q1 = from p in fbModule.data where p.id!=fbModule.me && p.level == levelno select p;
-						if(Q1.Count() > 0)
+						var friendsOnLevel = from p in fbModule.data where p.id!=fbModule.me && p.level == levelno select p;
+						if(friendsOnLevel.Count() > 0)
 						{
 							GameObject.Find("menu").SendMessage("Facebook_Brag_Friend");
 						}
@@ -385,17 +385,17 @@ public class s_level_completed : MonoBehaviour {
 
 	void checkScoreSum(){
 		// Episode bounds come from the level id in blocks of 20, e.g. level 37 gives
-		// ceil(37/20)=2, so epScore is 40 and the sum covers ids 21 to 40.
-		int epScore = 20*( Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20));
-		int minScore = epScore-19;
+		// ceil(37/20)=2, so maxLevel is 40 and the sum covers ids 21 to 40.
+		int maxLevel = 20*( Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20));
+		int minLevel = maxLevel-19;
 		int getSum = 0;
 
 
 		dbcmd = s_mainCamera.dbcon.CreateCommand ();
 		string sqlQuery = "SELECT SUM(levelScore) FROM levelInfo where id <= @maxId AND id >= @minId";
 		dbcmd.CommandText = sqlQuery;
-		addQueryParameter(dbcmd,"@maxId",epScore);
-		addQueryParameter(dbcmd,"@minId",minScore);
+		addQueryParameter(dbcmd,"@maxId",maxLevel);
+		addQueryParameter(dbcmd,"@minId",minLevel);
 		reader = dbcmd.ExecuteReader ();
 		while (reader.Read ()) {
 			getSum = reader.GetInt32 (0);
@@ -717,7 +717,7 @@ public class s_level_completed : MonoBehaviour {
 		for(int i = 1; i <= 3;i++){
 			// A cleared allow_click means the player left, which stops the animation early.
 			if( star_val >= i && allow_click){
-				GameObject star = transform.FindChild("star_"+i).transform.GetChild(0).transform.gameObject;
+				GameObject star = transform.FindChild("star_"+i).GetChild(0).gameObject;
 				star.active = true;
 				iTween.ScaleTo(star, iTween.Hash( "x", 1, "y",1, "easeType", "easeOutBounce", "time", 0.6f));
 				GameObject star_particle =  PoolManager.Spawn("LevelComplete-starts");
@@ -738,8 +738,8 @@ public class s_level_completed : MonoBehaviour {
 				if(!allow_click)
 					break;
 				// Child 1 is the empty star and child 0 the filled one.
-				transform.FindChild("star_"+i).transform.GetChild(1).transform.gameObject.active = true;
-				transform.FindChild("star_"+i).transform.GetChild(0).transform.gameObject.active = false;
+				transform.FindChild("star_"+i).GetChild(1).gameObject.active = true;
+				transform.FindChild("star_"+i).GetChild(0).gameObject.active = false;
 			}
 		}
 		// The badge shows only for a beaten earlier score, not on a first clear.
@@ -811,7 +811,7 @@ public class s_level_completed : MonoBehaviour {
 		}
 
 		tk2dTextMesh lvl_text = GameObject.Find("complete_text").GetComponent<tk2dTextMesh>();
-		lvl_text.text="Level "+LevelEditor.EditLevel_ID.ToString()+" Completed";
+		lvl_text.text="Level "+LevelEditor.EditLevel_ID+" Completed";
 		lvl_text.Commit();
 		lvl_text = null;
 
@@ -827,11 +827,11 @@ public class s_level_completed : MonoBehaviour {
 		}
 	
 		if(high_score < scr_MC_Play.newScore){
-			float temp_val = scr_MC_Play.newScore;
-			temp_val /= 10;
+			float step = scr_MC_Play.newScore;
+			step /= 10;
 				// Steps of a tenth of the score give eleven updates at 0.14 s each, about 1.5 s,
 				// before the exact value is written below.
-				for(float i = 0; i <= scr_MC_Play.newScore;i += temp_val){
+				for(float i = 0; i <= scr_MC_Play.newScore;i += step){
 						score_text.text=i.ToString("#,###0");
 						score_text.Commit();
 
@@ -855,11 +855,11 @@ public class s_level_completed : MonoBehaviour {
 			high_score_text.Commit();
 		}
 		else{
-			float temp_val = high_score;
-			temp_val /= 10;
+			float step = high_score;
+			step /= 10;
 				// When the old best is not beaten, the high score counts up to it while the
 				// current score stops at its own value.
-				for(float i = 0; i <= high_score;i += temp_val){
+				for(float i = 0; i <= high_score;i += step){
 						if(i <= scr_MC_Play.newScore){
 							score_text.text=i.ToString("#,###0");
 							score_text.Commit();
@@ -888,8 +888,8 @@ public class s_level_completed : MonoBehaviour {
 	
 	void select_Data () {
 		dbcmd = s_mainCamera.dbcon.CreateCommand ();
-		string strTableName = "SELECT totalRetry,levelScore,levelTime,levelBestTime,totalStar FROM levelInfo WHERE id = @id";
-		dbcmd.CommandText = strTableName;
+		string sqlQuery = "SELECT totalRetry,levelScore,levelTime,levelBestTime,totalStar FROM levelInfo WHERE id = @id";
+		dbcmd.CommandText = sqlQuery;
 		addQueryParameter(dbcmd,"@id",int.Parse(LevelEditor.EditLevel_ID));
 		reader = dbcmd.ExecuteReader();
 		while(reader.Read()){
@@ -905,7 +905,7 @@ public class s_level_completed : MonoBehaviour {
 		dbcmd = null;
 		reader.Close ();
 		reader = null;
-		strTableName = null;
+		sqlQuery = null;
 		//	DISPOSE OPRATIONS END
 		if(BestTime == 0 || BestTime > current_Time){
 			BestTime = current_Time;
@@ -922,13 +922,13 @@ public class s_level_completed : MonoBehaviour {
 	
 	void insert_Data () {
 		dbcmd = s_mainCamera.dbcon.CreateCommand ();
-		string strTableName;
+		string sqlQuery;
 		int starValue;
 		// Stored stars never go down; a worse replay keeps the earlier count.
 		if(total_star > star_val) starValue = total_star;
 		else starValue = star_val;
 		
-		strTableName = "UPDATE levelInfo SET levelScore = @score,levelTime = @time,levelBestTime = @bestTime,totalStar = @star WHERE id = @id";
+		sqlQuery = "UPDATE levelInfo SET levelScore = @score,levelTime = @time,levelBestTime = @bestTime,totalStar = @star WHERE id = @id";
 		// The stored and cloud scores keep the higher of old best and this run.
 		if(high_score > scr_MC_Play.newScore){
 			addQueryParameter(dbcmd,"@score",high_score);
@@ -942,13 +942,13 @@ public class s_level_completed : MonoBehaviour {
 		addQueryParameter(dbcmd,"@bestTime",BestTime);
 		addQueryParameter(dbcmd,"@star",starValue);
 		addQueryParameter(dbcmd,"@id",int.Parse(LevelEditor.EditLevel_ID));
-		dbcmd.CommandText = strTableName;
+		dbcmd.CommandText = sqlQuery;
 		dbcmd.ExecuteNonQuery();
 
 		//	DISPOSE OPRATIONS
 		dbcmd.Dispose ();
 		dbcmd = null;
-		strTableName = null;
+		sqlQuery = null;
 		//	DISPOSE OPRATIONS END
 		update_Data();
 	}
@@ -957,8 +957,8 @@ public class s_level_completed : MonoBehaviour {
 		try {
 			dbcmd = s_mainCamera.dbcon.CreateCommand ();
 			IDbCommand dbcmd2;
-			string strTableName = "SELECT status FROM levelInfo WHERE id = @id";
-			dbcmd.CommandText = strTableName;
+			string sqlQuery = "SELECT status FROM levelInfo WHERE id = @id";
+			dbcmd.CommandText = sqlQuery;
 			// Checks the next level's status; a row with status 0 is still locked.
 			addQueryParameter(dbcmd,"@id",int.Parse(LevelEditor.EditLevel_ID)+1);
 			reader = dbcmd.ExecuteReader();
@@ -973,31 +973,31 @@ public class s_level_completed : MonoBehaviour {
 			//	DISPOSE OPRATIONS
 			dbcmd.Dispose ();
 			dbcmd = null;
-			strTableName = null;
+			sqlQuery = null;
 			reader.Close ();
 			reader = null;
 			//	DISPOSE OPRATIONS END
 
 			if(status_val == 0){
-				// The last level of an episode, other than 140, does not unlock the next level in
+				// An episode's last level, other than the game's last, does not unlock the next level in
 				// the table while the next episode (ceil(level/20)+1, as s_level_failed reads it) is
 				// still locked; it only records the level reached, which the episode unlock check
 				// reads.
-				if(int.Parse(LevelEditor.EditLevel_ID) == (Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20))*20 && int.Parse(LevelEditor.EditLevel_ID) != 140 && PlayerPrefs.GetInt("episod_"+( (Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20)) + 1 )+"_status",0) == 0){
+				if(int.Parse(LevelEditor.EditLevel_ID) == (Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20))*20 && int.Parse(LevelEditor.EditLevel_ID) != s_mainCamera.lastLevel && PlayerPrefs.GetInt("episod_"+( (Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20)) + 1 )+"_status",0) == 0){
 					PlayerPrefs.SetInt("last_level_reached",int.Parse(LevelEditor.EditLevel_ID));
 				}
 				else{
 					dbcmd2 = s_mainCamera.dbcon.CreateCommand ();
 					
-					strTableName = "UPDATE levelInfo set status = 1 WHERE id = @id";
-					dbcmd2.CommandText = strTableName;
+					sqlQuery = "UPDATE levelInfo set status = 1 WHERE id = @id";
+					dbcmd2.CommandText = sqlQuery;
 					addQueryParameter(dbcmd2,"@id",int.Parse(LevelEditor.EditLevel_ID)+1);
 					dbcmd2.ExecuteNonQuery();
 
 					//	DISPOSE OPRATIONS
 					dbcmd2.Dispose ();
 					dbcmd2 = null;
-					strTableName = null;
+					sqlQuery = null;
 					//	DISPOSE OPRATIONS END
 					PlayerPrefs.SetInt("last_unlocked_level",int.Parse(LevelEditor.EditLevel_ID)+1);
 				}
@@ -1018,8 +1018,8 @@ public class s_level_completed : MonoBehaviour {
 	void getTotalStar () {
 		// The stars are summed for the played level's episode, which becomes the menu's episode.
 		s_menu.episod_no = Mathf.CeilToInt(float.Parse(LevelEditor.EditLevel_ID)/20);
-		int epScore = 20*(s_menu.episod_no);
-		int minScore = epScore-19;
+		int maxLevel = 20*(s_menu.episod_no);
+		int minLevel = maxLevel-19;
 		dbcmd = s_mainCamera.dbcon.CreateCommand ();
 		string sqlQuery;
 		if(s_menu.episod_no == 1)
@@ -1028,8 +1028,8 @@ public class s_level_completed : MonoBehaviour {
 			sqlQuery = "SELECT SUM(totalStar) FROM levelInfo where id <= @maxId AND id >= @minId";
 		try {
 			dbcmd.CommandText = sqlQuery;
-			addQueryParameter(dbcmd,"@maxId",epScore);
-			addQueryParameter(dbcmd,"@minId",minScore);
+			addQueryParameter(dbcmd,"@maxId",maxLevel);
+			addQueryParameter(dbcmd,"@minId",minLevel);
 			reader = dbcmd.ExecuteReader ();
 			while (reader.Read ()) {
 				star_sum_val = reader.GetInt32 (0);
@@ -1096,7 +1096,7 @@ public class s_level_completed : MonoBehaviour {
 		yield return new WaitForSeconds(0.3f);
 		// game_mode 0 leaves gameplay; the top bar is hidden but its root kept active.
 		scr_MC_Play.game_mode = 0;
-		GameObject gameplay_top = GameObject.Find("gameplay_top").gameObject;
+		GameObject gameplay_top = GameObject.Find("gameplay_top");
 		gameplay_top.SetActiveRecursively(false);
 		gameplay_top.active = true;
 		s_touch_handler.openPopupTime = 0.3f;
@@ -1127,14 +1127,14 @@ public class s_level_completed : MonoBehaviour {
 		allow_click = true;
 		for(int i = 1; i <= 3;i++){
 			if( star_val >= i){
-				transform.FindChild("star_"+i).transform.GetChild(0).transform.gameObject.active = true;
-				transform.FindChild("star_"+i).transform.GetChild(0).transform.localScale = new Vector3(1,1,1);
+				transform.FindChild("star_"+i).GetChild(0).gameObject.active = true;
+				transform.FindChild("star_"+i).GetChild(0).localScale = new Vector3(1,1,1);
 
-				transform.FindChild("star_"+i).transform.GetChild(1).transform.gameObject.active = false;
+				transform.FindChild("star_"+i).GetChild(1).gameObject.active = false;
 			}
 			else{
-				transform.FindChild("star_"+i).transform.GetChild(0).transform.gameObject.active = false;
-				transform.FindChild("star_"+i).transform.GetChild(1).transform.gameObject.active = true;
+				transform.FindChild("star_"+i).GetChild(0).gameObject.active = false;
+				transform.FindChild("star_"+i).GetChild(1).gameObject.active = true;
 			}
 		}
 		if(high_score < scr_MC_Play.newScore && hiScoreFlag == true){
@@ -1447,7 +1447,7 @@ public class s_level_completed : MonoBehaviour {
 			scr_MC_Play.zombiTarget = 0;
 			scr_MC_Play.newScore = 0;
 			scr_MC_Play.maxScore = 0;
-			ZPTemp = PlayerPrefs.GetInt("ZombiePack",0);
+			ZPCount = PlayerPrefs.GetInt("ZombiePack",0);
 			if(episod_unlocked == false){
 				// Level id advances here, so checks below use the new id minus one for the played
 				// level.
@@ -1463,7 +1463,7 @@ public class s_level_completed : MonoBehaviour {
 					else if(condition_checked == true){
 						popupsFlow();
 						condition_checked = false;
-					}else if(int.Parse(LevelEditor.EditLevel_ID.ToString())-1 == 12 && lessGorePopupShowed == 0 && PlayerPrefs.GetInt("BloodStatus",0) == 1){
+					}else if(int.Parse(LevelEditor.EditLevel_ID)-1 == 12 && lessGorePopupShowed == 0 && PlayerPrefs.GetInt("BloodStatus",0) == 1){
 						StartCoroutine(callLessGorePopUp());
 					}else{
 						StartCoroutine("defaultCase");
@@ -1564,13 +1564,13 @@ public class s_level_completed : MonoBehaviour {
 		s_touch_handler.closePopupTime = 0.5f;
 		Camera.main.SendMessage("ClosePopUps", transform.gameObject);
 		scr_MC_Play.game_mode = 0;
-		GameObject gameplay_top = GameObject.Find("gameplay_top").gameObject;
+		GameObject gameplay_top = GameObject.Find("gameplay_top");
 		gameplay_top.SetActiveRecursively(false);
 		gameplay_top.active = true;
 		s_menu_scroll.pop_up_Flag = false;
 		s_level_lock.level_flag = true;
 		s_menu_scroll.do_click = 0;
-		GameObject menu = GameObject.Find("menu").gameObject;
+		GameObject menu = GameObject.Find("menu");
 		
 		menu.transform.FindChild("buttons").gameObject.SetActiveRecursively(true);
 		menu.transform.FindChild("btn_energy").gameObject.SetActiveRecursively(true);
@@ -1593,11 +1593,11 @@ public class s_level_completed : MonoBehaviour {
 		scr_MC_Play.maxScore = 0;
 		scr_MC_Play.game_mode = 0;
 		
-		GameObject gameplay_top = GameObject.Find("gameplay_top").gameObject;
+		GameObject gameplay_top = GameObject.Find("gameplay_top");
 		gameplay_top.SetActiveRecursively(false);
 		gameplay_top.active = true;
 		s_menu.episod_rays = true;
-		GameObject menu = GameObject.Find("menu").gameObject;
+		GameObject menu = GameObject.Find("menu");
 		menu.transform.FindChild("buttons").gameObject.SetActiveRecursively(true);
 		menu.transform.FindChild("btn_energy").gameObject.SetActiveRecursively(true);
 		GameObject main_Screen = menu.transform.FindChild("main_screen").gameObject;
